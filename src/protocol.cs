@@ -619,7 +619,7 @@ namespace DiceClient
 		public string qqPID;
 		public short platform;
 		[MarshalAs(UnmanagedType.ByValTStr, SizeConst=65)]
-		public char pID;
+		public string pID;
 		public int online;
 	}
 	

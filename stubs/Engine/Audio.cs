@@ -1,0 +1,21 @@
+// Stand-ins for the Unity engine's sound: an AudioSource keeps the state the code reads back.
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length { get; set; } = 1f;
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public bool loop;
+
+		public bool isPlaying { get; private set; }
+
+		public void Play() { isPlaying = clip != null; }
+
+		public void Stop() { isPlaying = false; }
+	}
+}

@@ -1,0 +1,196 @@
+// Stand-ins for the Unity engine's Time, Debug, PlayerPrefs, Application, scenes and Input.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	/// <summary>Time moves a fixed step each frame, so that runs repeat exactly.</summary>
+	public static class Time
+	{
+		public static float timeScale = 1f;
+
+		public static int frameCount { get; private set; }
+
+		public static float time { get; private set; }
+
+		public static float unscaledTime { get; private set; }
+
+		public static float deltaTime { get { return Runtime.FrameTime * timeScale; } }
+
+		public static float unscaledDeltaTime { get { return Runtime.FrameTime; } }
+
+		public static float realtimeSinceStartup { get { return unscaledTime; } }
+
+		internal static void Advance()
+		{
+			frameCount++;
+			time += deltaTime;
+			unscaledTime += Runtime.FrameTime;
+		}
+
+		internal static void Reset()
+		{
+			frameCount = 0;
+			time = unscaledTime = 0f;
+			timeScale = 1f;
+		}
+	}
+
+	public static class Debug
+	{
+		public static void Log(object message) { Console.Out.WriteLine(message); }
+
+		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+
+		public static void LogWarning(object message) { Log("Warning: " + message); }
+
+		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+
+		public static void LogError(object message) { Log("Error: " + message); }
+
+		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+
+		public static void LogException(Exception exception)
+		{
+			Runtime.Errors.Add(exception);
+			Log("Exception: " + exception);
+		}
+	}
+
+	/// <summary>Kept in a file in the working folder, as the engine keeps them between runs.</summary>
+	public static class PlayerPrefs
+	{
+		public static string FilePath = "PlayerPrefs.json";
+		static Dictionary<string, JsonElement> values;
+
+		static Dictionary<string, JsonElement> Values
+		{
+			get
+			{
+				if (values == null)
+					values = File.Exists(FilePath)
+						? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
+						: new Dictionary<string, JsonElement>();
+				return values;
+			}
+		}
+
+		/// <summary>Forgets what was read, so that the file is read again.</summary>
+		public static void Reload() { values = null; }
+
+		static void Set(string key, object value) { Values[key] = JsonSerializer.SerializeToElement(value); }
+
+		public static void SetInt(string key, int value) { Set(key, value); }
+
+		public static void SetFloat(string key, float value) { Set(key, value); }
+
+		public static void SetString(string key, string value) { Set(key, value); }
+
+		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (int)v.GetDouble() : defaultValue; }
+
+		public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue; }
+
+		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue; }
+
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+
+		public static void DeleteKey(string key) { Values.Remove(key); }
+
+		public static void DeleteAll() { Values.Clear(); }
+
+		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
+	}
+
+	public static class Application
+	{
+		public static bool isPlaying { get { return true; } }
+
+		public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
+
+		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
+
+		public static void Quit() { SceneList.quitRequested = true; }
+	}
+
+	/// <summary>The player's scenes: each names the root components that it holds.</summary>
+	public static class SceneList
+	{
+		public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>();
+		internal static string active = "", pending;
+		public static bool quitRequested;
+
+		public static string ActiveScene { get { return active; } }
+
+		internal static void Reset()
+		{
+			active = "";
+			pending = null;
+			quitRequested = false;
+		}
+
+		internal static void LoadPending()
+		{
+			if (pending == null)
+				return;
+			string name = pending;
+			pending = null;
+			foreach (GameObject go in Runtime.Objects.ToArray())
+				if (go.transform.parent == null && !go.keepOnLoad)
+					Runtime.DestroyNow(go);
+			active = name;
+			Debug.Log("Scene " + name);
+			if (!Scenes.TryGetValue(name, out string[] roots))
+			{
+				Debug.LogError("Scene '" + name + "' is not in the player's settings");
+				return;
+			}
+			foreach (string root in roots)
+				Prefabs.CreateSceneRoot(Runtime.FindType(root));
+		}
+	}
+
+	/// <summary>A touch on one object for the next frame, as the console player's `tap` gives it.</summary>
+	public static class Input
+	{
+		public static GameObject tapped { get; private set; }
+		static bool tapFrame;
+
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+
+		public static void Tap(GameObject target)
+		{
+			tapped = target;
+			tapFrame = true;
+		}
+
+		public static bool GetMouseButtonDown(int button) { return tapFrame && button == 0; }
+
+		public static bool GetMouseButtonUp(int button) { return tapFrame && button == 0; }
+
+		public static bool GetMouseButton(int button) { return tapFrame && button == 0; }
+
+		internal static void EndFrame()
+		{
+			tapped = null;
+			tapFrame = false;
+		}
+	}
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public struct Scene
+	{
+		public string name { get; internal set; }
+	}
+
+	public static class SceneManager
+	{
+		public static void LoadScene(string sceneName) { UnityEngine.SceneList.pending = sceneName; }
+
+		public static Scene GetActiveScene() { return new Scene { name = UnityEngine.SceneList.active }; }
+	}
+}
