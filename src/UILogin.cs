@@ -63,7 +63,7 @@ namespace DiceClient
             }
             else if (AppMgr.Instance.GetPublisherType() == ePublisher.GOOGLE_APPLE)
             {
-
+                Social.localUser.Authenticate(success => { if (success) Events.Invoke(EventEnum.OnLoginSuccess); });
             }
             else if (AppMgr.Instance.GetPublisherType() == ePublisher.QUICKSDK)
             {

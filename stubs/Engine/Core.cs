@@ -106,6 +106,9 @@ namespace UnityEngine
 
 	public static class Application
 	{
+		/// <summary>The address of the page that hosts the game; from the player's settings.</summary>
+		public static string absoluteURL = "";
+
 		public static bool isPlaying { get { return true; } }
 
 		public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
@@ -115,7 +118,10 @@ namespace UnityEngine
 		public static void Quit() { SceneList.quitRequested = true; }
 	}
 
-	/// <summary>The player's scenes: each names the root components that it holds.</summary>
+	/// <summary>
+	/// The player's scenes: each names the root components that it holds, as "Type", or as
+	/// "Type -field ..." where the scene leaves those references of the root unassigned.
+	/// </summary>
 	public static class SceneList
 	{
 		public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>();
@@ -148,8 +154,25 @@ namespace UnityEngine
 				return;
 			}
 			foreach (string root in roots)
-				Prefabs.CreateSceneRoot(Runtime.FindType(root));
+			{
+				string[] words = root.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				Prefabs.CreateSceneRoot(Runtime.FindType(words[0]), words.Skip(1).Select(w => w.TrimStart('-')));
+			}
 		}
+	}
+
+	/// <summary>Unity's JSON for serializable classes: public fields, enums as numbers.</summary>
+	public static class JsonUtility
+	{
+		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+
+		public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
+	}
+
+	/// <summary>What a widget shows, for the console player's screen.</summary>
+	public interface IScreenText
+	{
+		string ScreenText { get; }
 	}
 
 	/// <summary>A touch on one object for the next frame, as the console player's `tap` gives it.</summary>

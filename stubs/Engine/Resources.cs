@@ -62,6 +62,8 @@ namespace UnityEngine
 		}
 
 		public static void UnloadUnusedAssets() { }
+
+		internal static void Clear() { loaded.Clear(); }
 	}
 
 	internal static class Prefabs
@@ -89,11 +91,11 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void CreateSceneRoot(Type type)
+		internal static void CreateSceneRoot(Type type, IEnumerable<string> unassigned)
 		{
 			Runtime.suspendDepth++;
 			var go = new GameObject(type.Name);
-			Fill(go.AddComponent(type), Depth);
+			Fill(go.AddComponent(type), Depth, null, unassigned.ToList());
 			Runtime.suspendDepth--;
 			Runtime.Awaken(go);
 		}
@@ -115,11 +117,13 @@ namespace UnityEngine
 		static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
 
 		/// <summary>Gives every serialized field a value, as a prefab's saved data would.</summary>
-		static void Fill(object target, int depth, Transform owner = null)
+		static void Fill(object target, int depth, Transform owner = null, List<string> unassigned = null)
 		{
 			owner = owner ?? (target as Component)?.transform;
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
+				if (unassigned?.Contains(f.Name) == true)
+					continue;
 				Type ft = f.FieldType;
 				object value = f.GetValue(target);
 				if (ft.IsArray || IsList(ft))

@@ -20,6 +20,7 @@ namespace UnityEngine
 		static readonly HashSet<Component> started = new HashSet<Component>();
 		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static readonly HashSet<GameObject> assets = new HashSet<GameObject>();
+		static readonly List<Action> nextFrame = new List<Action>();
 		internal static int assetDepth, suspendDepth;
 
 		/// <summary>Exceptions that messages and coroutines threw; the engine logs them and goes on.</summary>
@@ -38,6 +39,8 @@ namespace UnityEngine
 			coroutines.Clear();
 			invokes.Clear();
 			destroys.Clear();
+			nextFrame.Clear();
+			Resources.Clear();
 			awoken.Clear();
 			started.Clear();
 			Errors.Clear();
@@ -49,6 +52,11 @@ namespace UnityEngine
 		public static void RunFrame()
 		{
 			Time.Advance();
+			foreach (Action action in nextFrame.ToArray())
+			{
+				nextFrame.Remove(action);
+				action();
+			}
 			foreach (MonoBehaviour b in Behaviours())
 				if (!started.Contains(b) && b.isActiveAndEnabled)
 				{
@@ -94,6 +102,17 @@ namespace UnityEngine
 		static IEnumerable<MonoBehaviour> Behaviours()
 		{
 			return Objects.ToArray().SelectMany(go => go.components.ToArray()).OfType<MonoBehaviour>().Where(b => !b.destroyed);
+		}
+
+		/// <summary>Runs an outside answer (an SDK's callback) at the start of the next frame.</summary>
+		internal static void NextFrame(Action action) { nextFrame.Add(action); }
+
+		/// <summary>Sends a message by name to every active component that has such a method.</summary>
+		internal static void Broadcast(string name, object arg)
+		{
+			foreach (MonoBehaviour b in Behaviours().ToArray())
+				if (b.isActiveAndEnabled && b.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
+					CallMessage(b, name, arg);
 		}
 
 		internal static void Register(GameObject go)

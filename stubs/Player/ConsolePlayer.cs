@@ -18,10 +18,26 @@ namespace Player
 
 		public Dictionary<string, string[]> scenes { get; set; }
 
+		public SignIn signIn { get; set; } = new SignIn();
+
+		/// <summary>What the sign-in SDK stand-ins answer with.</summary>
+		public class SignIn
+		{
+			public quicksdk.UserInfo quickSdkUser { get; set; }
+
+			public int quickSdkChannel { get; set; }
+
+			public string qqProfile { get; set; }
+
+			public string hostUrl { get; set; } = "";
+
+			public string platformUserId { get; set; }
+		}
+
 		public static Settings Load(string path = null)
 		{
 			path = path ?? System.IO.Path.Combine(AppContext.BaseDirectory, "settings.json");
-			return JsonSerializer.Deserialize<Settings>(File.ReadAllText(path));
+			return JsonSerializer.Deserialize<Settings>(File.ReadAllText(path), new JsonSerializerOptions { IncludeFields = true });
 		}
 	}
 
@@ -45,6 +61,11 @@ namespace Player
 			SceneList.Scenes.Clear();
 			foreach (var scene in settings.scenes)
 				SceneList.Scenes[scene.Key] = scene.Value;
+			quicksdk.QuickSDK.LoginUser = settings.signIn.quickSdkUser;
+			quicksdk.QuickSDK.ChannelType = settings.signIn.quickSdkChannel;
+			QQGameOpenAPI.Profile = settings.signIn.qqProfile;
+			Application.absoluteURL = settings.signIn.hostUrl;
+			Social.PlatformUserId = settings.signIn.platformUserId;
 			UnityEngine.SceneManagement.SceneManager.LoadScene(settings.firstScene);
 			Runtime.RunFrame();
 			Runtime.RunFrame();
@@ -116,12 +137,16 @@ namespace Player
 			}
 		}
 
-		/// <summary>The active objects, one a line, with what their widgets show.</summary>
+		/// <summary>The active objects, one a line, with what their widgets show, and the open dialogs.</summary>
 		public void Screen()
 		{
 			Console.Out.WriteLine("== screen: scene " + SceneList.ActiveScene + " ==");
 			foreach (GameObject go in Runtime.SceneObjects.Where(go => go.transform.parent == null).ToList())
 				Print(go.transform);
+			Component uiMgr = Runtime.SceneObjects.SelectMany(go => go.GetComponents<Component>()).FirstOrDefault(c => c.GetType().Name == "UIMgr");
+			var dialogs = uiMgr?.GetType().GetField("dialogs", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(uiMgr) as IEnumerable;
+			if (dialogs != null)
+				Console.Out.WriteLine("dialogs: " + string.Join(" > ", dialogs.Cast<Component>().Select(d => d.name)));
 		}
 
 		static void Print(Transform t)
@@ -129,7 +154,7 @@ namespace Player
 			if (!t.gameObject.activeSelf)
 				return;
 			var parts = t.gameObject.GetComponents<Component>().Where(c => !(c is Transform))
-				.Select(c => c is Behaviour b && !b.enabled ? c.GetType().Name + "(disabled)" : c.GetType().Name);
+				.Select(c => c is IScreenText shown ? shown.ScreenText : c is Behaviour b && !b.enabled ? c.GetType().Name + "(disabled)" : c.GetType().Name);
 			Console.Out.WriteLine(t.Path() + " [" + string.Join(", ", parts) + "]");
 			foreach (Transform child in t)
 				Print(child);

@@ -12,12 +12,17 @@ namespace DiceClient.Tests
 	{
 		public static string Run(params string[] commands)
 		{
+			return Run(Settings.Load(), commands);
+		}
+
+		public static string Run(Settings settings, params string[] commands)
+		{
 			var output = new StringWriter();
 			TextWriter console = Console.Out;
 			Console.SetOut(output);
 			try
 			{
-				var player = new ConsolePlayer();
+				var player = new ConsolePlayer(settings);
 				player.Start();
 				player.Run(commands);
 			}
@@ -26,6 +31,13 @@ namespace DiceClient.Tests
 				Console.SetOut(console);
 			}
 			return output.ToString();
+		}
+
+		public static Settings Scene(string firstScene)
+		{
+			Settings settings = Settings.Load();
+			settings.firstScene = firstScene;
+			return settings;
 		}
 	}
 }

@@ -9,7 +9,7 @@ namespace DiceClient.Tests
 		[Fact]
 		public void TheTestSceneSetsUpSoundAndTwentyMarkers()
 		{
-			string screen = Play.Run("screen");
+			string screen = Play.Run(Play.Scene("Test"), "screen");
 
 			Assert.Contains("== screen: scene Test ==", screen);
 			Assert.Equal(20, screen.Split('\n').Count(l => l.StartsWith("TestScene/navi/marker")));

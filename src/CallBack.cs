@@ -1,0 +1,4 @@
+namespace DiceClient
+{
+	public delegate void CallBack();
+}

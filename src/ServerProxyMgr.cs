@@ -1,0 +1,91 @@
+using UnityEngine;
+
+namespace DiceClient
+{
+	/// <summary>
+	/// The connections to the login, world and battle servers. In stand-alone mode nothing is
+	/// connected and the callers go on at once.
+	/// </summary>
+	public class ServerProxyMgr : MonoSingleton<ServerProxyMgr>
+	{
+		public enum eType
+		{
+			Login,
+			Lobby,
+			Game,
+		}
+
+		private const float PING_INTERVAL = 10f;
+
+		private float lastPing;
+
+		public LoginServerProxy LoginServerProxy { get; private set; }
+
+		public LobbyServerProxy LobbyServerProxy { get; private set; }
+
+		private void Awake()
+		{
+			DontDestroyOnLoad();
+			LoginServerProxy = new LoginServerProxy();
+			LoginServerProxy.Host = MonoSingleton<AppMgr>.Instance.ConfigData.loginServerIP;
+			LoginServerProxy.Port = MonoSingleton<AppMgr>.Instance.ConfigData.loginServerPort;
+			LobbyServerProxy = new LobbyServerProxy();
+		}
+
+		private ServerProxy GetProxy(eType type)
+		{
+			switch (type)
+			{
+			case eType.Login:
+				return LoginServerProxy;
+			case eType.Lobby:
+				return LobbyServerProxy;
+			}
+			return null;
+		}
+
+		public void ConnectServer(eType type, CallBack onConnected, CallBack onFail = null)
+		{
+			if (MonoSingleton<AppMgr>.Instance.ConfigData.standAlone || GetProxy(type).Connect())
+			{
+				if (onConnected != null)
+					onConnected();
+			}
+			else if (onFail != null)
+				onFail();
+			else
+				MonoSingleton<UIMgr>.Instance.ShowPopup(UIPopup.eType.OnlyOk, UIPopup.eMsgType.Notice, NJGLocalization.Get("ui_server_connect_failed"), null, null);
+		}
+
+		public void DisconnectServer(eType type)
+		{
+			GetProxy(type).Disconnect();
+		}
+
+		/// <summary>
+		/// Leaves every server and goes back to the login screen.
+		/// </summary>
+		public static void EnterTitleScene()
+		{
+			Instance.DisconnectServer(eType.Login);
+			Instance.DisconnectServer(eType.Lobby);
+			MonoSingleton<UIMgr>.Instance.ChangeScene("Login", "Login", "Prefab/UI/Scene/Login/UILogin.prefab");
+		}
+
+		private void Update()
+		{
+			bool ping = Time.unscaledTime - lastPing >= PING_INTERVAL;
+			if (ping)
+				lastPing = Time.unscaledTime;
+			foreach (eType type in new[] { eType.Login, eType.Lobby })
+			{
+				ServerProxy proxy = GetProxy(type);
+				if (!proxy.IsConnected)
+					continue;
+				if (ping)
+					proxy.ReqPing();
+				proxy.Dispatch();
+			}
+		}
+	}
+}
