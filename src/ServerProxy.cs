@@ -136,12 +136,19 @@ namespace DiceClient
 						return;
 					packet = recieved.Peek();
 				}
-				if (!OnRecieve(packet))
-					return;
-				lock (recieved)
+				bool handled = true;
+				try
 				{
-					recieved.Dequeue();
+					handled = OnRecieve(packet);
 				}
+				finally
+				{
+					if (handled)
+						lock (recieved)
+							recieved.Dequeue();
+				}
+				if (!handled)
+					return;
 			}
 		}
 

@@ -32,10 +32,10 @@ namespace UnityEngine
 		/// <summary>Destroys everything and starts the clock again.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in Objects.ToArray())
-				if (go.transform.parent == null)
-					DestroyNow(go);
-			Objects.Clear();
+			while (Objects.Count > 0)
+				foreach (GameObject go in Objects.ToArray().Reverse())
+					if (go.transform.parent == null)
+						DestroyNow(go);
 			coroutines.Clear();
 			invokes.Clear();
 			destroys.Clear();

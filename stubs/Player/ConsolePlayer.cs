@@ -36,7 +36,7 @@ namespace Player
 
 		public static Settings Load(string path = null)
 		{
-			path = path ?? System.IO.Path.Combine(AppContext.BaseDirectory, "settings.json");
+			path = path ?? System.IO.Path.Combine(AppContext.BaseDirectory, "player.json");
 			return JsonSerializer.Deserialize<Settings>(File.ReadAllText(path), new JsonSerializerOptions { IncludeFields = true });
 		}
 	}

@@ -9,11 +9,14 @@ namespace DiceClient.Tests
 		[Fact]
 		public void TheTestSceneSetsUpSoundAndTwentyMarkers()
 		{
-			string screen = Play.Run(Play.Scene("Test"), "screen");
+			using (var play = new Play("Test"))
+			{
+				string screen = play.Do("screen");
 
-			Assert.Contains("== screen: scene Test ==", screen);
-			Assert.Equal(20, screen.Split('\n').Count(l => l.StartsWith("TestScene/navi/marker")));
-			Assert.Contains("SoundManager [SoundManager, AudioSource]", screen);
+				Assert.Contains("== screen: scene Test ==", screen);
+				Assert.Equal(20, screen.Split('\n').Count(l => l.StartsWith("TestScene/navi/marker")));
+				Assert.Contains("SoundManager [SoundManager, AudioSource]", screen);
+			}
 		}
 	}
 
