@@ -9,7 +9,8 @@ namespace Player
 {
 	public static class Program
 	{
-		public static void Main()
+		/// <param name="args">Optionally the scene to start in, instead of the settings' first.</param>
+		public static void Main(string[] args)
 		{
 			var lines = new BlockingCollection<string>();
 			new Thread(() =>
@@ -19,7 +20,10 @@ namespace Player
 					lines.Add(line);
 				lines.CompleteAdding();
 			}) { IsBackground = true }.Start();
-			var player = new ConsolePlayer();
+			Settings settings = Settings.Load();
+			if (args.Length > 0)
+				settings.firstScene = args[0];
+			var player = new ConsolePlayer(settings);
 			player.Start();
 			var clock = Stopwatch.StartNew();
 			long frame = 0;
