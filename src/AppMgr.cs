@@ -10,6 +10,13 @@ namespace DiceClient
 	/// </summary>
 	public class AppMgr : MonoSingleton<AppMgr>
 	{
+		public enum eQualityLevel
+		{
+			Low,
+			Middle,
+			High,
+		}
+
 		/// <summary>
 		/// Resources/Config: the publisher of this build, stand-alone mode and the login server.
 		/// </summary>
@@ -20,9 +27,30 @@ namespace DiceClient
 			public bool standAlone;
 			public string loginServerIP;
 			public int loginServerPort;
+			public SystemLanguage language;
 		}
 
 		public AppConfig ConfigData { get; private set; }
+
+		public eQualityLevel QualityLevel { get; set; }
+
+		/// <summary>
+		/// The language of the texts: the one chosen in the options, else the config's.
+		/// </summary>
+		public SystemLanguage language
+		{
+			get { return (SystemLanguage)PlayerPrefs.GetInt("Language", (int)ConfigData.language); }
+		}
+
+		/// <summary>
+		/// Set while a recorded match is played back instead of a live one.
+		/// </summary>
+		public bool ReplayMode { get; set; }
+
+		/// <summary>
+		/// The key that the world server gave for the battle server.
+		/// </summary>
+		public int battleKey { get; set; }
 
 		public ePublisher GetPublisherType()
 		{
@@ -33,6 +61,8 @@ namespace DiceClient
 		{
 			DontDestroyOnLoad();
 			ConfigData = JsonUtility.FromJson<AppConfig>(Resources.Load<TextAsset>("Config").text);
+			QualityLevel = (eQualityLevel)PlayerPrefs.GetInt("Quality", (int)eQualityLevel.High);
+			QualitySettings.SetQualityLevel((int)QualityLevel, true);
 			if (GetPublisherType() == ePublisher.QUICKSDK)
 				gameObject.AddComponent<QuickSDKLoginListener>();
 		}

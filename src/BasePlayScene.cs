@@ -228,7 +228,7 @@ namespace DiceClient
             {
                 // A tutorial still in progress plays the map intro. After the tutorial is finished
                 // the intro is skipped and the scene goes straight to the next state.
-                if (MonoSingleton<GameMgr>.Instance.MainTutorial < GameMgr.eTutorial.FINISH)
+                if (MonoSingleton<GameMgr>.Instance.MainTutorial < GameMgr.eMainTutorial.InsertName)
                 {
                     InitIntro();
                     StartCoroutine(MapIntro());

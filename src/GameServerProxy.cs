@@ -1001,7 +1001,7 @@ namespace DiceClient
 		public void ReqDiceNumber(int diceValue)
 		{
 			Packet packet = new Packet();
-			packet.Push((ushort)eNetMessageID.MSG_BS_RESPONSE_DICE_NUMBER);
+			packet.Push((ushort)eNetMessageID.MSG_BS_DICE_NUMBER);
 			sReqDiceNumber req;
 			// The roll is sent as one signed byte, and unchecked keeps the low 8 bits. A value of
 			// 300 is sent as 44.
@@ -1088,7 +1088,7 @@ namespace DiceClient
 		public void ReqMovePawn(int pawnSlot, int diceNumber, int targetNodeId)
 		{
 			Packet packet = new Packet();
-			packet.Push((ushort)eNetMessageID.MSG_BS_RESPONSE_MOVE_CHARACTER);
+			packet.Push((ushort)eNetMessageID.MSG_BS_MOVE_CHARACTER);
 			sReqMovePawn req;
 			req.pawnSlot = unchecked((sbyte)pawnSlot);
 			req.diceNumber = unchecked((sbyte)diceNumber);
@@ -1134,7 +1134,7 @@ namespace DiceClient
 		void ReqDiceEnd()
 		{
 			Packet packet = new Packet();
-			packet.Push((ushort)eNetMessageID.MSG_BS_RESPONSE_DICE_END);
+			packet.Push((ushort)eNetMessageID.MSG_BS_DICE_END);
 			packet.UpdateHeader();
 			Send(packet.Data);
 		}
@@ -1192,11 +1192,11 @@ namespace DiceClient
 			Packet packet = new Packet();
 			if (before == true)
 			{
-				packet.Push((ushort)eNetMessageID.MSG_BS_RESPONSE_USE_B_CHANCE_CARD);
+				packet.Push((ushort)eNetMessageID.MSG_BS_USE_B_CHANCE_CARD);
 			}
 			else
 			{
-				packet.Push((ushort)eNetMessageID.MSG_BS_RESPONSE_USE_A_CHANCE_CARD);
+				packet.Push((ushort)eNetMessageID.MSG_BS_USE_A_CHANCE_CARD);
 			}
 			sReqUseChanceCard req;
 			req.chanceCardId = chanceCardId;

@@ -599,11 +599,11 @@ namespace DiceClient
 
 		public void InitialProcess()
 		{
-			// Together the two conditions are the same as MainTutorial >= Lobby_Box. Each time
+			// Together the two conditions are the same as MainTutorial >= FirstPlayTutorial_End. Each time
 			// this runs it resets the step counter and then resumes the tutorial from the saved
 			// progress.
-			if( (GameMgr.eMainTutorial.Lobby_Box <= MonoSingleton<GameMgr>.Instance.MainTutorial && MonoSingleton<GameMgr>.Instance.MainTutorial < GameMgr.eMainTutorial.Tutorial_End)
-			   || GameMgr.eMainTutorial.Tutorial_End <= MonoSingleton<GameMgr>.Instance.MainTutorial )
+			if( (GameMgr.eMainTutorial.FirstPlayTutorial_End <= MonoSingleton<GameMgr>.Instance.MainTutorial && MonoSingleton<GameMgr>.Instance.MainTutorial < GameMgr.eMainTutorial.InsertName)
+			   || GameMgr.eMainTutorial.InsertName <= MonoSingleton<GameMgr>.Instance.MainTutorial )
 			{
                 bOpenableTutorialBox = false;
                 tutorialStep = 0;
@@ -689,7 +689,7 @@ namespace DiceClient
 					}
 				case 1:
 					{
-						MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.Lobby_Box_Set);
+						MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.OpenBox);
 
 						uiLobbyTuto.tutorialPanel_comment.gameObject.SetActive(true);
 						UILabel comment = uiLobbyTuto.tutorialPanel_comment.transform.FindChild("Comment").GetComponent<UILabel>();
@@ -710,7 +710,7 @@ namespace DiceClient
 						
 						uiLobby.OnBtnChest();
 						
-						MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.Lobby_Box_Open);
+						MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.OpenBox_Open);
 
 						uiLobbyTuto.tutorialPanel_boxopen_2.gameObject.SetActive(true);
 						break;
@@ -730,7 +730,7 @@ namespace DiceClient
 					{
 						uiLobbyTuto.tutorialPanel_comment.gameObject.SetActive(false);
 
-						MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.Lobby_Box_Info);
+						MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.OpenBox_OpenForFree);
 
 						uiLobbyTuto.tutorialPanel_boxopen_3.gameObject.SetActive(true);
 						break;
@@ -750,7 +750,7 @@ namespace DiceClient
 					{
 						uiLobbyTuto.tutorialPanel_comment.gameObject.SetActive(false);
 
-						MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.Lobby_Box_Speed);
+						MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.OpenBox_BackToMain);
 
 						uiLobbyTuto.tutorialPanel_boxopen_4.gameObject.SetActive(true);
 						break;
@@ -817,7 +817,7 @@ namespace DiceClient
 
 						MonoSingleton<UIMgr>.Instance.PopUI();
 
-						MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.Lobby_End);
+						MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.OpenBox_End);
 
 						uiLobbyTuto.tutorialPanel_boxopen_12.gameObject.SetActive(true);
 						break;

@@ -1179,7 +1179,7 @@ namespace DiceClient
             // only itself.
             if (CombineState == eCombineState.Parent)
             {
-                HashSet<Pawn>.Enumerator iterator = MyCarriage.GetPawnIterator();
+                HashSet<Pawn>.Enumerator iterator = MyCarriage.GetPawnIterator().GetEnumerator();
                 while (iterator.MoveNext())
                 {
                     Owner.StartCoroutine(SetUIPawnCardPosition(iterator.Current, pos, false));

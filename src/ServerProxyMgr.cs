@@ -23,6 +23,12 @@ namespace DiceClient
 
 		public LobbyServerProxy LobbyServerProxy { get; private set; }
 
+		/// <summary>
+		/// The battle server of the current match; a new one for each connection, at the address
+		/// that the world server gave.
+		/// </summary>
+		public GameServerProxy GameServerProxy { get; private set; }
+
 		private void Awake()
 		{
 			DontDestroyOnLoad();
@@ -30,6 +36,7 @@ namespace DiceClient
 			LoginServerProxy.Host = MonoSingleton<AppMgr>.Instance.ConfigData.loginServerIP;
 			LoginServerProxy.Port = MonoSingleton<AppMgr>.Instance.ConfigData.loginServerPort;
 			LobbyServerProxy = new LobbyServerProxy();
+			GameServerProxy = new GameServerProxy();
 		}
 
 		private ServerProxy GetProxy(eType type)
@@ -41,11 +48,16 @@ namespace DiceClient
 			case eType.Lobby:
 				return LobbyServerProxy;
 			}
-			return null;
+			return GameServerProxy;
 		}
 
 		public void ConnectServer(eType type, CallBack onConnected, CallBack onFail = null)
 		{
+			if (type == eType.Game)
+			{
+				GameServerProxy.Disconnect();
+				GameServerProxy = new GameServerProxy { Host = GameServerProxy.Host, Port = GameServerProxy.Port };
+			}
 			if (MonoSingleton<AppMgr>.Instance.ConfigData.standAlone || GetProxy(type).Connect())
 			{
 				if (onConnected != null)
@@ -62,6 +74,16 @@ namespace DiceClient
 			GetProxy(type).Disconnect();
 		}
 
+		public void GameServerLock()
+		{
+			GameServerProxy.Lock();
+		}
+
+		public void GameServerUnlock()
+		{
+			GameServerProxy.Unlock();
+		}
+
 		/// <summary>
 		/// Leaves every server and goes back to the login screen.
 		/// </summary>
@@ -69,6 +91,7 @@ namespace DiceClient
 		{
 			Instance.DisconnectServer(eType.Login);
 			Instance.DisconnectServer(eType.Lobby);
+			Instance.DisconnectServer(eType.Game);
 			MonoSingleton<UIMgr>.Instance.ChangeScene("Login", "Login", "Prefab/UI/Scene/Login/UILogin.prefab");
 		}
 
@@ -77,7 +100,9 @@ namespace DiceClient
 			bool ping = Time.unscaledTime - lastPing >= PING_INTERVAL;
 			if (ping)
 				lastPing = Time.unscaledTime;
-			foreach (eType type in new[] { eType.Login, eType.Lobby })
+			if (ping && GameServerProxy.IsConnected)
+				MonoSingleton<UIMgr>.Instance.AppInfoDisplay.PingSent = Time.unscaledTime;
+			foreach (eType type in new[] { eType.Login, eType.Lobby, eType.Game })
 			{
 				ServerProxy proxy = GetProxy(type);
 				if (!proxy.IsConnected)

@@ -741,10 +741,10 @@ namespace DiceClient
             if (loopCount == 0)
             {
                 HideFinger();
-                SetAllPawnTransparent(false);
+                SetAllPawnTransparent(false, null);
                 Pawn pawn = listPlayer[0].GetPawn(2);
                 MonoSingleton<CameraController>.Instance.ZoomIn(pawn);
-                float wait = pawn.PlayUseSkillAni(Pawn.eSkillAni.Active, 2);
+                float wait = pawn.PlayUseSkillAni(listPlayer[1].Slot, 2);
                 yield return new WaitForSeconds(wait);
                 // Hits the targeted enemy pawn with the skill, with a value of 3. Mana is then
                 // animated down by 5 and removed.
@@ -835,13 +835,13 @@ namespace DiceClient
                 // Attack_DiceDouble then kills it with carriage 1.
                 SetCarriage(1, 0, 2, 3, 20);
                 CreateCarriage(onGAMoveDiceStart);
-                SetAllPawnTransparent(false);
+                SetAllPawnTransparent(false, null);
             }
             else if (loopCount == 4)
             {
                 SetMoveDice(1, 3, 0);
                 StartMove(onGAMoveDice);
-                SetAllPawnTransparent(false);
+                SetAllPawnTransparent(false, null);
             }
             yield return null;
         }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using DiceClient;
-using GameData;
+using static DiceClient.GameData;
 
 namespace DiceClient
 {

@@ -8,6 +8,16 @@ namespace DiceClient
 	public class UIDialog : MonoBehaviour
 	{
 		/// <summary>
+		/// Whether UIMgr dims what lies below this dialog.
+		/// </summary>
+		public virtual bool IsShowBackground
+		{
+			get { return false; }
+		}
+
+		public bool IsLoad { get; set; }
+
+		/// <summary>
 		/// Called once, when the dialog is first loaded.
 		/// </summary>
 		public virtual void OnConnectEvents()
@@ -22,6 +32,20 @@ namespace DiceClient
 		}
 
 		public virtual void OnShow()
+		{
+		}
+
+		/// <summary>
+		/// Called when the dialog leaves the stack.
+		/// </summary>
+		public virtual void OnDisableUI()
+		{
+		}
+
+		/// <summary>
+		/// Shows the user's currencies at once, without counting up.
+		/// </summary>
+		public virtual void SetImmedUserInfo()
 		{
 		}
 

@@ -1,4 +1,3 @@
-using GameTable.Achievement;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -58,6 +58,7 @@ namespace DiceClient {
         ERR_BS_ORDERCARD_SLOTNO = 71,
         ERR_BS_ALREADY_SEL_ORDERCARD_ME = 72,
         ERR_BS_ALREADY_SEL_ORDERCARD_OTHER = 73,
+        ERR_BS_USE_CARD_STEALING = 74,
         
         ERR_BS_DICE_CNT_MAX_TURN = 80,
         ERR_BS_DICE_EXTRA_TURN = 81,
@@ -76,6 +77,7 @@ namespace DiceClient {
         ERR_BS_CHANCECARD_CONDITION = 101,
         ERR_BS_DATA_CHANCECARD = 102,
         ERR_BS_USE_KEEPBUFSLOT = 103,
+        ERR_BS_CHEAT_CARD_USE = 104,
         
         ERR_BS_DATA_SKILL = 110,
         ERR_BS_SKILLINDEX = 111,

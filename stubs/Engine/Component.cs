@@ -65,6 +65,10 @@ namespace UnityEngine
 
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
+		public Vector3 right { get { return rotation.Rotate(Vector3.right); } }
+
+		public Vector3 forward { get { return rotation.Rotate(Vector3.forward); } }
+
 		public void SetParent(Transform p) { SetParent(p, true); }
 
 		public void SetParent(Transform p, bool worldPositionStays)

@@ -24,6 +24,10 @@ namespace UnityEngine
 
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
 
+		public static float timeSinceLevelLoad { get { return time - levelStart; } }
+
+		internal static float levelStart;
+
 		internal static void Advance()
 		{
 			frameCount++;
@@ -34,7 +38,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			frameCount = 0;
-			time = unscaledTime = 0f;
+			time = unscaledTime = levelStart = 0f;
 			timeScale = 1f;
 		}
 	}
@@ -111,12 +115,19 @@ namespace UnityEngine
 
 		public static bool isPlaying { get { return true; } }
 
+		/// <summary>The console player is a desktop player.</summary>
+		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
+
 		public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
 
 		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 
 		public static void Quit() { SceneList.quitRequested = true; }
 	}
+
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor }
+
+	public enum SystemLanguage { Chinese, English, Japanese, Korean, ChineseSimplified, ChineseTraditional }
 
 	/// <summary>
 	/// The player's scenes: each names the root components that it holds, as "Type", or as
@@ -147,6 +158,7 @@ namespace UnityEngine
 				if (go.transform.parent == null && !go.keepOnLoad)
 					Runtime.DestroyNow(go);
 			active = name;
+			Time.levelStart = Time.time;
 			Debug.Log("Scene " + name);
 			if (!Scenes.TryGetValue(name, out string[] roots))
 			{
@@ -161,10 +173,10 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Unity's JSON for serializable classes: public fields, enums as numbers.</summary>
+	/// <summary>Unity's JSON for serializable classes: public fields, enums as numbers (or names).</summary>
 	public static class JsonUtility
 	{
-		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, Converters = { new System.Text.Json.Serialization.JsonStringEnumConverter() } };
 
 		public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
 	}
@@ -183,6 +195,11 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 
+		/// <summary>The console player's touches are mouse clicks.</summary>
+		public static int touchCount { get { return 0; } }
+
+		public static Touch GetTouch(int index) { return new Touch { position = mousePosition }; }
+
 		public static void Tap(GameObject target)
 		{
 			tapped = target;
@@ -200,6 +217,11 @@ namespace UnityEngine
 			tapped = null;
 			tapFrame = false;
 		}
+	}
+
+	public struct Touch
+	{
+		public Vector2 position { get; internal set; }
 	}
 }
 

@@ -104,6 +104,16 @@ namespace UnityEngine
 		public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
 
 		public static Quaternion operator *(Quaternion a, Quaternion b) { return Euler(a.euler + b.euler); }
+
+		/// <summary>Turns a vector by the angles, around z, then x, then y, as the engine does.</summary>
+		internal Vector3 Rotate(Vector3 v)
+		{
+			float r = Mathf.PI / 180f, cz = Mathf.Cos(euler.z * r), sz = Mathf.Sin(euler.z * r);
+			float cx = Mathf.Cos(euler.x * r), sx = Mathf.Sin(euler.x * r), cy = Mathf.Cos(euler.y * r), sy = Mathf.Sin(euler.y * r);
+			v = new Vector3(v.x * cz - v.y * sz, v.x * sz + v.y * cz, v.z);
+			v = new Vector3(v.x, v.y * cx - v.z * sx, v.y * sx + v.z * cx);
+			return new Vector3(v.x * cy + v.z * sy, v.y, v.z * cy - v.x * sy);
+		}
 	}
 
 	public struct Color
@@ -126,6 +136,14 @@ namespace UnityEngine
 
 		public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
 
+		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
+
+		public static bool operator !=(Color x, Color y) { return !(x == y); }
+
+		public override bool Equals(object other) { return other is Color c && this == c; }
+
+		public override int GetHashCode() { return r.GetHashCode() ^ g.GetHashCode() << 2 ^ b.GetHashCode() >> 2 ^ a.GetHashCode() >> 1; }
+
 		public static Color Lerp(Color x, Color y, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -133,9 +151,18 @@ namespace UnityEngine
 		}
 	}
 
+	public struct Color32
+	{
+		public byte r, g, b, a;
+
+		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+	}
+
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;
+
+		public const float Infinity = float.PositiveInfinity;
 
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop: the scene's objects, messages by name, the frame
-// (Start, Update, coroutines, Invoke, LateUpdate, end of frame, destruction, scene changes).
+// (Start, Update, tweens, coroutines, Invoke, LateUpdate, end of frame, destruction, scene changes).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,6 +40,7 @@ namespace UnityEngine
 			invokes.Clear();
 			destroys.Clear();
 			nextFrame.Clear();
+			DG.Tweening.DOTween.Clear();
 			Resources.Clear();
 			awoken.Clear();
 			started.Clear();
@@ -76,6 +77,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Behaviours())
 				if (started.Contains(b) && b.isActiveAndEnabled)
 					CallMessage(b, "Update", null);
+			DG.Tweening.DOTween.Update();
 			foreach (Coroutine c in coroutines.ToArray())
 				if (!c.endOfFrame && c.lastStep != Time.frameCount && c.Ready())
 					Step(c);

@@ -1,6 +1,6 @@
 // Stand-ins for the sign-in SDKs: QuickSDK, the QQ game hall's open API and the platform's
 // Social user. They answer from the console player's settings on the next frame, and hold no
-// account of their own.
+// account of their own. Also Umeng's analytics, which records nothing here.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -94,6 +94,15 @@ public class QQ
 	public bool IsLoggedIn() { return loggedIn; }
 
 	public QQGameOpenAPI GetAPI() { return api; }
+}
+
+namespace Umeng
+{
+	/// <summary>Analytics: nothing is sent.</summary>
+	public static class GA
+	{
+		public static void ProfileSignOff() { }
+	}
 }
 
 namespace MiniJSON

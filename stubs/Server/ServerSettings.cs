@@ -59,8 +59,8 @@ namespace Server
 	}
 
 	/// <summary>
-	/// One account as the servers keep it. New fields (deck, inventory, mail) go here with a
-	/// default, and are read from server.json and copied like the others.
+	/// One account as the servers keep it, read from server.json and copied like the others. Its
+	/// lists are kept in the wire structs of the world server's user info (dice as sPawnInfo too).
 	/// </summary>
 	public class Account
 	{
@@ -87,12 +87,36 @@ namespace Server
 		public int ChannelNotice;
 		public string QQPID = "";
 		public sBlueVipInfo BlueVip;
+		public List<sPawnInfo> Characters = new List<sPawnInfo>();
+		public List<sPawnInfo> Dice = new List<sPawnInfo>();
+		public List<sFootholdInfo> Stands = new List<sFootholdInfo>();
+		public List<sUserDeckInfo> Decks = new List<sUserDeckInfo>();
+		/// <summary>
+		/// In server.json a box's openDate counts in seconds from the server's start (0: openable
+		/// at once); ServerState makes it a date when it adds the account.
+		/// </summary>
+		public List<sUserTimeBoxInfo> Boxes = new List<sUserTimeBoxInfo>();
+		/// <summary>
+		/// Pieces held: MaterialTable index to count.
+		/// </summary>
+		public Dictionary<int, int> Items = new Dictionary<int, int>();
+		public List<sMailInfo> Mails = new List<sMailInfo>();
 
 		/// <summary>
 		/// The key of the last login, which the world server takes; 0 until the account logs in.
 		/// </summary>
 		[JsonIgnore]
 		public int ServerKey;
+
+		/// <summary>
+		/// The match asked for, while matchmaking, and the key that the battle server takes.
+		/// </summary>
+		[JsonIgnore]
+		public sReqWSBattleEnter Battle;
+		[JsonIgnore]
+		public bool Matching;
+		[JsonIgnore]
+		public int BattleKey;
 
 		/// <summary>
 		/// A deep copy, so that each server gets its own accounts from the same settings.

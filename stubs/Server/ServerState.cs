@@ -1,6 +1,7 @@
 // Stand-in for the game's login and world servers: the accounts they share, in memory only.
 using System;
 using System.Collections.Generic;
+using DiceClient;
 
 namespace Server
 {
@@ -12,6 +13,10 @@ namespace Server
 	{
 		public readonly object Lock = new object();
 		public readonly ServerSettings Settings;
+		/// <summary>
+		/// The client's tables, for costs and rewards.
+		/// </summary>
+		public readonly GameData Tables = new GameData();
 		readonly Dictionary<int, Account> byUID = new Dictionary<int, Account>();
 		readonly Dictionary<(short, string), Account> byPID = new Dictionary<(short, string), Account>();
 		int lastUID = 1000;
@@ -62,8 +67,26 @@ namespace Server
 			return account;
 		}
 
+		public IEnumerable<Account> Accounts
+		{
+			get { return byUID.Values; }
+		}
+
+		/// <summary>
+		/// The clock of the world server: seconds since 1970.
+		/// </summary>
+		public static int Now
+		{
+			get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+		}
+
 		void Add(Account account)
 		{
+			account.Boxes = account.Boxes.ConvertAll(box =>
+			{
+				box.openDate += Now;
+				return box;
+			});
 			byUID[account.UID] = account;
 			byPID[(account.Platform, account.PID ?? "")] = account;
 		}

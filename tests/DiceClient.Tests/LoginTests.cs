@@ -48,7 +48,7 @@ namespace DiceClient.Tests
 			{
 				string screen = play.Do("click UILogin.OnBtnNext", "screen");
 
-				Assert.Contains("UIPopup/lbMsg [label \"Please enter your user id.\"]", screen);
+				Assert.Contains("/UIPopup/lbMsg [label \"Please enter your user id.\"]", screen);
 				Assert.DoesNotContain("login: MSG_LS_AUTH", play.Output);
 			}
 		}
@@ -58,7 +58,7 @@ namespace DiceClient.Tests
 		{
 			using (Play play = SignIn(null, string.Format(Publisher, 0, "true")))
 			{
-				Assert.Contains("UIMgr/Login/ipUserID [input \"LocalVersionUser\"]", play.Do("screen"));
+				Assert.Contains("/Login/ipUserID [input \"LocalVersionUser\"]", play.Do("screen"));
 				play.Do("click UILogin.OnBtnNext");
 				play.WaitFor("Scene Lobby");
 				Assert.Equal(123456789, GameMgr.Instance.MyInfo.UID);

@@ -1,0 +1,12 @@
+namespace DiceClient
+{
+	/// <summary>
+	/// The shop's tabs.
+	/// </summary>
+	public enum ShopType
+	{
+		Box,
+		Gold,
+		Dia,
+	}
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace DiceClient
+{
+	/// <summary>
+	/// The ranking by money; the client has no ranking list to show yet, so it shows the player's
+	/// own standing: arena and money.
+	/// </summary>
+	public class UIRankMgr : UIDialog
+	{
+		public UILabel lbTitle;
+		public UILabel lbMyRank;
+
+		public void SetShow()
+		{
+			UserInfo user = MonoSingleton<GameMgr>.Instance.MyInfo;
+			lbTitle.text = NJGLocalization.GetBold("ui_rank_title");
+			lbMyRank.text = string.Format(NJGLocalization.Get("ui_rank_my"), user.Name, string.Format(NJGLocalization.Get("ui_arena"), user.Channel), user.Money.ToString("n0"));
+		}
+	}
+}

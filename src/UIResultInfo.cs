@@ -1,0 +1,12 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DiceClient
+{
+	public class UIResultInfo : MonoBehaviour
+	{
+		public void Set(sOnEndGame endGame) { throw new System.NotImplementedException(); }
+	}
+}

@@ -1,0 +1,8 @@
+namespace DiceClient
+{
+	public enum eAttackType
+	{
+		Normal,
+		PositionChange,
+	}
+}

@@ -1,0 +1,7 @@
+namespace DiceClient
+{
+	public enum ePawnSkillTiming
+	{
+		Active,
+	}
+}
