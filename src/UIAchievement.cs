@@ -32,5 +32,11 @@ namespace DiceClient
 		{
 			MonoSingleton<UIMgr>.Instance.ShowPopupMessage(NJGLocalization.GetBold("ui_message_ontheanvil"));
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

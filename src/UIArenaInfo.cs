@@ -51,5 +51,11 @@ namespace DiceClient
 			btnPrev.isEnabled = index > 0;
 			btnNext.isEnabled = index < Arenas.Count - 1;
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

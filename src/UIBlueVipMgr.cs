@@ -15,5 +15,11 @@ namespace DiceClient
 			lbTitle.text = NJGLocalization.GetBold("ui_bluevip_title");
 			lbDesc.text = NJGLocalization.Get("ui_bluevip_desc");
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

@@ -72,5 +72,11 @@ namespace DiceClient
 		{
 			OnBtnSlot(0);
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

@@ -22,6 +22,7 @@ namespace DiceClient
 		public override void OnFinishedPopupHide()
 		{
 			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
 			Events.Invoke(EventEnum.OnFinishBoxOpen);
 		}
 

@@ -36,5 +36,11 @@ namespace DiceClient
 			OnOpenBox();
 			return true;
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

@@ -49,14 +49,19 @@ namespace DiceClient
 		{
 		}
 
+		/// <summary>
+		/// Closes the dialog; OnFinishedPopupHide follows once it is hidden.
+		/// </summary>
 		public virtual void OnBtnClose()
 		{
 			OnFinishedPopupHide();
 		}
 
+		/// <summary>
+		/// Called when the dialog has finished hiding; a dialog leaves the stack from here.
+		/// </summary>
 		public virtual void OnFinishedPopupHide()
 		{
-			MonoSingleton<UIMgr>.Instance.PopUI();
 		}
 	}
 }

@@ -44,5 +44,11 @@ namespace DiceClient
 			PlayerPrefs.Save();
 			SetShow();
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

@@ -21,5 +21,11 @@ namespace DiceClient
 			lbTitle.text = NJGLocalization.GetBold(key + "_title");
 			lbDesc.text = NJGLocalization.Get(key + "_desc");
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

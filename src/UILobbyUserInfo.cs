@@ -22,5 +22,11 @@ namespace DiceClient
 			lbMoney.text = Helper.Bold(user.Money.ToString("n0"));
 			lbWinCount.text = string.Format(NJGLocalization.Get("ui_userinfo_wins"), user.WinCnt.ToString("n0"));
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

@@ -121,8 +121,6 @@ namespace DiceClient
 			dialog.transform.SetAsLastSibling();
 			dialog.gameObject.SetActive(true);
 			UpdateDim();
-			dialog.OnInit();
-			dialog.OnShow();
 			return dialog as T;
 		}
 
@@ -143,8 +141,6 @@ namespace DiceClient
 			top.gameObject.SetActive(false);
 			top.OnDisableUI();
 			UpdateDim();
-			if (dialogs.Count > 0)
-				dialogs[dialogs.Count - 1].OnInit();
 		}
 
 		/// <summary>

@@ -15,5 +15,11 @@ namespace DiceClient
 			lbTitle.text = NJGLocalization.GetBold("ui_qqhall_title");
 			lbDesc.text = NJGLocalization.Get(MonoSingleton<GameMgr>.Instance.MyInfo.QQHallNewRedeemed ? "ui_qqhall_new_redeemed" : "ui_qqhall_new");
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

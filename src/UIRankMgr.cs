@@ -17,5 +17,11 @@ namespace DiceClient
 			lbTitle.text = NJGLocalization.GetBold("ui_rank_title");
 			lbMyRank.text = string.Format(NJGLocalization.Get("ui_rank_my"), user.Name, string.Format(NJGLocalization.Get("ui_arena"), user.Channel), user.Money.ToString("n0"));
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

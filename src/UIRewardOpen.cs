@@ -87,5 +87,11 @@ namespace DiceClient
 			base.OnBtnClose();
 			MonoSingleton<LobbyScene>.Instance.InitialProcess();
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

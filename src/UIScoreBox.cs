@@ -30,5 +30,11 @@ namespace DiceClient
 		{
 			MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqMissionBoxOpen();
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

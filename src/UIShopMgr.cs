@@ -126,5 +126,11 @@ namespace DiceClient
 			double hours = (user.Now - Helper.GetDateTime(user.FreeBoxDate)).TotalHours;
 			return hours >= 8 ? 2 : hours >= 4 ? 1 : 0;
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

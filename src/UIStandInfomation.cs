@@ -34,5 +34,11 @@ namespace DiceClient
 				MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqDeckSetStand(MonoSingleton<GameMgr>.Instance.MyInfo.GetDeck().slot, mStandID);
 			OnBtnClose();
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

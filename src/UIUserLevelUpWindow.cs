@@ -14,5 +14,11 @@ namespace DiceClient
 			lbLevel.text = Helper.Bold("Lv." + MonoSingleton<GameMgr>.Instance.MyInfo.Level);
 			OnShow();
 		}
+
+		public override void OnFinishedPopupHide()
+		{
+			base.OnFinishedPopupHide();
+			MonoSingleton<UIMgr>.Instance.PopUI();
+		}
 	}
 }

@@ -6,7 +6,7 @@ namespace UnityEngine
 		public float length { get; set; } = 1f;
 	}
 
-	public class AudioSource : Behaviour
+	public class AudioSource : Behaviour, IScreenText
 	{
 		public AudioClip clip;
 		public float volume = 1f;
@@ -17,5 +17,7 @@ namespace UnityEngine
 		public void Play() { isPlaying = clip != null; }
 
 		public void Stop() { isPlaying = false; }
+
+		string IScreenText.ScreenText { get { return "sound " + (clip?.name ?? "") + (isPlaying ? " (playing)" : ""); } }
 	}
 }

@@ -34,26 +34,29 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type type)
 		{
+			string extension = System.IO.Path.GetExtension(path);
 			path = System.IO.Path.ChangeExtension(path, null);
-			if (!loaded.TryGetValue((path, type), out Object asset) || asset.destroyed)
-				loaded[(path, type)] = asset = Find(path, type);
+			if (!loaded.TryGetValue((path, type), out Object asset) || asset is null || asset.destroyed)
+				loaded[(path, type)] = asset = Find(path, type, extension == "" || extension == ".prefab");
 			return asset;
 		}
 
-		static Object Find(string path, Type type)
+		/// <param name="prefab">Whether a missing file gives a placeholder prefab.</param>
+		static Object Find(string path, Type type, bool prefab)
 		{
 			string dir = System.IO.Path.Combine(Folder, System.IO.Path.GetDirectoryName(path) ?? "");
 			string file = Directory.Exists(dir)
 				? Directory.GetFiles(dir, System.IO.Path.GetFileName(path) + ".*").FirstOrDefault()
 				: null;
-			if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
+			if (file != null && (type == typeof(TextAsset) || !file.EndsWith(".prefab")) && type.IsAssignableFrom(typeof(TextAsset)))
 				return new TextAsset { name = System.IO.Path.GetFileName(path), bytes = File.ReadAllBytes(file) };
-			if (type == typeof(TextAsset))
+			if (type == typeof(TextAsset) || (file == null && !prefab))
 				return null;
 			string name = System.IO.Path.GetFileName(path);
 			if (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type))
 			{
-				GameObject go = Prefabs.Placeholder(name, type);
+				string[] recipe = file != null && file.EndsWith(".prefab") ? File.ReadAllLines(file) : new string[0];
+				GameObject go = Prefabs.Placeholder(name, type, recipe);
 				return type.IsAssignableFrom(typeof(GameObject)) ? go : go.GetComponent(type);
 			}
 			var blank = (Object)Activator.CreateInstance(type, true);
@@ -71,14 +74,36 @@ namespace UnityEngine
 		const int Depth = 3;
 		const int ListLength = 4;
 
-		/// <summary>A prefab asset: outside the scene, and not woken.</summary>
-		internal static GameObject Placeholder(string name, Type wanted)
+		/// <summary>
+		/// A prefab asset: outside the scene, and not woken. A prefab file under Resources, where
+		/// there is one, names the components of the prefab and of its children, a line each:
+		/// "path: Component Component" ("." for the root, a leading "-" for an inactive object);
+		/// else the root carries the component named after the file.
+		/// </summary>
+		internal static GameObject Placeholder(string name, Type wanted, string[] recipe)
 		{
 			Runtime.assetDepth++;
 			try
 			{
 				var go = new GameObject(name);
-				Type type = Runtime.FindType(name);
+				var added = new List<Component>();
+				foreach (string line in recipe.Where(l => l.Contains(':')))
+				{
+					string[] parts = line.Split(':');
+					Transform t = go.transform;
+					foreach (string child in parts[0].Trim().TrimStart('-').Split('/').Where(c => c != "." && c.Length > 0))
+					{
+						Transform next = t.Find(child) ?? new GameObject(child).transform;
+						next.SetParent(t, false);
+						t = next;
+					}
+					t.gameObject.SetActive(!parts[0].Trim().StartsWith("-"));
+					foreach (string component in parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries))
+						added.Add(t.gameObject.AddComponent(Runtime.FindType(component)));
+				}
+				foreach (Component c in added)
+					Fill(c, Depth);
+				Type type = recipe.Length == 0 ? Runtime.FindType(name) : null;
 				if (type != null && !type.IsAbstract)
 					Fill(go.AddComponent(type), Depth);
 				if (typeof(Component).IsAssignableFrom(wanted) && go.GetComponent(wanted) == null && !wanted.IsAbstract)
@@ -132,9 +157,10 @@ namespace UnityEngine
 					var list = (IList)value;
 					if (list == null || list.Count == 0)
 					{
-						list = ft.IsArray ? Array.CreateInstance(element, ListLength) : (IList)Activator.CreateInstance(ft);
+						int length = Math.Max(ListLength, Enumerable.Range(0, 100).TakeWhile(i => owner?.Find(f.Name + i) != null).Count());
+						list = ft.IsArray ? Array.CreateInstance(element, length) : (IList)Activator.CreateInstance(ft);
 						if (!ft.IsArray)
-							for (int i = 0; i < ListLength; i++)
+							for (int i = 0; i < length; i++)
 								list.Add(element.IsValueType ? Activator.CreateInstance(element) : null);
 						f.SetValue(target, list);
 					}
@@ -161,6 +187,9 @@ namespace UnityEngine
 				return null;
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
+				Transform named = owner.Find(name);
+				if (named != null && (type == typeof(GameObject) || named.GetComponent(type) != null))
+					return type == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(type);
 				var go = new GameObject(name);
 				go.transform.SetParent(owner, false);
 				if (type == typeof(GameObject))

@@ -137,7 +137,7 @@ namespace Player
 			}
 		}
 
-		/// <summary>The active objects, one a line, with what their widgets show, and the open dialogs.</summary>
+		/// <summary>The active objects that carry components, one a line, with what their widgets show, and the open dialogs.</summary>
 		public void Screen()
 		{
 			Console.Out.WriteLine("== screen: scene " + SceneList.ActiveScene + " ==");
@@ -154,8 +154,9 @@ namespace Player
 			if (!t.gameObject.activeSelf)
 				return;
 			var parts = t.gameObject.GetComponents<Component>().Where(c => !(c is Transform))
-				.Select(c => c is IScreenText shown ? shown.ScreenText : c is Behaviour b && !b.enabled ? c.GetType().Name + "(disabled)" : c.GetType().Name);
-			Console.Out.WriteLine(t.Path() + " [" + string.Join(", ", parts) + "]");
+				.Select(c => c is IScreenText shown ? shown.ScreenText : c is Behaviour b && !b.enabled ? c.GetType().Name + "(disabled)" : c.GetType().Name).ToList();
+			if (parts.Count > 0)
+				Console.Out.WriteLine(t.Path() + " [" + string.Join(", ", parts) + "]");
 			foreach (Transform child in t)
 				Print(child);
 		}

@@ -15,7 +15,7 @@ namespace DiceClient.Tests
 
 				Assert.Contains("== screen: scene Test ==", screen);
 				Assert.Equal(20, screen.Split('\n').Count(l => l.StartsWith("TestScene/navi/marker")));
-				Assert.Contains("SoundManager [SoundManager, AudioSource]", screen);
+				Assert.Contains("SoundManager [SoundManager, sound", screen);
 			}
 		}
 	}
