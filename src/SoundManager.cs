@@ -31,6 +31,7 @@ namespace DiceClient
 		private void Awake()
 		{
 			DontDestroyOnLoad();
+			UpdateOption();
 		}
 
 		public void Oninit()

@@ -52,6 +52,18 @@ namespace DiceClient
 			btnNext.isEnabled = index < Arenas.Count - 1;
 		}
 
+		/// <summary>
+		/// Shows the map of the arena on this page.
+		/// </summary>
+		public void OnBtnMapDescription()
+		{
+			UIPopupMapDescription popup = MonoSingleton<UIMgr>.Instance.PushUI<UIPopupMapDescription>("UIPopupMapDescription", "Prefab/UI/Scene/Lobby/UIPopupMapDescription.prefab");
+			popup.Init();
+			popup.lbTitle.text = string.Format(NJGLocalization.Get("ui_arena"), Arenas[index].ChannelIndex);
+			popup.lbSubDesc.text = string.Format(NJGLocalization.Get("ui_map_desc"), Arenas[index].LimitMoneyMin, Arenas[index].SingleBetting);
+			popup.spMap.spriteName = System.IO.Path.GetFileNameWithoutExtension(System.IO.Path.GetDirectoryName(Arenas[index].MapModel));
+		}
+
 		public override void OnFinishedPopupHide()
 		{
 			base.OnFinishedPopupHide();

@@ -30,9 +30,9 @@ namespace DiceClient
 			}
 		}
 
-		private readonly List<UIDialog> dialogs = new List<UIDialog>();
+		private readonly List<MonoBehaviour> dialogs = new List<MonoBehaviour>();
 
-		private readonly Dictionary<string, UIDialog> loaded = new Dictionary<string, UIDialog>();
+		private readonly Dictionary<string, MonoBehaviour> loaded = new Dictionary<string, MonoBehaviour>();
 
 		private UIPopup popup;
 
@@ -103,18 +103,18 @@ namespace DiceClient
 
 		public bool IsLoadedUI(string name, string prefabPath)
 		{
-			UIDialog dialog;
+			MonoBehaviour dialog;
 			return loaded.TryGetValue(name, out dialog) && dialog != null;
 		}
 
 		public T PushUI<T>(string name, string prefabPath) where T : MonoBehaviour
 		{
-			UIDialog dialog;
+			MonoBehaviour dialog;
 			if (!loaded.TryGetValue(name, out dialog) || dialog == null)
 			{
-				dialog = Load(name, prefabPath).GetComponent<UIDialog>();
+				dialog = Load(name, prefabPath).GetComponent<T>();
 				loaded[name] = dialog;
-				dialog.OnConnectEvents();
+				(dialog as UIDialog)?.OnConnectEvents();
 			}
 			dialogs.Remove(dialog);
 			dialogs.Add(dialog);
@@ -136,10 +136,10 @@ namespace DiceClient
 		{
 			if (dialogs.Count == 0)
 				return;
-			UIDialog top = dialogs[dialogs.Count - 1];
+			MonoBehaviour top = dialogs[dialogs.Count - 1];
 			dialogs.RemoveAt(dialogs.Count - 1);
 			top.gameObject.SetActive(false);
-			top.OnDisableUI();
+			(top as UIDialog)?.OnDisableUI();
 			UpdateDim();
 		}
 
@@ -148,8 +148,8 @@ namespace DiceClient
 		/// </summary>
 		private void UpdateDim()
 		{
-			UIDialog top = GetCurrentUI<UIDialog>();
-			dim.SetActive(top != null && top.IsShowBackground);
+			MonoBehaviour top = GetCurrentUI<MonoBehaviour>();
+			dim.SetActive(top is UIDialog dialog && dialog.IsShowBackground);
 			if (top != null)
 				dim.transform.SetSiblingIndex(top.transform.GetSiblingIndex() - 1);
 		}
@@ -161,13 +161,13 @@ namespace DiceClient
 		public void ChangeScene(string sceneName, string uiName, string uiPrefabPath)
 		{
 			Events.Invoke(EventEnum.OnChangeSceneLoadingStart);
-			foreach (UIDialog dialog in dialogs)
+			foreach (MonoBehaviour dialog in dialogs)
 				dialog.gameObject.SetActive(false);
 			dialogs.Clear();
 			UpdateDim();
 			ShowProgess(false);
 			UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
-			PushUI<UIDialog>(uiName, uiPrefabPath);
+			PushUI<MonoBehaviour>(uiName, uiPrefabPath);
 		}
 
 		public void ShowProgess(bool show)

@@ -140,6 +140,8 @@ namespace DiceClient
         
         private void OnChangeSceneLoadingStart()
         {
+            if (MonoSingleton<UIMgr>.Instance.GetCurrentUI<UIOptionMgr>() != this)
+                return;
             // Closes this dialog and disables the lobby UI whenever a scene load begins, such as
             // the logout change to Login.
             MonoSingleton<UIMgr>.Instance.PopUI();

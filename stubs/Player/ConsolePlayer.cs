@@ -146,7 +146,7 @@ namespace Player
 			Component uiMgr = Runtime.SceneObjects.SelectMany(go => go.GetComponents<Component>()).FirstOrDefault(c => c.GetType().Name == "UIMgr");
 			var dialogs = uiMgr?.GetType().GetField("dialogs", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(uiMgr) as IEnumerable;
 			if (dialogs != null)
-				Console.Out.WriteLine("dialogs: " + string.Join(" > ", dialogs.Cast<Component>().Select(d => d.name)));
+				Console.Out.WriteLine("dialogs: " + string.Join(" > ", dialogs.Cast<Component>().Select(d => d.GetType().Name)));
 		}
 
 		static void Print(Transform t)
@@ -204,10 +204,10 @@ namespace Player
 				?? throw new ArgumentException("no field " + words[0]);
 			object input = field.GetValue(target);
 			PropertyInfo value = input?.GetType().GetProperty("value");
-			if (value != null && value.PropertyType == typeof(string))
-				value.SetValue(input, text);
+			if (value != null)
+				value.SetValue(input, Convert(text, value.PropertyType));
 			else
-				field.SetValue(target, text);
+				field.SetValue(target, Convert(text, field.FieldType));
 		}
 	}
 }

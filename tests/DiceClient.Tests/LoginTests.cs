@@ -7,20 +7,11 @@ namespace DiceClient.Tests
 	{
 		const string Publisher = "{{\"publisher\": {0}, \"standAlone\": {1}, \"loginServerIP\": \"127.0.0.1\", \"loginServerPort\": 17100}}";
 
-		static Play SignIn(string id, string config = null)
-		{
-			var play = new Play(config: config);
-			play.WaitFor("DoLogin");
-			if (id != null)
-				play.Do("type UILogin.ipUserID " + id, "click UILogin.OnBtnNext");
-			return play;
-		}
-
 		[Fact]
 		public void AKnownTypedIdReachesTheLobby()
 		{
 			using (GameServer.Start())
-			using (Play play = SignIn("alice"))
+			using (Play play = Play.SignIn("alice"))
 			{
 				play.WaitFor("Scene Lobby");
 				Assert.Contains("World server: MSG_WS_USERINFO", play.Output);
@@ -33,7 +24,7 @@ namespace DiceClient.Tests
 		public void ANewTypedIdStartsTheFirstTutorialMatch()
 		{
 			using (GameServer.Start())
-			using (Play play = SignIn("zoe"))
+			using (Play play = Play.SignIn("zoe"))
 			{
 				play.WaitFor("Scene Play");
 				Assert.Equal(GameMgr.eMainTutorial.FirstPlayTutorial, GameMgr.Instance.MainTutorial);
@@ -44,7 +35,7 @@ namespace DiceClient.Tests
 		public void AnEmptyIdShowsTheNeedIdPopup()
 		{
 			using (GameServer.Start())
-			using (Play play = SignIn(null))
+			using (Play play = Play.SignIn(null))
 			{
 				string screen = play.Do("click UILogin.OnBtnNext", "screen");
 
@@ -56,7 +47,7 @@ namespace DiceClient.Tests
 		[Fact]
 		public void StandAloneReachesTheLobbyWithoutAServer()
 		{
-			using (Play play = SignIn(null, string.Format(Publisher, 0, "true")))
+			using (Play play = Play.SignIn(null, string.Format(Publisher, 0, "true")))
 			{
 				Assert.Contains("/Login/ipUserID [input \"LocalVersionUser\"]", play.Do("screen"));
 				play.Do("click UILogin.OnBtnNext");
@@ -72,7 +63,7 @@ namespace DiceClient.Tests
 		public void ASignInSdkLogsInThroughTheLoginServer(int publisher, string pID, EChannel platform)
 		{
 			using (GameServer.Start())
-			using (Play play = SignIn(null, string.Format(Publisher, publisher, "false")))
+			using (Play play = Play.SignIn(null, string.Format(Publisher, publisher, "false")))
 			{
 				play.WaitFor("Scene Play");
 				Assert.Equal(pID, GameMgr.Instance.PID);
@@ -83,7 +74,7 @@ namespace DiceClient.Tests
 		[Fact]
 		public void AnUnreachableLoginServerIsShown()
 		{
-			using (Play play = SignIn("alice"))
+			using (Play play = Play.SignIn("alice"))
 			{
 				Assert.Contains("[label \"The server cannot be reached.\"]", play.Do("screen"));
 			}

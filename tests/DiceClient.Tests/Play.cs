@@ -17,13 +17,14 @@ namespace DiceClient.Tests
 	{
 		private readonly StringWriter output = new StringWriter();
 		private readonly TextWriter console = Console.Out;
-		private readonly ConsolePlayer player;
+		private readonly Settings settings;
+		private ConsolePlayer player;
 		private readonly string folder = Directory.CreateTempSubdirectory("diceclient").FullName;
 
 		/// <param name="config">Resources/Config.json as this run has it, or null for the shipped one.</param>
 		public Play(string firstScene = null, string config = null)
 		{
-			Settings settings = Settings.Load();
+			settings = Settings.Load();
 			settings.firstScene = firstScene ?? settings.firstScene;
 			PlayerPrefs.FilePath = Path.Combine(folder, "PlayerPrefs.json");
 			PlayerPrefs.Reload();
@@ -41,6 +42,13 @@ namespace DiceClient.Tests
 				Resources.Folder = resources;
 			}
 			Console.SetOut(TextWriter.Synchronized(output));
+			Start();
+		}
+
+		/// <summary>Starts the program anew: no handler of an earlier run is still subscribed.</summary>
+		private void Start()
+		{
+			((System.Collections.IDictionary)typeof(Events).GetField("handlers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 			player = new ConsolePlayer(settings);
 			player.Start();
 		}
@@ -65,6 +73,53 @@ namespace DiceClient.Tests
 			{
 				Runtime.RunFrame();
 				Thread.Sleep(1);
+			}
+			Assert.True(Output.Contains(text), "no \"" + text + "\" in:\n" + Output);
+		}
+
+		/// <summary>Quits the player and starts it again, with the PlayerPrefs it saved and a new output.</summary>
+		public void Restart()
+		{
+			Runtime.Reset();
+			lock (output)
+				output.GetStringBuilder().Clear();
+			PlayerPrefs.Reload();
+			Start();
+		}
+
+		/// <summary>Signs in with a typed id; with null the login screen is left as it is.</summary>
+		public static Play SignIn(string id, string config = null)
+		{
+			var play = new Play(config: config);
+			play.WaitFor("DoLogin");
+			if (id != null)
+				play.Do("type UILogin.ipUserID " + id, "click UILogin.OnBtnNext");
+			return play;
+		}
+
+		/// <summary>Signs in and waits until the lobby has loaded.</summary>
+		public static Play Lobby(string id, string config = null)
+		{
+			Play play = SignIn(id, config);
+			if (id == null)
+				play.Do("click UILogin.OnBtnNext");
+			play.WaitFor("Scene Lobby");
+			play.WaitFor("sound BGM_lobby (playing)", "screen");
+			return play;
+		}
+
+		/// <summary>Runs frames until the output holds the text, for five seconds at most; a
+		/// command given is carried out again each second.</summary>
+		public void WaitFor(string text, string command)
+		{
+			for (int i = 0; i < 5 && !Output.Contains(text); i++)
+			{
+				Do(command);
+				for (int j = 0; j < 30 && !Output.Contains(text); j++)
+				{
+					Runtime.RunFrame();
+					Thread.Sleep(1);
+				}
 			}
 			Assert.True(Output.Contains(text), "no \"" + text + "\" in:\n" + Output);
 		}
