@@ -5,14 +5,61 @@ using UnityEngine;
 
 namespace DiceClient
 {
+	/// <summary>
+	/// The chance boxes standing on the board, by node: shown when the server places one, picked
+	/// up when a pawn takes it.
+	/// </summary>
 	public class ChanceCardBoxMgr
 	{
-		public void CreateBox() { throw new System.NotImplementedException(); }
-		public void Reset() { throw new System.NotImplementedException(); }
-		public void ShowItem(int nodeId, int chanceCardId) { throw new System.NotImplementedException(); }
-		public void End(ChanceCardBoxMgr.EndCallback callback, sOnGAChanceCardInstall info) { throw new System.NotImplementedException(); }
-		public Dictionary<int, ChanceCardBox> GetShowObject { get; set; }
-		public ChanceCardBoxMgr() { }
 		public delegate void EndCallback(sOnGAChanceCardInstall a0, UnityEngine.GameObject a1);
+
+		private const string PoolKey = "ChanceCardBoxItem";
+
+		private readonly ObjectPool pool = new ObjectPool();
+
+		public ChanceCardBoxMgr()
+		{
+			GetShowObject = new Dictionary<int, ChanceCardBox>();
+		}
+
+		public Dictionary<int, ChanceCardBox> GetShowObject { get; set; }
+
+		public void CreateBox()
+		{
+			pool.Create(PoolKey, "Prefab/Play/ChanceBox.prefab", 2, true, null);
+		}
+
+		public void Reset()
+		{
+			pool.ReturnAllObjs(PoolKey);
+			GetShowObject.Clear();
+		}
+
+		public void ShowItem(int chanceCardId, int nodeId)
+		{
+			ChanceCardBox box = pool.Get(PoolKey).GetComponent<ChanceCardBox>();
+			box.Show(chanceCardId, Board.Instance.GetNodeById(nodeId));
+			GetShowObject[nodeId] = box;
+			ServerProxyMgr.Instance.GameServerUnlock();
+		}
+
+		/// <summary>
+		/// The box of the node is picked up, then called back with.
+		/// </summary>
+		public void End(ChanceCardBoxMgr.EndCallback callback, sOnGAChanceCardInstall info)
+		{
+			ChanceCardBox box;
+			if (!GetShowObject.TryGetValue(info.boardNodeID, out box))
+			{
+				callback(info, null);
+				return;
+			}
+			GetShowObject.Remove(info.boardNodeID);
+			box.StartCoroutine(box.PickUp(() =>
+			{
+				pool.Return(box.gameObject);
+				callback(info, box.gameObject);
+			}));
+		}
 	}
 }

@@ -30,5 +30,6 @@ namespace DiceClient
 		OnMailDelete,
 		OnUpdateMailTable,
 		OnClickMailItem,
+		OnAchievementDo,
 	}
 }

@@ -5,8 +5,16 @@ using UnityEngine;
 
 namespace DiceClient
 {
+	/// <summary>
+	/// The stand under a pawn, in the player's foothold; it faces the way the pawn faces.
+	/// </summary>
 	public class Foothold : MonoBehaviour
 	{
-		public void FlipX(bool b) { throw new System.NotImplementedException(); }
+		public void FlipX(bool flip)
+		{
+			Vector3 scale = transform.localScale;
+			scale.x = flip ? -Mathf.Abs(scale.x) : Mathf.Abs(scale.x);
+			transform.localScale = scale;
+		}
 	}
 }

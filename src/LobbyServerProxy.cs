@@ -166,6 +166,14 @@ namespace DiceClient
 			Send(eNetMessageID.MSG_WS_MISSIONBOX_OPEN, null);
 		}
 
+		/// <summary>
+		/// Claims the reward of the group's current step.
+		/// </summary>
+		public void ReqAchievementDo(GameData.AchievementGroup group)
+		{
+			Send(eNetMessageID.MSG_WS_ACHIEVEMENT_DO, new sReqAchievementDo { group = group.group, step = group.curStep });
+		}
+
 		public override bool OnRecieve(byte[] packet)
 		{
 			byte[] body;
@@ -241,6 +249,9 @@ namespace DiceClient
 				break;
 			case eNetMessageID.MSG_WS_DICE_LVUP:
 				Done(body, EventEnum.OnDiceLvUp);
+				break;
+			case eNetMessageID.MSG_WS_ACHIEVEMENT_DO:
+				Done(body, EventEnum.OnAchievementDo);
 				break;
 			case eNetMessageID.MSG_WS_BATTLE_ENTER:
 			case eNetMessageID.MSG_WS_BATTLE_EXIT:
@@ -320,7 +331,7 @@ namespace DiceClient
 			info.SetLoginServerInfo(res.userInfo.uID, res.userInfo.pID, res.serverDate, -1);
 			info.SetUserInfo(res.userInfo);
 			int at = Marshal.SizeOf(typeof(sResUserInfo));
-			info.SetLists(ReadList<sPawnInfo>(body, ref at), ReadList<sDiceInfo>(body, ref at), ReadList<sFootholdInfo>(body, ref at), ReadList<sUserDeckInfo>(body, ref at), ReadList<sUserTimeBoxInfo>(body, ref at), ReadList<sItemInfo>(body, ref at), ReadList<sMailInfo>(body, ref at));
+			info.SetLists(ReadList<sPawnInfo>(body, ref at), ReadList<sDiceInfo>(body, ref at), ReadList<sFootholdInfo>(body, ref at), ReadList<sUserDeckInfo>(body, ref at), ReadList<sUserTimeBoxInfo>(body, ref at), ReadList<sItemInfo>(body, ref at), ReadList<sMailInfo>(body, ref at), ReadList<sAchievementInfo>(body, ref at));
 			MonoSingleton<GameMgr>.Instance.SetMyInfo(info);
 			Debug.Log(string.Format("User {0}: level {1}, tutorial {2}", info.Name, info.Level, info.Tutorial));
 			bool change = changeScene;

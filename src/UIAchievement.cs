@@ -26,11 +26,17 @@ namespace DiceClient
 		}
 
 		/// <summary>
-		/// Claiming is not served yet.
+		/// The rows show the claim once its answer comes (OnAchievementDo).
 		/// </summary>
+		public override void OnConnectEvents()
+		{
+			base.OnConnectEvents();
+			Events.Subscribe(EventEnum.OnAchievementDo, SetShow);
+		}
+
 		private void OnBtnGet(UIAchievementItemData data)
 		{
-			MonoSingleton<UIMgr>.Instance.ShowPopupMessage(NJGLocalization.GetBold("ui_message_ontheanvil"));
+			MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqAchievementDo(data.achiveGroup);
 		}
 
 		public override void OnFinishedPopupHide()

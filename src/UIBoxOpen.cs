@@ -4,8 +4,9 @@ using UnityEngine;
 namespace DiceClient
 {
 	/// <summary>
-	/// What an opened box (or a taken mail) gave. Closing it tells LobbyScene
-	/// (OnFinishBoxOpen) to bring back the dialog that the box was opened from.
+	/// What an opened box (or a taken mail) gave. Closing it counts the lobby's gold and diamonds
+	/// up to what the account has now, and tells LobbyScene (OnFinishBoxOpen) to bring back the
+	/// dialog that the box was opened from.
 	/// </summary>
 	public class UIBoxOpen : UIDialog
 	{
@@ -23,6 +24,9 @@ namespace DiceClient
 		{
 			base.OnFinishedPopupHide();
 			MonoSingleton<UIMgr>.Instance.PopUI();
+			UILobby lobby = MonoSingleton<LobbyScene>.Instance.UILobby;
+			lobby.UpdateMoneyInfo(true);
+			lobby.CheckGuideDot();
 			Events.Invoke(EventEnum.OnFinishBoxOpen);
 		}
 

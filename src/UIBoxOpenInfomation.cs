@@ -4,8 +4,8 @@ namespace DiceClient
 {
 	/// <summary>
 	/// One time box's details; the open button asks the server to open it, and the server decides
-	/// by the box's state. The answer (OnTimeBoxOpen) is shown by LobbyScene, which brings the
-	/// chest screen back afterwards.
+	/// by the box's state, while these details close. The answer (OnTimeBoxOpen) is shown by
+	/// LobbyScene, which brings the chest screen back afterwards.
 	/// </summary>
 	public class UIBoxOpenInfomation : UIDialog
 	{
@@ -22,6 +22,7 @@ namespace DiceClient
 		public void OnOpenBox()
 		{
 			MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqTimeBoxOpen(box.slot);
+			OnBtnClose();
 		}
 
 		/// <summary>

@@ -50,11 +50,13 @@ namespace DiceClient
 		}
 
 		/// <summary>
-		/// Closes the dialog; OnFinishedPopupHide follows once it is hidden.
+		/// Closes the dialog; OnFinishedPopupHide follows once it is hidden. A dialog already
+		/// hidden has nothing to close, as its hide animation would not run again.
 		/// </summary>
 		public virtual void OnBtnClose()
 		{
-			OnFinishedPopupHide();
+			if (gameObject.activeSelf)
+				OnFinishedPopupHide();
 		}
 
 		/// <summary>

@@ -6,7 +6,7 @@ namespace DiceClient
 	/// <summary>
 	/// The mission box: it fills with the goal points won in matches and opens once it holds
 	/// enough of them, at most once every 12 hours. The opened box shows as any other
-	/// (OnTimeBoxOpen).
+	/// (OnTimeBoxOpen). The achievements (UIMissionMgr) open from here.
 	/// </summary>
 	public class UIScoreBox : UIDialog
 	{
@@ -29,6 +29,11 @@ namespace DiceClient
 		public void OnBtnOpen()
 		{
 			MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqMissionBoxOpen();
+		}
+
+		public void OnBtnAchievement()
+		{
+			MonoSingleton<UIMgr>.Instance.PushUI<UIMissionMgr>("UIMissionMgr", "Prefab/UI/Scene/Lobby/UIMissionMgr.prefab").SetShow();
 		}
 
 		public override void OnFinishedPopupHide()

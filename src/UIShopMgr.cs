@@ -4,8 +4,9 @@ using UnityEngine;
 namespace DiceClient
 {
 	/// <summary>
-	/// The shop on three tabs: gold bought with diamonds, diamonds (real money, not sold here yet)
-	/// and boxes, with the free box on the box tab. Row n of a tab is bought with OnBtnBuy(n).
+	/// The shop on three tabs: gold bought with diamonds, diamonds (real money, paid in the
+	/// platform's store first) and boxes, with the free box on the box tab. Row n of a tab is
+	/// bought with OnBtnBuy(n).
 	/// </summary>
 	public class UIShopMgr : UIDialog
 	{
@@ -49,6 +50,7 @@ namespace DiceClient
 			btnFreeBox.gameObject.SetActive(type == ShopType.Box);
 			lbFreeBox.text = string.Format(NJGLocalization.Get("ui_shop_freebox"), freeBox);
 			btnFreeBox.isEnabled = freeBox > 0;
+			OnInit();
 		}
 
 		public override void OnInit()
@@ -86,10 +88,23 @@ namespace DiceClient
 			case ShopType.Box:
 				proxy.ReqShopBoxBuy(shop.BoxLists[row].Index);
 				break;
-			default:
-				MonoSingleton<UIMgr>.Instance.ShowPopupMessage(NJGLocalization.GetBold("ui_message_ontheanvil"));
+			case ShopType.Dia:
+				int index = shop.DiaLists[row].Index;
+				Billing.Store.Purchase(shop.DiaLists[row].ProductID, answer => OnPurchased(index, answer));
 				break;
 			}
+		}
+
+		/// <summary>
+		/// The store's answer to a diamond purchase: a paid one goes to the server, which adds the
+		/// diamonds (UILobby.OnShopDiaBuy).
+		/// </summary>
+		private void OnPurchased(int shopIndex, string answer)
+		{
+			if (answer == Billing.Store.Unpaid)
+				MonoSingleton<UIMgr>.Instance.ShowPopupMessage(NJGLocalization.Get("ui_shop_unpaid"));
+			else
+				MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqShopDiaBuy(shopIndex);
 		}
 
 		public void OnBtnFreeBox()

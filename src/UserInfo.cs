@@ -208,7 +208,7 @@ namespace DiceClient
 		/// <summary>
 		/// The account's lists, as they follow sResUserInfo.
 		/// </summary>
-		public void SetLists(sPawnInfo[] characters, DiceClient.sDiceInfo[] dice, sFootholdInfo[] stands, sUserDeckInfo[] decks, sUserTimeBoxInfo[] boxes, sItemInfo[] items, sMailInfo[] mails)
+		public void SetLists(sPawnInfo[] characters, DiceClient.sDiceInfo[] dice, sFootholdInfo[] stands, sUserDeckInfo[] decks, sUserTimeBoxInfo[] boxes, sItemInfo[] items, sMailInfo[] mails, sAchievementInfo[] achievements)
 		{
 			listPawnInfo = new List<sCharacterInfo>(Array.ConvertAll(characters, x => new sCharacterInfo { ID = x.id, level = x.level }));
 			listDiceInfo = new List<sDiceInfo>(Array.ConvertAll(dice, x => new sDiceInfo { ID = x.id, level = x.level }));
@@ -217,6 +217,12 @@ namespace DiceClient
 			listBoxInfo = new List<sTimeBoxInfo>(Array.ConvertAll(boxes, x => new sTimeBoxInfo { slot = x.slot, boxID = x.boxID, openDate = x.openDate }));
 			inventory = new List<sInvenInfo>(Array.ConvertAll(items, x => new sInvenInfo(x.id, x.cnt)));
 			listMailInfo = new List<sMailInfo>(mails);
+			foreach (sAchievementInfo achievement in achievements)
+			{
+				GameData.AchievementGroup group = listAchiveGroup.Find(x => x.group == achievement.group);
+				group.curStep = achievement.step;
+				group.curConditionCnt = achievement.count;
+			}
 		}
 
 		/// <summary>

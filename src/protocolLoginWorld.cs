@@ -56,7 +56,8 @@ namespace DiceClient
 	/// <summary>
 	/// The account. After it come the account's lists, each a u16 count and that many structs, in
 	/// this order: characters (sPawnInfo), dice (sDiceInfo), stands (sFootholdInfo), decks
-	/// (sUserDeckInfo), time boxes (sUserTimeBoxInfo), inventory (sItemInfo), mail (sMailInfo).
+	/// (sUserDeckInfo), time boxes (sUserTimeBoxInfo), inventory (sItemInfo), mail (sMailInfo),
+	/// achievements (sAchievementInfo).
 	/// The server also sends it unasked, before the answer to a request that changed the account.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, CharSet=CharSet.Ansi, Pack=1)]
@@ -264,5 +265,34 @@ namespace DiceClient
 		public byte count;
 		[MarshalAs(UnmanagedType.ByValArray, SizeConst=10)]
 		public sItemInfo[] items;
+	}
+
+	/// <summary>
+	/// An achievement group's progress: the step to claim next (past the last when all are
+	/// claimed) and the count towards it.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential, CharSet=CharSet.Ansi, Pack=1)]
+	public struct sAchievementInfo
+	{
+		public int group;
+		public int step;
+		public int count;
+	}
+
+	/// <summary>
+	/// Claims the reward of an achievement group's step.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential, CharSet=CharSet.Ansi, Pack=1)]
+	public struct sReqAchievementDo
+	{
+		public int group;
+		public int step;
+	}
+
+	[StructLayout(LayoutKind.Sequential, CharSet=CharSet.Ansi, Pack=1)]
+	public struct sResAchievementDo
+	{
+		public ushort errorCode;
+		public sReqAchievementDo req;
 	}
 }

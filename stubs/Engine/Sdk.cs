@@ -1,6 +1,7 @@
 // Stand-ins for the sign-in SDKs: QuickSDK, the QQ game hall's open API and the platform's
 // Social user. They answer from the console player's settings on the next frame, and hold no
-// account of their own. Also Umeng's analytics, which records nothing here.
+// account of their own. Also Umeng's analytics, which records nothing here, and the platform's
+// in-app billing, where no payment is ever made.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -102,6 +103,24 @@ namespace Umeng
 	public static class GA
 	{
 		public static void ProfileSignOff() { }
+	}
+}
+
+namespace Billing
+{
+	/// <summary>The platform's in-app store: a purchase answers on the next frame.</summary>
+	public static class Store
+	{
+		public const string Unpaid = "unpaid";
+
+		/// <summary>What every purchase answers: Unpaid, unless a test sets a receipt here.</summary>
+		public static string Answer = Unpaid;
+
+		public static void Purchase(string productID, Action<string> answered)
+		{
+			string answer = Answer;
+			Runtime.NextFrame(() => answered(answer));
+		}
 	}
 }
 

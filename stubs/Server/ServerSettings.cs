@@ -101,6 +101,10 @@ namespace Server
 		/// </summary>
 		public Dictionary<int, int> Items = new Dictionary<int, int>();
 		public List<sMailInfo> Mails = new List<sMailInfo>();
+		/// <summary>
+		/// Progress of the achievement groups that have any; the others are at step 1, count 0.
+		/// </summary>
+		public List<sAchievementInfo> Achievements = new List<sAchievementInfo>();
 
 		/// <summary>
 		/// The key of the last login, which the world server takes; 0 until the account logs in.

@@ -1,6 +1,6 @@
 // Stand-in for the game's world (lobby) server: authenticates with the login's key and serves
-// the account: its data, tutorial, name, decks, card levels, mail, shop, boxes and the way into a
-// match. Costs and rewards come from the client's tables.
+// the account: its data, tutorial, name, decks, card levels, mail, shop, boxes, achievements and
+// the way into a match. Costs and rewards come from the client's tables.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,6 +72,7 @@ namespace Server
 			On(listener, eNetMessageID.MSG_WS_TIMEBOX_OPEN, TimeBoxOpen);
 			On(listener, eNetMessageID.MSG_WS_FREEBOX_OPEN, FreeBoxOpen);
 			On(listener, eNetMessageID.MSG_WS_MISSIONBOX_OPEN, MissionBoxOpen);
+			On(listener, eNetMessageID.MSG_WS_ACHIEVEMENT_DO, AchievementDo);
 		}
 
 		/// <summary>
@@ -146,6 +147,7 @@ namespace Server
 			WriteList(stream, account.Boxes);
 			WriteList(stream, new List<KeyValuePair<int, int>>(account.Items).ConvertAll(x => new sItemInfo { id = x.Key, cnt = x.Value }));
 			WriteList(stream, account.Mails);
+			WriteList(stream, account.Achievements);
 			session.Send(eNetMessageID.MSG_WS_USERINFO, stream.ToArray());
 		}
 
@@ -628,6 +630,36 @@ namespace Server
 			}
 			sResBoxOpen res = new sResBoxOpen { errorCode = error, boxID = box == null ? 0 : box.Index, count = (byte)items.Count, items = Ten(items) };
 			return Reply(session, account, id, error, res, text + " box=" + res.boxID + " items=" + items.Count);
+		}
+
+		/// <summary>
+		/// The reward of an achievement step whose count is reached: its experience and free
+		/// diamonds; the group goes on to its next step.
+		/// </summary>
+		string AchievementDo(Session session, Account account, byte[] body)
+		{
+			sReqAchievementDo req = Wire.Read<sReqAchievementDo>(body);
+			int at = account.Achievements.FindIndex(x => x.group == req.group);
+			sAchievementInfo progress = at < 0 ? new sAchievementInfo { group = req.group, step = 1 } : account.Achievements[at];
+			GameData.AchievementStep row = Tables.AchievementData.Steps.Find(x => x.Group == req.group && x.Step == req.step);
+			ushort error = 0;
+			if (row == null)
+				error = (ushort)eNetErrorCode.ERR_WS_ACHIEVEMENT_DATA;
+			else if (req.step != progress.step)
+				error = (ushort)eNetErrorCode.ERR_WS_ACHIEVEMENT_STEP;
+			else if (progress.count < row.ConditionCount)
+				error = (ushort)eNetErrorCode.ERR_WS_ACHIEVEMENT_CON_COUNT;
+			else
+			{
+				account.Exp += row.RewardExp;
+				account.FreeDia += row.RewardDia;
+				progress.step++;
+				if (at < 0)
+					account.Achievements.Add(progress);
+				else
+					account.Achievements[at] = progress;
+			}
+			return Reply(session, account, eNetMessageID.MSG_WS_ACHIEVEMENT_DO, error, new sResAchievementDo { errorCode = error, req = req }, "group=" + req.group + " step=" + req.step);
 		}
 	}
 }
