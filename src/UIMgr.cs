@@ -130,7 +130,8 @@ namespace DiceClient
 		}
 
 		/// <summary>
-		/// Closes the top dialog; the one below it comes on top again.
+		/// Closes the top dialog; the one below it comes on top again and is told so, unless the
+		/// dialogs are being loaded ahead (pushed and closed at once).
 		/// </summary>
 		public void PopUI()
 		{
@@ -141,6 +142,8 @@ namespace DiceClient
 			top.gameObject.SetActive(false);
 			(top as UIDialog)?.OnDisableUI();
 			UpdateDim();
+			if (!IsUIPreLoading)
+				(GetCurrentUI<MonoBehaviour>() as UIDialog)?.OnInit();
 		}
 
 		/// <summary>
