@@ -46,6 +46,7 @@ namespace DiceClient
 
 		private readonly Dictionary<int, Node> nodes = new Dictionary<int, Node>();
 		private readonly Dictionary<Transform, int> layers = new Dictionary<Transform, int>();
+		private List<NodeData> table;
 
 		public Node rootNode { get; set; }
 
@@ -62,8 +63,8 @@ namespace DiceClient
 			GameObject holder = new GameObject("Nodes");
 			holder.SetActive(false);
 			holder.transform.SetParent(transform, false);
-			List<NodeData> rows = ReadTable();
-			foreach (NodeData row in rows)
+			table = ReadTable();
+			foreach (NodeData row in table)
 			{
 				GameObject go = new GameObject("Node" + row.id);
 				go.transform.SetParent(holder.transform, false);
@@ -79,7 +80,7 @@ namespace DiceClient
 				if (row.root)
 					rootNode = node;
 			}
-			foreach (NodeData row in rows)
+			foreach (NodeData row in table)
 			{
 				Node node = nodes[row.id];
 				node.straightLine = GetNodeById(row.straight);
@@ -155,47 +156,77 @@ namespace DiceClient
 		public List<MovableNode> GetMovableNodes(Pawn pawn, int value)
 		{
 			List<MovableNode> list = new List<MovableNode>();
-			Node from = pawn.GetCurNode();
 			Node fork = pawn.GetChooseCenterNode();
-			bool atHome = pawn.IsPrevNodeNull();
-			if (value < 0)
+			int prev = pawn.IsPrevNodeNull() ? -1 : pawn.GetPrevNode().id;
+			foreach (List<int> ids in GetWays(table, pawn.GetCurNode().id, prev, fork == null ? -1 : fork.id, value))
 			{
-				if (!atHome && from.parents.Length > 0)
-					list.Add(new MovableNode(value, from, StepBack(from, pawn.GetPrevNode())));
-				return list;
-			}
-			List<KeyValuePair<Node, Node>> firsts = new List<KeyValuePair<Node, Node>>();
-			firsts.Add(new KeyValuePair<Node, Node>(from.straightLine, fork));
-			if (from.chooseCenterPath && !atHome)
-				firsts.Add(new KeyValuePair<Node, Node>(from.diagonalLine, from));
-			else if (IsCenter(from))
-			{
-				firsts.Clear();
-				firsts.Add(new KeyValuePair<Node, Node>(fork != null ? fork.centerStraightLine : from.straightLine, fork));
-				firsts.Add(new KeyValuePair<Node, Node>(fork != null ? fork.centerDiagonalLine : from.diagonalLine, fork));
-			}
-			foreach (KeyValuePair<Node, Node> first in firsts)
-			{
-				MovableNode way = new MovableNode(value, from, first.Key);
-				for (int i = 1; i < value && !way.Dest.end; i++)
-					way.Path.Add(Step(way.Dest, first.Value));
-				if (!list.Exists(x => x.Dest == way.Dest))
-					list.Add(way);
+				MovableNode way = new MovableNode(value, GetNodeById(ids[0]), GetNodeById(ids[1]));
+				for (int i = 2; i < ids.Count; i++)
+					way.Path.Add(GetNodeById(ids[i]));
+				list.Add(way);
 			}
 			return list;
 		}
 
 		/// <summary>
+		/// The ways of a pawn on node from with one die, by node ids, each from from to where it
+		/// lands; prev is where its last move began (-1: at home), fork the centre fork it came
+		/// by (-1: none). The battle server moves by the same.
+		/// </summary>
+		public static List<List<int>> GetWays(List<NodeData> rows, int from, int prev, int fork, int value)
+		{
+			Func<int, NodeData> row = id => rows.Find(x => x.id == id);
+			NodeData at = row(from);
+			NodeData by = row(fork);
+			List<List<int>> ways = new List<List<int>>();
+			if (value < 0)
+			{
+				if (prev != -1 && at.parents.Length > 0)
+					ways.Add(new List<int> { from, StepBack(row, at, prev) });
+				return ways;
+			}
+			List<KeyValuePair<int, NodeData>> firsts = new List<KeyValuePair<int, NodeData>>();
+			firsts.Add(new KeyValuePair<int, NodeData>(at.straight, by));
+			if (at.chooseCenterPath && prev != -1)
+				firsts.Add(new KeyValuePair<int, NodeData>(at.diagonal, at));
+			else if (IsCenter(at))
+			{
+				firsts.Clear();
+				firsts.Add(new KeyValuePair<int, NodeData>(by != null ? by.centerStraight : at.straight, by));
+				firsts.Add(new KeyValuePair<int, NodeData>(by != null ? by.centerDiagonal : at.diagonal, by));
+			}
+			foreach (KeyValuePair<int, NodeData> first in firsts)
+			{
+				List<int> way = new List<int> { from, first.Key };
+				for (int i = 1; i < value && !row(way[way.Count - 1]).end; i++)
+					way.Add(Step(row(way[way.Count - 1]), first.Value));
+				if (!ways.Exists(x => x[x.Count - 1] == way[way.Count - 1]))
+					ways.Add(way);
+			}
+			return ways;
+		}
+
+		private static bool IsCenter(NodeData node)
+		{
+			return node.diagonal != -1 && !node.chooseCenterPath;
+		}
+
+		private static int Step(NodeData node, NodeData fork)
+		{
+			return IsCenter(node) && fork != null ? fork.centerStraight : node.straight;
+		}
+
+		/// <summary>
 		/// The parent that leads back to where the last move began; else the first.
 		/// </summary>
-		private Node StepBack(Node from, Node moveStart)
+		private static int StepBack(Func<int, NodeData> row, NodeData from, int moveStart)
 		{
-			foreach (Node parent in from.parents)
+			foreach (int parent in from.parents)
 			{
-				Node node = parent;
-				for (int i = 0; node != null && i < 6; i++, node = node.parents.Length > 0 ? node.parents[0] : null)
+				NodeData node = row(parent);
+				for (int i = 0; node != null && i < 6; i++, node = node.parents.Length > 0 ? row(node.parents[0]) : null)
 				{
-					if (node == moveStart)
+					if (node.id == moveStart)
 						return parent;
 				}
 			}

@@ -187,7 +187,7 @@ namespace UnityEngine
 				return null;
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
-				Transform named = owner.Find(name);
+				Transform named = owner.Find(name) ?? owner.SelfAndDescendants().FirstOrDefault(t => t.name == name);
 				if (named != null && (type == typeof(GameObject) || named.GetComponent(type) != null))
 					return type == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(type);
 				var go = new GameObject(name);
