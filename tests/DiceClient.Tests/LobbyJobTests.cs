@@ -146,7 +146,7 @@ namespace DiceClient.Tests
 			using (GameServer server = GameServer.Start())
 			using (Play play = Play.Lobby("alice"))
 			{
-				play.Do("click UILobby.OnBtnPost", "click UIPostItem#2.OnBtnClick");
+				play.Do("click UILobby.OnBtnPost", "click UIPostItem#1.OnBtnClick");
 				play.WaitFor("World server: MSG_WS_MAIL_READ");
 				Assert.Contains("selectedPost/lbTitle [label \"[b]Fox pieces[/b]\"]", play.Do("screen"));
 
