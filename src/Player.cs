@@ -984,6 +984,8 @@ namespace DiceClient
 			IsSelectingPlayer = false;
 			state = eState.None;
 			UI.SetMsg(string.Empty, 0f);
+			if (IsMyTurn && diceValues.Count == 0 && !IsTutorial)
+				ShowUIRollTheDice(true);
 		}
 
 		public void PrepareSkillSeparate(Pawn pawn)

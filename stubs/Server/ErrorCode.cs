@@ -1,4 +1,4 @@
-// Stand-in for the game's login and world servers: how the log shows an error code.
+// Stand-in for the game's login, world and battle servers: how the log shows an error code.
 using DiceClient;
 
 namespace Server

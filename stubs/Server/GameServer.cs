@@ -1,4 +1,4 @@
-// Stand-in for the game's login and world servers: one process, one listener per server on
+// Stand-in for the game's login, world and battle servers: one process, one listener per server on
 // 127.0.0.1, sharing one state.
 using System;
 using System.Collections.Generic;
@@ -33,6 +33,10 @@ namespace Server
 				Listener world = server.Listen("world", server.Settings.WorldPort);
 				server.Settings.WorldPort = world.Port;
 				new WorldService(server.State).Register(world);
+
+				Listener battle = server.Listen("battle", server.Settings.BattlePort);
+				server.Settings.BattlePort = battle.Port;
+				new BattleService(server.State).Register(battle);
 			}
 			catch (Exception)
 			{

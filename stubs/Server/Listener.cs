@@ -1,5 +1,5 @@
-// Stand-in for the game's login and world servers: a TCP listener on 127.0.0.1 with a table of
-// handlers by message id, and one thread per connection.
+// Stand-in for the game's login, world and battle servers: a TCP listener on 127.0.0.1 with a table
+// of handlers by message id, and one thread per connection.
 using System;
 using System.Collections.Generic;
 using System.IO;

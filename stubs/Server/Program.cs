@@ -1,4 +1,4 @@
-// Stand-in for the game's login and world servers: the console program. Runs until standard
+// Stand-in for the game's login, world and battle servers: the console program. Runs until standard
 // input ends or Ctrl+C; an optional argument names another settings file.
 using System;
 using System.Threading;
@@ -18,7 +18,7 @@ namespace Server
 					e.Cancel = true;
 					stop.Set();
 				};
-				Console.WriteLine("Server listening: login 127.0.0.1:" + settings.LoginPort + ", world 127.0.0.1:" + settings.WorldPort);
+				Console.WriteLine("Server listening: login 127.0.0.1:" + settings.LoginPort + ", world 127.0.0.1:" + settings.WorldPort + ", battle 127.0.0.1:" + settings.BattlePort);
 				Thread input = new Thread(() =>
 				{
 					while (Console.In.ReadLine() != null)

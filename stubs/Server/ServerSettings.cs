@@ -1,5 +1,5 @@
-// Stand-in for the game's login and world servers: the settings (ports, accounts to start with)
-// and the account record that the servers keep in memory.
+// Stand-in for the game's login, world and battle servers: the settings (ports, accounts to start
+// with) and the account record that the servers keep in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for the game's login and world servers: the accounts they share, in memory only.
+// Stand-in for the game's login, world and battle servers: the accounts they share, in memory only.
 using System;
 using System.Collections.Generic;
 using DiceClient;

@@ -1,5 +1,6 @@
-// Stand-in for the game's login and world servers: the wire format, the same as the client's
-// ([u16 size with the 4-byte header][u16 eNetMessageID][body], little-endian, Pack=1 bodies).
+// Stand-in for the game's login, world and battle servers: the wire format, the same as the
+// client's ([u16 size with the 4-byte header][u16 eNetMessageID][body], little-endian, Pack=1
+// bodies).
 using System;
 using System.Runtime.InteropServices;
 
@@ -30,9 +31,9 @@ namespace Server
 		}
 
 		/// <summary>
-		/// The bytes of a struct; its strings and arrays must not be null.
+		/// The bytes of a struct (or a formatted class); its strings and arrays must not be null.
 		/// </summary>
-		public static byte[] Write<T>(T value) where T : struct
+		public static byte[] Write<T>(T value)
 		{
 			int size = Marshal.SizeOf<T>();
 			byte[] buffer = new byte[size];

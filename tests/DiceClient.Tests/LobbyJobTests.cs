@@ -251,9 +251,8 @@ namespace DiceClient.Tests
 				play.WaitFor("World server: MSG_WS_BATTLE_EXIT");
 
 				play.Do("click UILobby.OnBtnSinglePlay");
-				play.WaitFor("could not connect to 127.0.0.1:" + server.Settings.BattlePort);
-				Assert.NotEqual(0, Get(server, "alice", a => a.BattleKey));
-				Assert.Contains("UIPopup/lbMsg [label \"The server cannot be reached.\"]", play.Do("screen"));
+				play.WaitFor("battle: MSG_BS_AUTH uID=1001 -> 0");
+				play.WaitFor("Scene Play");
 			}
 		}
 	}

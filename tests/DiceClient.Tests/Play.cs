@@ -16,6 +16,7 @@ namespace DiceClient.Tests
 	public sealed class Play : IDisposable
 	{
 		private readonly StringWriter output = new StringWriter();
+		private readonly TextWriter synchronizedOutput;
 		private readonly TextWriter console = Console.Out;
 		private readonly Settings settings;
 		private ConsolePlayer player;
@@ -41,7 +42,8 @@ namespace DiceClient.Tests
 				File.WriteAllText(Path.Combine(resources, "Config.json"), config);
 				Resources.Folder = resources;
 			}
-			Console.SetOut(TextWriter.Synchronized(output));
+			synchronizedOutput = TextWriter.Synchronized(output);
+			Console.SetOut(synchronizedOutput);
 			Start();
 		}
 
@@ -55,13 +57,13 @@ namespace DiceClient.Tests
 
 		public string Output
 		{
-			get { lock (output) return output.ToString(); }
+			get { lock (synchronizedOutput) return output.ToString(); }
 		}
 
 		/// <summary>Carries out the commands, one a frame, and returns what they printed.</summary>
 		public string Do(params string[] commands)
 		{
-			int start = output.GetStringBuilder().Length;
+			int start = Output.Length;
 			player.Run(commands);
 			return Output.Substring(start);
 		}
@@ -81,7 +83,7 @@ namespace DiceClient.Tests
 		public void Restart()
 		{
 			Runtime.Reset();
-			lock (output)
+			lock (synchronizedOutput)
 				output.GetStringBuilder().Clear();
 			PlayerPrefs.Reload();
 			Start();

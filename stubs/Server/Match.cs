@@ -1,0 +1,812 @@
+// Stand-in for the game's battle server: one match between an account and computer players
+// (bots) by the client's rules, told to the client message by message.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using DiceClient;
+
+namespace Server
+{
+	/// <summary>
+	/// A match: the seats, the stacks of pawns on the board (the client's carriages) and the turn.
+	/// Bots act at once; the client queues what it is sent and plays it in order, so the match only
+	/// waits on the account's answers (Wait). Every move follows Board.GetWays, as the client's.
+	/// </summary>
+	public class Match
+	{
+		/// <summary>What the match waits on from the account; None while it plays on.</summary>
+		public enum eWait
+		{
+			None,
+			Loading,
+			Order,
+			Dice,
+			Move,
+			Chance,
+			DiceEnd,
+			Over,
+		}
+
+		public class Seat
+		{
+			public RoomPlayer Info;
+			public bool Bot;
+			public int Card = -1;
+			public int Score;
+			public float Mana;
+			/// <summary>Money won or paid during the match (fines).</summary>
+			public long Coin;
+			public readonly int[] Cool = new int[Constants.MAX_PAWN_COUNT];
+			/// <summary>Skill effects on the seat: turns without skills or with cursed dice, and
+			/// what its next throw shows (a double, a back-do).</summary>
+			public int Silence;
+			public int Curse;
+			public bool Double;
+			public bool BackDo;
+			public readonly bool[] Done = new bool[Constants.MAX_PAWN_COUNT];
+		}
+
+		/// <summary>
+		/// Pawns of one seat that move as one: Prev is the node where its last move began, Fork
+		/// the centre fork it came by (-1 none), as the client's pawns keep them.
+		/// </summary>
+		public class Stack
+		{
+			public int Index;
+			public int Slot;
+			public readonly List<int> Pawns = new List<int>();
+			public int Node;
+			public int Prev = -1;
+			public int Fork = -1;
+			/// <summary>Turns of its seat that it is held by a net.</summary>
+			public int Net;
+		}
+
+		/// <summary>A way for a pawn (from home when Stack is null) with one die.</summary>
+		class Step
+		{
+			public Seat Seat;
+			public int Pawn;
+			public Stack Stack;
+			public int Die;
+			public int Dest;
+			public int Worth;
+		}
+
+		/// <summary>Throws in one turn at most: a double or a capture gives one more.</summary>
+		const int MaxRolls = 3;
+		const int GoalScore = 100;
+		const int CaptureScore = 50;
+		/// <summary>Gold for each own pawn home, and for the win.</summary>
+		const int GoalGold = 10;
+		const int WinGold = 50;
+		const int MissionGoals = 20;
+		const int BoxSlots = 4;
+		const int MaxBoxes = 2;
+		const int SpringSteps = 3;
+		const float MaxMana = 10f;
+		/// <summary>Turns that a skill waits to be used again (the client counts the same), and
+		/// that its net, silence or curse lasts.</summary>
+		const int SkillCoolTime = 3;
+		const int SkillTurns = 2;
+		const int ManaDrain = 3;
+		static readonly int[] Faces = { -1, 1, 2, 3, 4, 5 };
+
+		public readonly Session Session;
+		public readonly Account Account;
+		public readonly List<Seat> Seats;
+		public eWait Wait = eWait.Loading;
+		readonly ServerState state;
+		readonly List<Board.NodeData> board;
+		readonly int root;
+		readonly int channel;
+		readonly List<Stack> stacks = new List<Stack>();
+		readonly List<int> dice = new List<int>();
+		/// <summary>Chance boxes by node, with their card; mines and springs by node.</summary>
+		readonly Dictionary<int, int> boxes = new Dictionary<int, int>();
+		readonly List<int> mines = new List<int>();
+		readonly List<int> springs = new List<int>();
+		int drawn;
+		readonly StringBuilder log = new StringBuilder();
+		/// <summary>A card's place in the turn order, dealt at random.</summary>
+		readonly int[] cards;
+		List<Seat> order;
+		int turn;
+		int round;
+		int rolls;
+		bool extra;
+		bool thrown;
+		bool dropped;
+
+		public Match(ServerState state, List<Board.NodeData> board, Session session, Account account, List<Seat> seats, int channel)
+		{
+			this.state = state;
+			this.board = board;
+			Session = session;
+			Account = account;
+			Seats = seats;
+			this.channel = channel;
+			root = board.Find(x => x.root).id;
+			cards = new int[seats.Count];
+			for (int i = 0; i < cards.Length; i++)
+				cards[i] = i;
+			Random.Shared.Shuffle(cards);
+		}
+
+		public Seat Me
+		{
+			get { return Seats.Find(x => !x.Bot); }
+		}
+
+		Seat Current
+		{
+			get { return order[turn]; }
+		}
+
+		/// <summary>What happened since the last call, for the log.</summary>
+		public string TakeLog()
+		{
+			string text = log.ToString().TrimEnd();
+			log.Clear();
+			return text;
+		}
+
+		void Send<T>(eNetMessageID id, T body) where T : struct
+		{
+			Session.Send(id, body);
+		}
+
+		void Send(eNetMessageID id, Seat seat)
+		{
+			Send(id, new sOnSimplePlayerSlot { playerSlot = seat.Info.slot });
+		}
+
+		public void Start()
+		{
+			System.IO.MemoryStream stream = new System.IO.MemoryStream();
+			stream.Write(BitConverter.GetBytes(channel));
+			stream.WriteByte((byte)Seats.Count);
+			stream.Write(BitConverter.GetBytes((ushort)System.Runtime.InteropServices.Marshal.SizeOf(typeof(RoomPlayer))));
+			foreach (Seat seat in Seats)
+				stream.Write(Wire.Write(seat.Info));
+			Session.Send(eNetMessageID.MSG_BS_ON_START_GAME, stream.ToArray());
+			log.Append("start: " + string.Join(", ", Seats.ConvertAll(x => x.Info.slot + "=" + x.Info.name)) + "; ");
+		}
+
+		public ushort LoadingEnd()
+		{
+			if (Wait != eWait.Loading)
+				return (ushort)eNetErrorCode.ERR_BS_BATTLE_STATE;
+			Session.Send(eNetMessageID.MSG_BS_ON_LOADING_END, new byte[0]);
+			Wait = eWait.Order;
+			return 0;
+		}
+
+		/// <summary>
+		/// The account picks a turn-order card, then the bots the ones left; the first turn begins.
+		/// </summary>
+		public ushort PickCard(int card)
+		{
+			if (Wait != eWait.Order || card < 0 || card >= cards.Length)
+				return (ushort)eNetErrorCode.ERR_BS_ORDERCARD_SLOTNO;
+			if (Seats.Exists(x => x.Card == card))
+				return (ushort)eNetErrorCode.ERR_BS_USE_CARD_STEALING;
+			Wait = eWait.None;
+			Pick(Me, card);
+			foreach (Seat bot in Seats.FindAll(x => x.Card == -1))
+			{
+				List<int> free = new List<int>();
+				for (int i = 0; i < cards.Length; i++)
+					if (!Seats.Exists(x => x.Card == i))
+						free.Add(i);
+				Pick(bot, free[Random.Shared.Next(free.Count)]);
+			}
+			order = new List<Seat>(Seats);
+			order.Sort((a, b) => cards[a.Card].CompareTo(cards[b.Card]));
+			BeginTurn();
+			return 0;
+		}
+
+		void Pick(Seat seat, int card)
+		{
+			seat.Card = card;
+			Send(eNetMessageID.MSG_BS_ON_SELECT_ORDERING_CARD, new sOnSelectOrderingCard { playerSlot = seat.Info.slot, cardSlot = (sbyte)card, leadCard = cards[card] == 0 });
+			log.Append("card " + seat.Info.slot + "=" + card + "; ");
+		}
+
+		void BeginTurn()
+		{
+			rolls = 0;
+			if (turn == 0)
+				PlaceBox();
+			for (int i = 0; i < Current.Cool.Length; i++)
+				Current.Cool[i] = Math.Max(0, Current.Cool[i] - 1);
+			Send(eNetMessageID.MSG_BS_ON_BEGIN_TURN, Current);
+			log.Append("turn " + Current.Info.slot + ": ");
+			Roll();
+		}
+
+		void Roll()
+		{
+			rolls++;
+			thrown = false;
+			extra = false;
+			Send(eNetMessageID.MSG_BS_ASK_DICE_NUMBER, Current);
+			if (Current.Bot)
+				Throw(-1);
+			else
+				Wait = eWait.Dice;
+		}
+
+		/// <summary>
+		/// The account's throw; its lucky number (the gauge) shows when a die comes up with it.
+		/// </summary>
+		public ushort DiceNumber(int lucky)
+		{
+			if (Wait != eWait.Dice)
+				return (ushort)eNetErrorCode.ERR_BS_BATTLE_STATE;
+			Wait = eWait.None;
+			Throw(lucky);
+			return 0;
+		}
+
+		void Throw(int lucky)
+		{
+			Seat seat = Current;
+			int d0 = seat.BackDo ? -1 : Faces[Random.Shared.Next(Faces.Length)];
+			int d1 = seat.Double ? d0 : Faces[Random.Shared.Next(Faces.Length)];
+			if (seat.Curse > 0)
+				d0 = d1 = 1;
+			seat.BackDo = seat.Double = false;
+			thrown = true;
+			dropped = false;
+			dice.Clear();
+			dice.Add(d0);
+			dice.Add(d1);
+			bool hit = lucky > 0 && dice.Contains(lucky);
+			Send(eNetMessageID.MSG_BS_ON_DICE_NUMBER, new sOnDiceNumber { playerSlot = Current.Info.slot, luckyNumber = (sbyte)(hit ? lucky : -1), diceNumber = new sbyte[] { (sbyte)d0, (sbyte)d1, 0 }, chanceCardIds = new int[] { -1, -1 } });
+			log.Append("dice " + d0 + "," + d1 + "; ");
+			if (d0 == d1 && seat.Curse == 0 && rolls < MaxRolls)
+			{
+				extra = true;
+				Session.Send(eNetMessageID.MSG_BS_ON_GA_EXTRADICE_DOUBLE, new byte[0]);
+			}
+			NextMove();
+		}
+
+		Board.NodeData Row(int id)
+		{
+			return board.Find(x => x.id == id);
+		}
+
+		/// <summary>
+		/// The seat's ways with the die: each stack's, and the first waiting pawn's from home.
+		/// </summary>
+		List<Step> Steps(Seat seat, int die)
+		{
+			List<Step> steps = new List<Step>();
+			foreach (Stack stack in stacks.FindAll(x => x.Slot == seat.Info.slot && x.Net == 0))
+				foreach (List<int> way in Board.GetWays(board, stack.Node, stack.Prev, stack.Fork, die))
+					steps.Add(new Step { Seat = seat, Pawn = stack.Pawns[0], Stack = stack, Die = die, Dest = way[way.Count - 1] });
+			int home = -1;
+			for (int i = 0; i < seat.Done.Length && home == -1; i++)
+				if (!seat.Done[i] && StackOf(seat, i) == null)
+					home = i;
+			if (home != -1)
+				foreach (List<int> way in Board.GetWays(board, root, -1, -1, die))
+					steps.Add(new Step { Seat = seat, Pawn = home, Die = die, Dest = way[way.Count - 1] });
+			return steps;
+		}
+
+		Stack StackOf(Seat seat, int pawn)
+		{
+			return stacks.Find(x => x.Slot == seat.Info.slot && x.Pawns.Contains(pawn));
+		}
+
+		/// <summary>
+		/// The next move of the throw: dice that move nothing are dropped (once none is left the
+		/// client is told the move is skipped, which clears the dice it still shows); a bot moves
+		/// at once, the account is asked.
+		/// </summary>
+		void NextMove()
+		{
+			dropped |= dice.RemoveAll(die => Steps(Current, die).Count == 0) > 0;
+			if (dice.Count == 0)
+			{
+				if (dropped)
+				{
+					Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_SKIPMOVE, new sOnGAPlayerSetSkipMove { playerSlot = Current.Info.slot });
+					log.Append("no move; ");
+				}
+				DiceEnd();
+				return;
+			}
+			if (!Current.Bot)
+			{
+				Send(eNetMessageID.MSG_BS_ASK_MOVE_CHARACTER, Current);
+				Wait = eWait.Move;
+				return;
+			}
+			Step best = null;
+			foreach (int die in dice)
+			{
+				foreach (Step step in Steps(Current, die))
+				{
+					step.Worth = Worth(step);
+					if (best == null || step.Worth > best.Worth)
+						best = step;
+				}
+			}
+			Move(best);
+		}
+
+		/// <summary>
+		/// How a bot likes a move: a capture, then the goal, then stacking, then going far.
+		/// </summary>
+		int Worth(Step step)
+		{
+			Stack other = stacks.Find(x => x != step.Stack && x.Node == step.Dest);
+			int worth = step.Die * 10 + Random.Shared.Next(10);
+			if (Row(step.Dest).end)
+				worth += 500;
+			else if (other != null)
+				worth += other.Slot == step.Seat.Info.slot ? 30 : 1000;
+			return worth;
+		}
+
+		/// <summary>
+		/// The account's move: its pawn (on the board or at home) goes to the node with the die.
+		/// </summary>
+		public ushort MovePawn(int pawn, int die, int node)
+		{
+			if (Wait != eWait.Move)
+				return (ushort)eNetErrorCode.ERR_BS_BATTLE_STATE;
+			if (pawn < 0 || pawn >= Constants.MAX_PAWN_COUNT || Me.Done[pawn])
+				return (ushort)eNetErrorCode.ERR_BS_CHARACTOR_SLOTNO;
+			if (!dice.Contains(die))
+				return (ushort)eNetErrorCode.ERR_BS_DICE_NUMBER_WRONG;
+			Stack stack = StackOf(Me, pawn);
+			if (stack != null && stack.Net > 0)
+				return (ushort)eNetErrorCode.ERR_BS_CHARACTOR_SLOTNO;
+			List<List<int>> ways = stack == null ? Board.GetWays(board, root, -1, -1, die) : Board.GetWays(board, stack.Node, stack.Prev, stack.Fork, die);
+			if (!ways.Exists(x => x[x.Count - 1] == node))
+				return (ushort)eNetErrorCode.ERR_BS_TARGET_NODE_ID;
+			Wait = eWait.None;
+			Move(new Step { Seat = Me, Pawn = pawn, Stack = stack, Die = die, Dest = node });
+			return 0;
+		}
+
+		/// <summary>
+		/// The stack (or a new one from home) goes to the node; there it reaches the goal, joins
+		/// an own stack or captures another's.
+		/// </summary>
+		void Move(Step step)
+		{
+			Seat seat = step.Seat;
+			sbyte slot = seat.Info.slot;
+			dice.Remove(step.Die);
+			Send(eNetMessageID.MSG_BS_ON_MOVE_CHARACTER, new sOnMovePawn { playerSlot = slot, reqMovePawn = new sReqMovePawn { pawnSlot = (sbyte)step.Pawn, diceNumber = (sbyte)step.Die, targetNodeId = (sbyte)step.Dest } });
+			Stack stack = step.Stack;
+			if (stack == null)
+			{
+				stack = new Stack { Index = FreeIndex(), Slot = slot, Node = root };
+				stack.Pawns.Add(step.Pawn);
+				stacks.Add(stack);
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_MOVE_DICE_START, new sOnGAMoveDiceStart { carriageIndex = (sbyte)stack.Index, nodeId = (sbyte)step.Dest, diceNumber = (sbyte)step.Die, playerSlot = slot, pawnSlot = (sbyte)step.Pawn });
+			}
+			else
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_MOVE_DICE, new sOnGAMoveDice { carriageIndex = (sbyte)stack.Index, nodeId = (sbyte)step.Dest, diceNumber = (sbyte)step.Die });
+			log.Append("pawn " + step.Pawn + " " + stack.Node + ">" + step.Dest + "; ");
+			Charge(seat, step.Pawn);
+			Land(seat, stack, step.Dest);
+			if (Wait != eWait.Chance)
+				GoOn(seat);
+		}
+
+		/// <summary>After a move (or a skill before the throw) the seat goes on: it has won, it
+		/// throws (the account is waited on), or it moves with the dice left.</summary>
+		void GoOn(Seat seat)
+		{
+			if (Array.TrueForAll(seat.Done, x => x))
+				EndGame(seat);
+			else if (!thrown)
+				Wait = eWait.Dice;
+			else
+				NextMove();
+		}
+
+		/// <summary>
+		/// The stack comes to the node: the goal, a mine (it goes home), a spring (it jumps on
+		/// SpringSteps and lands again), another stack (joined if its own, else captured) or a
+		/// chance box (its card is drawn).
+		/// </summary>
+		void Land(Seat seat, Stack stack, int node)
+		{
+			sbyte slot = seat.Info.slot;
+			stack.Prev = stack.Node;
+			stack.Node = node;
+			if (Row(node).chooseCenterPath)
+				stack.Fork = node;
+			Stack other = stacks.Find(x => x != stack && x.Node == node);
+			int card;
+			if (Row(node).end)
+			{
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_GOAL, new sOnGAComplete { carriageIndex = (sbyte)stack.Index });
+				stacks.Remove(stack);
+				foreach (int pawn in stack.Pawns)
+					seat.Done[pawn] = true;
+				AddScore(seat, GoalScore * stack.Pawns.Count);
+				log.Append("goal; ");
+			}
+			else if (mines.Remove(node))
+			{
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_DEATH_MINE, new sOnGADeathMine { carriageIndex = (sbyte)stack.Index });
+				stacks.Remove(stack);
+				log.Append("mine; ");
+			}
+			else if (springs.Remove(node))
+			{
+				List<int> way = Board.GetWays(board, node, stack.Prev, stack.Fork, SpringSteps)[0];
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_MOVE_SPRING, new sOnGAMoveSpring { carriageIndex = (sbyte)stack.Index, nodeId = (sbyte)way[way.Count - 1] });
+				log.Append("spring " + node + ">" + way[way.Count - 1] + "; ");
+				Land(seat, stack, way[way.Count - 1]);
+			}
+			else if (other != null && other.Slot == slot)
+			{
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_COMBINE, new sOnGACombine { destCarriageIndex = (sbyte)other.Index, srcCarriageIndex = (sbyte)stack.Index });
+				other.Pawns.AddRange(stack.Pawns);
+				stacks.Remove(stack);
+				log.Append("combine; ");
+			}
+			else if (other != null)
+			{
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_DEATH_MOVEAT, new sOnGADeathMoveAt { carriageIndex = (sbyte)other.Index, attackerCarriageIndex = (sbyte)stack.Index });
+				stacks.Remove(other);
+				AddScore(seat, CaptureScore * other.Pawns.Count);
+				log.Append("capture " + other.Slot + "; ");
+				if (rolls < MaxRolls)
+				{
+					extra = true;
+					Session.Send(eNetMessageID.MSG_BS_ON_GA_EXTRADICE_ATTACK, new byte[0]);
+				}
+			}
+			else if (boxes.TryGetValue(node, out card))
+			{
+				boxes.Remove(node);
+				Send(eNetMessageID.MSG_BS_ON_GA_CHANCECARD_INSTALL, new sOnGAChanceCardInstall { boardNodeID = (sbyte)node, chanceCardID = card });
+				Send(eNetMessageID.MSG_BS_ASK_USE_A_CHANCE_CARD, new sAskUseChanceCard { playerSlot = slot, chanceCardID = card });
+				log.Append("card " + card + "; ");
+				if (seat.Bot)
+					UseCard(seat, new sReqUseChanceCard { chanceCardId = card, targetPlayerSlot = -1, targetCarriageIndex = -1, targetNodeId = -1, myCarriageIndex = (sbyte)stack.Index });
+				else
+				{
+					drawn = card;
+					Wait = eWait.Chance;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The account uses the card it drew (it is shown the card and says OK).
+		/// </summary>
+		public ushort UseChanceCard(sReqUseChanceCard req)
+		{
+			if (Wait != eWait.Chance || req.chanceCardId != drawn)
+				return (ushort)eNetErrorCode.ERR_BS_CHANCECARD_ID;
+			Wait = eWait.None;
+			UseCard(Me, req);
+			GoOn(Me);
+			return 0;
+		}
+
+		/// <summary>
+		/// A card used after the move: a fine from every other seat, mana, a mine or a spring on a
+		/// free node, one more throw, the board cleared of mines and springs, or the skills ready.
+		/// </summary>
+		void UseCard(Seat seat, sReqUseChanceCard req)
+		{
+			sbyte slot = seat.Info.slot;
+			Send(eNetMessageID.MSG_BS_ON_USE_A_CHANCE_CARD, new sOnUseChanceCard { playerSlot = slot, reqUseChanceCard = req });
+			ChanceCardTable.Base.Param row = state.Tables.ChanceCardData.FindBase(req.chanceCardId);
+			int node = FreeNode();
+			switch (row.Type)
+			{
+			case ChanceCardTable.eType.Fine:
+				foreach (Seat other in Seats.FindAll(x => x != seat))
+				{
+					other.Coin -= row.Value;
+					Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_REPAIR_MONEY, new sOnGARepairMoney { playerSlot = other.Info.slot, repairMoney = row.Value });
+				}
+				seat.Coin += row.Value * (Seats.Count - 1);
+				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_BONUS_MONEY, new sOnGABonusCoin { playerSlot = slot, bonusCoin = row.Value * (Seats.Count - 1) });
+				break;
+			case ChanceCardTable.eType.ManaCharge:
+				AddMana(seat, row.Value);
+				break;
+			case ChanceCardTable.eType.Mine:
+			case ChanceCardTable.eType.Spring:
+				if (node == -1)
+					break;
+				bool mine = row.Type == ChanceCardTable.eType.Mine;
+				(mine ? mines : springs).Add(node);
+				if (mine)
+					Send(eNetMessageID.MSG_BS_ON_GA_MINE_INSTALL, new sOnGAMineInstall { nodeId = (sbyte)node, install = true });
+				else
+					Send(eNetMessageID.MSG_BS_ON_GA_SPRING_INSTALL, new sOnGASpringInstall { nodeId = (sbyte)node, install = true });
+				break;
+			case ChanceCardTable.eType.OneMore:
+				extra = true;
+				Session.Send(eNetMessageID.MSG_BS_ON_GA_EXTRADICE_CHANCECARD, new byte[0]);
+				break;
+			case ChanceCardTable.eType.RemoveStructure:
+				foreach (int at in mines)
+					Send(eNetMessageID.MSG_BS_ON_GA_MINE_INSTALL, new sOnGAMineInstall { nodeId = (sbyte)at });
+				foreach (int at in springs)
+					Send(eNetMessageID.MSG_BS_ON_GA_SPRING_INSTALL, new sOnGASpringInstall { nodeId = (sbyte)at });
+				mines.Clear();
+				springs.Clear();
+				break;
+			case ChanceCardTable.eType.CooltimeReset:
+				Array.Clear(seat.Cool);
+				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_INIT_SKILL_COOL_TIME, new sOnGAPlayerResetSkillCoolTime { playerSlot = slot });
+				break;
+			}
+		}
+
+		/// <summary>A random node off the start with nothing on it; -1 when there is none.</summary>
+		int FreeNode()
+		{
+			List<Board.NodeData> free = board.FindAll(x => !x.root && !x.end && !stacks.Exists(y => y.Node == x.id) && !boxes.ContainsKey(x.id) && !mines.Contains(x.id) && !springs.Contains(x.id));
+			return free.Count == 0 ? -1 : free[Random.Shared.Next(free.Count)].id;
+		}
+
+		/// <summary>
+		/// Each round begins with a chance box on a free node, up to MaxBoxes; its card is one of
+		/// those used after the move.
+		/// </summary>
+		void PlaceBox()
+		{
+			int node = FreeNode();
+			List<ChanceCardTable.Base.Param> deck = state.Tables.ChanceCardData.Bases.FindAll(x => x.Timing == ChanceCardTable.eTiming.AfterMove);
+			if (boxes.Count >= MaxBoxes || node == -1)
+				return;
+			boxes[node] = deck[Random.Shared.Next(deck.Count)].Index;
+			Send(eNetMessageID.MSG_BS_ON_GA_CHANCECARD_INSTALL, new sOnGAChanceCardInstall { boardNodeID = (sbyte)node, bInstall = true, chanceCardID = boxes[node] });
+			log.Append("box " + node + "; ");
+		}
+
+		/// <summary>The pawn that moved charges the seat's mana by its character's charge.</summary>
+		void Charge(Seat seat, int pawn)
+		{
+			CharacterTable.CharacterStatus.Param status = state.Tables.CharData.FindStatus(seat.Info.pawnInfos[pawn].id);
+			AddMana(seat, status == null ? 1f : status.CharacterManaCharge);
+		}
+
+		void AddMana(Seat seat, float mana)
+		{
+			mana = Math.Clamp(mana, -seat.Mana, MaxMana - seat.Mana);
+			if (mana == 0f)
+				return;
+			seat.Mana += mana;
+			Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_MANA, new sOnGAPlayerMana { playerSlot = seat.Info.slot, mana = mana });
+		}
+
+		/// <summary>
+		/// The account uses a pawn's skill before its throw, paying its mana: the effect is sent
+		/// after the skill's own message. Skills not played here (those that split or gather
+		/// stacks, shield, leap or hit a line) are not answered, and the client goes on without.
+		/// </summary>
+		public ushort UseSkill(sReqUseSkill req)
+		{
+			Seat me = Me;
+			int pawn = req.pawnSlot;
+			if (Wait != eWait.Dice || pawn < 0 || pawn >= me.Cool.Length || StackOf(me, pawn) == null)
+				return (ushort)eNetErrorCode.ERR_BS_SKILL_CHARACTER_REMAINTURN;
+			CharacterTable.Base.Param character = state.Tables.CharData.FindBase(me.Info.pawnInfos[pawn].id);
+			SkillTable.Base.Param skill = state.Tables.SkillData.FindBase(character.Skill);
+			Seat target = Seats.Find(x => x.Info.slot == req.targetPlayerSlot);
+			Stack targetStack = target == null ? null : StackOf(target, req.targetPawnSlot);
+			Stack mine = StackOf(me, pawn);
+			if (skill == null || skill.Index != req.skillIndex)
+				return (ushort)eNetErrorCode.ERR_BS_SKILLINDEX;
+			if (me.Cool[pawn] > 0)
+				return (ushort)eNetErrorCode.ERR_BS_SKILL_CHARACTER_REMAINTURN;
+			if (me.Silence > 0)
+				return (ushort)eNetErrorCode.ERR_BS_BUF_NO_USE_SKILL;
+			if (me.Mana < skill.CostMana)
+				return (ushort)eNetErrorCode.ERR_BS_SKILL_PLAYER_MANA;
+			eSkillType type = (eSkillType)skill.SkillType;
+			bool onPawn = type == eSkillType.RangedAttack || type == eSkillType.Net || type == eSkillType.PositionChange || type == eSkillType.CoercionMove;
+			bool onPlayer = type == eSkillType.NoUseSkill || type == eSkillType.ManaRemove || type == eSkillType.DiceBack;
+			if ((onPawn && (targetStack == null || targetStack == mine)) || (onPlayer && (target == null || target == me)))
+				return (ushort)eNetErrorCode.ERR_BS_TARGET_CHARACTOR_SLOTNO;
+			int jump = type == eSkillType.Teleportation ? 3 : type == eSkillType.MoveForward || type == eSkillType.CoercionMove ? 2 : type == eSkillType.MoveToShortcut ? Shortcut(mine) : 0;
+			if (Array.IndexOf(new[] { eSkillType.Separation, eSkillType.LineCombine, eSkillType.AutoCombine, eSkillType.Invincible, eSkillType.LeapAttack, eSkillType.LineAttack }, type) >= 0
+				|| (type == eSkillType.MoveToShortcut && jump == 0))
+			{
+				log.Append("skill " + skill.Index + " not played; ");
+				return 0;
+			}
+			Wait = eWait.None;
+			me.Cool[pawn] = SkillCoolTime;
+			Send(eNetMessageID.MSG_BS_ON_USE_SKILL, new sOnUseSkill { playerSlot = me.Info.slot, reqUseSkill = req, targetNodeId = (sbyte)(targetStack == null ? mine.Node : targetStack.Node) });
+			AddMana(me, -skill.CostMana);
+			log.Append("skill " + skill.Index + "; ");
+			switch (type)
+			{
+			case eSkillType.DiceDouble:
+				me.Double = true;
+				break;
+			case eSkillType.DiceCurse:
+				target = order[(order.IndexOf(me) + 1) % order.Count];
+				target.Curse = SkillTurns;
+				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_DICEONE, new sOnGAPlayerSetDiceCurse { playerSlot = target.Info.slot, remainTurn = SkillTurns });
+				break;
+			case eSkillType.DiceBack:
+				target.BackDo = true;
+				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_DICECONTROL_BACKDO, new sOnGAPlayerSetDiceControlBackDo { playerSlot = target.Info.slot, pawnSlot = -1 });
+				break;
+			case eSkillType.RefillMana:
+				AddMana(me, MaxMana);
+				break;
+			case eSkillType.ManaRemove:
+				AddMana(target, -ManaDrain);
+				break;
+			case eSkillType.NoUseSkill:
+				target.Silence = SkillTurns;
+				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_NOUSESKILL, new sOnGASetNoUseSkill { playerSlot = target.Info.slot, remainTurn = SkillTurns });
+				break;
+			case eSkillType.Vision:
+				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_VISION, new sOnGAPlayerVision { team = me.Info.slot });
+				break;
+			case eSkillType.Net:
+				targetStack.Net = SkillTurns;
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_SETBUFNOMOVE, new sOnGASetBufNoMove { carriageIndex = (sbyte)targetStack.Index, remainTurn = SkillTurns });
+				break;
+			case eSkillType.RangedAttack:
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_DEATH_SKILL, new sOnGADeathSkill { carriageIndex = (sbyte)targetStack.Index, attackerCarriageIndex = (sbyte)mine.Index, skillIndex = skill.Index });
+				stacks.Remove(targetStack);
+				AddScore(me, CaptureScore * targetStack.Pawns.Count);
+				break;
+			case eSkillType.PositionChange:
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_POSITION_CHANGE, new sOnGAPositionChange { carriageIndex = (sbyte)targetStack.Index, myCarriageIndex = (sbyte)mine.Index });
+				(mine.Node, targetStack.Node) = (targetStack.Node, mine.Node);
+				(mine.Prev, targetStack.Prev) = (targetStack.Prev, mine.Prev);
+				(mine.Fork, targetStack.Fork) = (targetStack.Fork, mine.Fork);
+				break;
+			default:
+				Stack moved = type == eSkillType.CoercionMove ? targetStack : mine;
+				List<int> way = Board.GetWays(board, moved.Node, moved.Prev, moved.Fork, jump)[0];
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_MOVE_SKILL, new sOnGAMoveSkill { pawnSlot = (sbyte)pawn, carriageIndex = (sbyte)moved.Index, nodeId = (sbyte)way[way.Count - 1], skillIndex = skill.Index });
+				Land(moved == mine ? me : target, moved, way[way.Count - 1]);
+				break;
+			}
+			if (Wait != eWait.Chance)
+				GoOn(me);
+			return 0;
+		}
+
+		/// <summary>The steps to the next fork or the centre ahead (at most 6), 0 when none.</summary>
+		int Shortcut(Stack stack)
+		{
+			List<int> way = Board.GetWays(board, stack.Node, stack.Prev, stack.Fork, 6)[0];
+			return Math.Max(0, way.FindIndex(1, x => Row(x).diagonal != -1));
+		}
+
+		/// <summary>The lowest carriage index not in use (the client has let go of a used one).</summary>
+		int FreeIndex()
+		{
+			int index = 0;
+			while (stacks.Exists(x => x.Index == index))
+				index++;
+			return index;
+		}
+
+		void AddScore(Seat seat, int score)
+		{
+			seat.Score += score;
+			Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_GAMEPOINT, new sOnGAUpdateScore { playerSlot = seat.Info.slot, score = score });
+		}
+
+		void DiceEnd()
+		{
+			Send(eNetMessageID.MSG_BS_ASK_DICE_END, Current);
+			if (Current.Bot)
+				AfterDiceEnd();
+			else
+				Wait = eWait.DiceEnd;
+		}
+
+		public ushort DiceEndAnswer()
+		{
+			if (Wait != eWait.DiceEnd)
+				return (ushort)eNetErrorCode.ERR_BS_BATTLE_STATE;
+			Wait = eWait.None;
+			AfterDiceEnd();
+			return 0;
+		}
+
+		/// <summary>
+		/// One more throw if one was earned; else the turn goes on to the next seat, and the match
+		/// ends after the last round with the one who brought most pawns home (then scored most).
+		/// </summary>
+		void AfterDiceEnd()
+		{
+			Send(eNetMessageID.MSG_BS_ON_DICE_END, new sOnDiceEnd { playerSlot = Current.Info.slot });
+			if (extra)
+			{
+				Roll();
+				return;
+			}
+			Send(eNetMessageID.MSG_BS_ON_END_TURN, Current);
+			log.Append("end; ");
+			Current.Silence = Math.Max(0, Current.Silence - 1);
+			Current.Curse = Math.Max(0, Current.Curse - 1);
+			foreach (Stack stack in stacks.FindAll(x => x.Slot == Current.Info.slot && x.Net > 0))
+				if (--stack.Net == 0)
+					Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_SETBUFNOMOVE, new sOnGASetBufNoMove { carriageIndex = (sbyte)stack.Index });
+			if (++turn == order.Count)
+			{
+				turn = 0;
+				round++;
+			}
+			if (round < Constants.MAX_GAME_TURN)
+			{
+				BeginTurn();
+				return;
+			}
+			List<Seat> ranked = new List<Seat>(order);
+			ranked.Sort((a, b) => Home(a) != Home(b) ? Home(b).CompareTo(Home(a)) : b.Score.CompareTo(a.Score));
+			EndGame(ranked[0]);
+		}
+
+		/// <summary>The seat's pawns that reached the goal.</summary>
+		static int Home(Seat seat)
+		{
+			return Array.FindAll(seat.Done, x => x).Length;
+		}
+
+		/// <summary>
+		/// The winner takes the stakes; the account gets its money, gold for its pawns home and the
+		/// win, goal points and, for a win, a box of its arena in a free slot.
+		/// </summary>
+		void EndGame(Seat winner)
+		{
+			Wait = eWait.Over;
+			long pot = 0;
+			foreach (Seat seat in Seats)
+				pot += seat.Info.bettingMoney;
+			long[] changes = new long[5];
+			foreach (Seat seat in Seats)
+				changes[seat.Info.slot] = (seat == winner ? pot : 0) - seat.Info.bettingMoney + seat.Coin;
+			Seat me = Me;
+			bool win = me == winner;
+			long change = changes[me.Info.slot];
+			int goals = Home(me);
+			sBattleReward reward = new sBattleReward { rewardItemIndexs = new int[5], rewardItemQtys = new int[5], timeBoxSlot = -1 };
+			reward.money = Math.Max(0, change);
+			reward.changeCoinAll = change;
+			reward.gold = goals * GoalGold + (win ? WinGold : 0);
+			reward.goalCnt = (sbyte)goals;
+			Account.Money = Math.Max(0, Account.Money + change);
+			Account.MoneyMax = Math.Max(Account.MoneyMax, Account.Money);
+			Account.Gold += reward.gold;
+			Account.MissionGoalCount = Math.Min(MissionGoals, Account.MissionGoalCount + goals);
+			reward.missionGoalCnt = (sbyte)Account.MissionGoalCount;
+			RewardBoxTable.Base.Param box = state.Tables.GetBoxInfo(channel);
+			int slot = 0;
+			while (slot < BoxSlots && Account.Boxes.Exists(x => x.slot == slot))
+				slot++;
+			if (win)
+				Account.WinCnt++;
+			if (win && box != null && slot < BoxSlots)
+			{
+				Account.Boxes.Add(new sUserTimeBoxInfo { slot = (sbyte)slot, boxID = box.Index, openDate = ServerState.Now + box.OpenTime });
+				reward.winTimeBoxIndex = box.Index;
+				reward.timeBoxSlot = (sbyte)slot;
+			}
+			Send(eNetMessageID.MSG_BS_ON_END_GAME, new sOnEndGame { win = win, battleReward = reward, winTeam = winner.Info.slot, changeMoneys = changes });
+			log.Append("game over: winner " + winner.Info.slot + ", money " + change + ", gold " + reward.gold);
+		}
+	}
+}
