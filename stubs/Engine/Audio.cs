@@ -1,4 +1,5 @@
-// Stand-ins for the Unity engine's sound: an AudioSource keeps the state the code reads back.
+// Stand-ins for the Unity engine's sound: an AudioSource keeps the state the code reads back, and
+// reports its clip playing for the clip's length.
 namespace UnityEngine
 {
 	public class AudioClip : Object
@@ -12,11 +13,19 @@ namespace UnityEngine
 		public float volume = 1f;
 		public bool loop;
 
-		public bool isPlaying { get; private set; }
+		bool playing;
+		float started;
 
-		public void Play() { isPlaying = clip != null; }
+		/// <summary>A clip plays for its length, a looping one until it is stopped.</summary>
+		public bool isPlaying { get { return playing && (loop || Time.time - started < clip.length); } }
 
-		public void Stop() { isPlaying = false; }
+		public void Play()
+		{
+			playing = clip != null;
+			started = Time.time;
+		}
+
+		public void Stop() { playing = false; }
 
 		string IScreenText.ScreenText { get { return "sound " + (clip?.name ?? "") + (isPlaying ? " (playing)" : ""); } }
 	}
