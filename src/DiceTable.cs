@@ -39,19 +39,11 @@ namespace DiceClient
 			}
 		}
 
-		/// <summary>The dice's stats at level 1; each stat above zero grows by Growth a level.</summary>
+		/// <summary>The dice's stats at level 1: a character's, and the chances only dice give.</summary>
 		public class DiceStatus
 		{
-			public class Param
+			public class Param : CharacterTable.CharacterStatus.Param
 			{
-				public int Index;
-				public int Growth;
-				public int AutoCharging;
-				public int DiceGaugeSpeedReduction;
-				public int DiceControl;
-				public int DoubleChanceIncrease;
-				public int GoldGetIncrease;
-				public int ManaChargeIncrease;
 				public int BackDoIncrease;
 				public int ChanceCardIncrease;
 				public int BigWinChanceIncrease;

@@ -53,8 +53,13 @@ namespace DiceClient
 		public void CalStatus(CharacterTable.Base.Param character, int level)
 		{
 			CharacterTable.CharacterStatus.Param s = character == null ? null : Tables.CharData.FindStatus(character.Index);
-			if (s == null)
-				return;
+			if (s != null)
+				Add(s, level);
+		}
+
+		/// <summary>The stats that characters and dice both give.</summary>
+		private void Add(CharacterTable.CharacterStatus.Param s, int level)
+		{
 			int g = s.Growth * (level - 1);
 			CharacterManaCharge += s.CharacterManaCharge;
 			AutoCharging += Grow(s.AutoCharging, g);
@@ -70,13 +75,8 @@ namespace DiceClient
 			DiceTable.DiceStatus.Param s = dice == null ? null : Tables.DiceData.FindStatus(dice.Index);
 			if (s == null)
 				return;
+			Add(s, level);
 			int g = s.Growth * (level - 1);
-			AutoCharging += Grow(s.AutoCharging, g);
-			DiceGaugeSpeedReduction += Grow(s.DiceGaugeSpeedReduction, g);
-			DiceControl += Grow(s.DiceControl, g);
-			DoubleChanceIncrease += Grow(s.DoubleChanceIncrease, g);
-			GoldGetIncrease += Grow(s.GoldGetIncrease, g);
-			ManaChargeIncrease += Grow(s.ManaChargeIncrease, g);
 			BackDoIncrease += Grow(s.BackDoIncrease, g);
 			ChanceCardIncrease += Grow(s.ChanceCardIncrease, g);
 			BigWinChanceIncrease += Grow(s.BigWinChanceIncrease, g);
