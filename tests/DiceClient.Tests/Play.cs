@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Player;
+using Server;
 using UnityEngine;
 using Xunit;
 
@@ -108,6 +110,59 @@ namespace DiceClient.Tests
 			play.WaitFor("Scene Lobby");
 			play.WaitFor("sound BGM_lobby (playing)", "screen");
 			return play;
+		}
+
+		/// <summary>The server stand-in on free ports, and the Config.json text that points the client at it.</summary>
+		public static GameServer Server(out string config, ServerSettings settings = null)
+		{
+			settings = settings ?? ServerSettings.Load();
+			settings.LoginPort = settings.WorldPort = settings.BattlePort = 0;
+			GameServer server = GameServer.Start(settings);
+			config = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Config.json")).Replace("17100", settings.LoginPort.ToString());
+			return server;
+		}
+
+		/// <summary>Shows the screen each second until it holds the text, for a minute at most.</summary>
+		public string Screen(string text)
+		{
+			string screen = "";
+			for (int i = 0; i < 60 && !screen.Contains(text); i++)
+				screen = Do("wait 1", "screen");
+			Assert.Contains(text, screen);
+			return screen;
+		}
+
+		/// <summary>
+		/// Plays the user's turns as a person would (roll, OK on a chance card, a pawn's card with an
+		/// arrow, then a marked node) until done, calling the handlers that the console's commands call
+		/// (click, tap) without reading the output while the server writes to it.
+		/// </summary>
+		public void PlayTurns(Func<bool> done, int frames = 40000)
+		{
+			UIPlay ui = BasePlayScene.Instance.GetUIPlay();
+			for (int i = 0; i < frames && !done(); i++)
+			{
+				Runtime.RunFrame();
+				if (i % 15 != 0)
+					continue;
+				Thread.Sleep(1);
+				if (ui.uiRollTheDicePanel.btnRoll.gameObject.activeInHierarchy && ui.uiRollTheDicePanel.btnRoll.isEnabled)
+					ui.uiRollTheDicePanel.OnBtnRoll();
+				if (ui.uiChanceCardPanel.btnOk.gameObject.activeInHierarchy)
+					ui.uiChanceCardPanel.OnBtnOk();
+				foreach (UIPlayerInfo.UIPawnCard card in ui.uiPlayersInfo[0].lUIPawn)
+				{
+					if (!card.spArrow.gameObject.activeSelf)
+						continue;
+					card.OnBtnPawn();
+					Node node = Board.Instance.Nodes.FirstOrDefault(x => x.transform.Find("NodeNumber(Clone)").gameObject.activeSelf);
+					if (node != null)
+					{
+						Input.Tap(node.gameObject);
+						break;
+					}
+				}
+			}
 		}
 
 		/// <summary>Runs frames until the output holds the text, for five seconds at most; a
