@@ -169,6 +169,8 @@ namespace DiceClient
 
 		private void Update()
 		{
+			if (IsAuto && IsMine && IsMyTurn)
+				AutoPlay();
 			if (!IsMine || !Input.GetMouseButtonDown(0) || UICamera.isOverUI)
 				return;
 			RaycastHit hit;
@@ -181,6 +183,52 @@ namespace DiceClient
 				OnTapPawn(pawn);
 			else if (node != null && movables.Exists(x => x.Dest == node))
 				SelectNode(node);
+		}
+
+		/// <summary>
+		/// On auto, the step that the turn waits for is played through the taps' calls: OK on a
+		/// chance card; before the throw, once a skill asked for has played, the skill of the first
+		/// card whose advisor gives one, on the target it left (a pick that takes none is let go),
+		/// else the roll; the first pawn card with an arrow that has a way, to its first marked node.
+		/// </summary>
+		private void AutoPlay()
+		{
+			UIRollTheDicePanel roll = UI.uiRollTheDicePanel;
+			if (UI.uiChanceCardPanel.btnOk.gameObject.activeInHierarchy)
+				UI.uiChanceCardPanel.OnBtnOk();
+			else if (roll.btnRoll.gameObject.activeInHierarchy && roll.btnRoll.isEnabled && usingSkillPawn == null)
+			{
+				UIPlayerInfo.UIPawnCard card = Array.Find(GetUIPlayerInfo().lUIPawn, x => x.uiSkill.btnSkillOn.isEnabled && x.Pawn.CheckAutoSkill());
+				if (card == null)
+				{
+					roll.OnBtnRoll();
+					return;
+				}
+				card.uiSkill.OnBtnSkill();
+				UI.uiSkillInfo.OnBtnUse();
+				Player target = BasePlayScene.Instance.GetPlayerBySlot(AutoSkillTargetPlayerSlot);
+				if (state == eState.SelectPawn)
+					OnTapPawn(AutoSkillTargetPawn);
+				else if (IsSelectingPlayer && target != null)
+					target.GetUIPlayerInfo().OnBtnPlayer();
+				if (state == eState.SelectPawn || IsSelectingPlayer)
+				{
+					EndSelect();
+					usingSkillPawn = null;
+				}
+			}
+			else
+			{
+				foreach (UIPlayerInfo.UIPawnCard card in Array.FindAll(GetUIPlayerInfo().lUIPawn, x => x.spArrow.gameObject.activeSelf))
+				{
+					card.OnBtnPawn();
+					if (movables.Count > 0)
+					{
+						SelectNode(movables[0].Dest);
+						return;
+					}
+				}
+			}
 		}
 
 		private void OnTapPawn(Pawn pawn)
