@@ -68,9 +68,13 @@ namespace DiceClient
 				selectedSlot = info.cardSlot;
 		}
 
+		/// <summary>
+		/// The order is set: the pick is cleared, as the next match begins with no card picked.
+		/// </summary>
 		public void EndOrdering()
 		{
 			End = true;
+			selectedSlot = -1;
 			Hide();
 		}
 

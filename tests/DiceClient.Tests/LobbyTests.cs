@@ -45,35 +45,6 @@ namespace DiceClient.Tests
 		}
 
 		[Fact]
-		public void EndOfMatchRewardsAreCountedUpOnReturn()
-		{
-			using (GameServer.Start())
-			using (Play play = Play.Lobby("alice"))
-			{
-				sOnEndGame end = new sOnEndGame();
-				end.battleReward.gold = 300;
-				end.battleReward.rewardItemIndexs = new int[5];
-				end.battleReward.rewardItemQtys = new int[5];
-				GameMgr.Instance.endGameRewardData = end;
-				GameMgr.Instance.endGameChangeMoney = 0;
-				GameMgr.Instance.isEndGameReward = true;
-				ServerProxyMgr.Instance.LobbyServerProxy.ReqUserInfo(true);
-				long least = long.MaxValue;
-				for (int i = 0; i < 3000 && !play.Output.Contains("Gold x300"); i++)
-				{
-					play.Do("screen");
-					least = System.Math.Min(least, GameMgr.Instance.MyInfo?.Gold ?? least);
-				}
-				play.WaitFor("Lobby/lbGold [label \"[b]5,000[/b]\"", "screen");
-
-				Assert.Equal(4700, least);
-				play.Do("click UIRewardOpen.OnBtnClose");
-
-				Assert.EndsWith("dialogs: UILobby\n", play.Do("screen"));
-			}
-		}
-
-		[Fact]
 		public void OptionsAreKeptAfterARestart()
 		{
 			using (Play play = Play.Lobby(null, StandAlone))

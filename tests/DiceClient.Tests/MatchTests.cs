@@ -12,7 +12,8 @@ namespace DiceClient.Tests
 		/// <summary>
 		/// Single play from the lobby against the battle server's bots, played as a person would
 		/// (roll, OK on a chance card, a pawn's card with an arrow, then a marked node) to the
-		/// result and back to the lobby.
+		/// result and back to the lobby, where the reward counts the gold up (L2); a second match
+		/// deals the turn-order cards again.
 		/// </summary>
 		[Fact]
 		public void SinglePlayIsPlayedFromTheLobbyToTheResult()
@@ -44,7 +45,14 @@ namespace DiceClient.Tests
 					Assert.Equal(3000 + GameMgr.Instance.endGameChangeMoney, server.State.Find(0, "alice").Money);
 				}
 				play.Do("click UIPlayResult_2.BtnToWaitRoom");
-				play.Screen("scene Lobby");
+				string lobby = "";
+				for (int i = 0; i < 5000 && !lobby.Contains("> UIRewardOpen\n"); i++)
+					lobby = play.Do("screen");
+				Assert.Contains("Lobby/lbGold [label \"[b]5,000[/b]\"", lobby);
+				play.WaitFor("Lobby/lbGold [label \"[b]" + (5000 + gold).ToString("n0") + "[/b]\"", "screen");
+				Assert.Contains("UIRewardOpen/lbRewards [label \"Gold x" + gold, play.Do("screen"));
+				play.Do("click UIRewardOpen.OnBtnClose", "click UILobby.OnBtnSinglePlay");
+				play.Screen("uiOrdering/btnCards3 [button]");
 			}
 		}
 	}
