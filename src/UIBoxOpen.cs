@@ -31,8 +31,8 @@ namespace DiceClient
 		}
 
 		/// <summary>
-		/// A reward as a line of text: the reward kinds of eRewardTableIndex, else a character's or
-		/// dice's pieces.
+		/// A reward as a line of text: the reward kinds of eRewardTableIndex, else a character's,
+		/// dice's or foothold's pieces.
 		/// </summary>
 		public static string GetItemText(UserInfo.sInvenInfo item)
 		{
@@ -45,6 +45,8 @@ namespace DiceClient
 				name = NJGLocalization.Get(data.GetCharacterByPiece(item.ID).Name);
 			else if (type == GoodsType.Dice)
 				name = NJGLocalization.Get(data.GetDiceByPiece(item.ID).Name);
+			else if (type == GoodsType.Foothold)
+				name = NJGLocalization.Get(data.GetFootholdByPiece(item.ID).Name);
 			return string.Format(NJGLocalization.Get("ui_reward_item"), name, item.cnt.ToString("n0"));
 		}
 	}

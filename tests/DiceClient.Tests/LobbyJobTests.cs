@@ -143,10 +143,12 @@ namespace DiceClient.Tests
 		[Fact]
 		public void L7_MailIsReadAndItsItemsTakenOneByOneOrAll()
 		{
-			using (GameServer server = GameServer.Start())
+			ServerSettings settings = ServerSettings.Load();
+			settings.Accounts.Find(a => a.PID == "alice").Mails.Add(new sMailInfo { idx = 3, item = new sItemInfo { id = 3002, cnt = 2 }, title = "Stone pieces" });
+			using (GameServer server = GameServer.Start(settings))
 			using (Play play = Play.Lobby("alice"))
 			{
-				play.Do("click UILobby.OnBtnPost", "click UIPostItem#1.OnBtnClick");
+				play.Do("click UILobby.OnBtnPost", "click UIPostItem#2.OnBtnClick");
 				play.WaitFor("World server: MSG_WS_MAIL_READ");
 				Assert.Contains("selectedPost/lbTitle [label \"[b]Fox pieces[/b]\"]", play.Do("screen"));
 
@@ -157,7 +159,7 @@ namespace DiceClient.Tests
 
 				play.Do("click UIBoxOpen.OnBtnClose", "click UIPostMgr.OnBtnGetAll");
 				Until(() => UI.GetCurrentUI<UIBoxOpen>() != null);
-				Assert.Contains("UIBoxOpen/lbRewards [label \"Gold x500\"]", play.Do("screen"));
+				Assert.Contains("UIBoxOpen/lbRewards [label \"Stone x2\nGold x500\"]", play.Do("screen"));
 				string mail = play.Do("click UIBoxOpen.OnBtnClose", "wait 1", "screen");
 				Assert.Contains("Lobby/lbGold [label \"[b]5,500[/b]\"", mail);
 				Assert.DoesNotContain("grid/UIPostItem(Clone)(Clone)/spState [sprite \"mail_close\"]", mail);
