@@ -540,13 +540,17 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Diamonds are sold for real money only, and no payment reaches this stand-in.
+		/// A diamond purchase that the store answered paid (the client sends none else): the row's
+		/// diamonds are added; the lobby adds them from its own table (UILobby.OnShopDiaBuy).
 		/// </summary>
 		string ShopDiaBuy(Session session, Account account, byte[] body)
 		{
 			sReqShopBuy req = Wire.Read<sReqShopBuy>(body);
-			ushort error = Tables.GetDiaGoodsByShopIndex(req.shopIndex) == null ? (ushort)eNetErrorCode.ERR_WS_SHOPDIA_DATA : (ushort)eNetErrorCode.ERR_WS_SHOPDIA_GOOGLE_BILL_CHECK;
-			return Reply(session, null, eNetMessageID.MSG_WS_SHOP_DIA_BUY, error, new sResShopBuy { errorCode = error, req = req }, "shop=" + req.shopIndex + " unpaid");
+			ShopTable.DiaGoods.Param row = Tables.GetDiaGoodsByShopIndex(req.shopIndex);
+			ushort error = row == null ? (ushort)eNetErrorCode.ERR_WS_SHOPDIA_DATA : (ushort)0;
+			if (error == 0)
+				account.CashDia += row.Amount;
+			return Reply(session, null, eNetMessageID.MSG_WS_SHOP_DIA_BUY, error, new sResShopBuy { errorCode = error, req = req }, "shop=" + req.shopIndex);
 		}
 
 		string ShopBoxBuy(Session session, Account account, byte[] body)

@@ -169,7 +169,7 @@ namespace DiceClient.Tests
 		}
 
 		[Fact]
-		public void L8_TheShopSellsGoldForDiamondsButNoUnpaidDiamonds()
+		public void L8_TheShopSellsGoldForDiamondsAndDiamondsOnlyWhenPaid()
 		{
 			using (GameServer server = GameServer.Start())
 			using (Play play = Play.Lobby("alice"))
@@ -186,6 +186,12 @@ namespace DiceClient.Tests
 				Assert.Contains("tgDia [toggle on]", dia);
 				Assert.Contains("PopupMessage [label \"The purchase was not paid.\"]", dia);
 				Assert.Equal(200, Get(server, "alice", a => a.FreeDia + a.CashDia));
+
+				Billing.Store.Answer = "receipt";
+				play.Do("click UIShopMgr.OnBtnBuy 1");
+				Billing.Store.Answer = Billing.Store.Unpaid;
+				play.WaitFor("Lobby/lbDia [label \"[b]750[/b]\"", "screen");
+				Assert.Equal(750, Get(server, "alice", a => a.FreeDia + a.CashDia));
 			}
 		}
 
