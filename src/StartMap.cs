@@ -22,14 +22,10 @@ namespace DiceClient
 
 		private IEnumerator PlayNodes()
 		{
-			Board board = GetComponent<Board>();
-			if (board != null)
+			foreach (Node node in GetComponent<Board>().Nodes)
 			{
-				foreach (Node node in board.Nodes)
-				{
-					node.PlayScaleAni();
-					yield return new WaitForSeconds(nodeInterval);
-				}
+				node.PlayScaleAni();
+				yield return new WaitForSeconds(nodeInterval);
 			}
 			yield return new WaitForSeconds(0.5f);
 			IsPlaying = false;

@@ -27,15 +27,13 @@ namespace DiceClient
 		/// </summary>
 		public void Hide()
 		{
-			if (mTeamMgr != null)
-				mTeamMgr.DisableChangeMode();
+			mTeamMgr.DisableChangeMode();
 			gameObject.SetActive(false);
 		}
 
 		public void OnBtnCancel()
 		{
-			if (mTeamMgr != null)
-				mTeamMgr.OnReleaseSelectCradItem();
+			mTeamMgr.OnReleaseSelectCradItem();
 			Hide();
 		}
 	}

@@ -32,13 +32,6 @@ namespace DiceClient
 				tutorialPanel_boxopen_4, tutorialPanel_boxopen_5, tutorialPanel_boxopen_6, tutorialPanel_boxopen_12 };
 			foreach (GameObject panel in panels)
 				panel.SetActive(false);
-			// The lobby writes the comment into the panel's "Comment" label.
-			if (tutorialPanel_comment.transform.FindChild("Comment") == null)
-			{
-				GameObject comment = new GameObject("Comment");
-				comment.transform.SetParent(tutorialPanel_comment.transform, false);
-				comment.AddComponent<UILabel>();
-			}
 		}
 
 		public void OnBtnNext()

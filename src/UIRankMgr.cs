@@ -3,8 +3,7 @@ using UnityEngine;
 namespace DiceClient
 {
 	/// <summary>
-	/// The ranking by money; the client has no ranking list to show yet, so it shows the player's
-	/// own standing: arena and money.
+	/// The player's own standing in the ranking by money: name, arena and money.
 	/// </summary>
 	public class UIRankMgr : UIDialog
 	{

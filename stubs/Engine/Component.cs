@@ -51,8 +51,6 @@ namespace UnityEngine
 
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 
-		public int childCount { get { return children.Count; } }
-
 		public Vector3 position
 		{
 			get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
@@ -86,8 +84,6 @@ namespace UnityEngine
 				Runtime.HierarchyActivityChanged(gameObject, gameObject.activeInHierarchy);
 		}
 
-		public Transform GetChild(int index) { return children[index]; }
-
 		public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
 
 		public void SetSiblingIndex(int index)
@@ -99,8 +95,6 @@ namespace UnityEngine
 		}
 
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
 		/// <summary>Finds a child by name, or by a path of names below this one, active or not.</summary>
 		public Transform Find(string path)
@@ -116,14 +110,6 @@ namespace UnityEngine
 		}
 
 		public Transform FindChild(string path) { return Find(path); }
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentTransform)
-				if (t == p)
-					return true;
-			return false;
-		}
 
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
@@ -196,7 +182,5 @@ namespace UnityEngine
 		public bool IsInvoking() { return Runtime.IsInvoking(this, null); }
 
 		public bool IsInvoking(string methodName) { return Runtime.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
 
 		public static float deltaTime { get { return Runtime.FrameTime * timeScale; } }
 
-		public static float unscaledDeltaTime { get { return Runtime.FrameTime; } }
-
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
 
 		public static float timeSinceLevelLoad { get { return time - levelStart; } }
@@ -47,15 +45,9 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { Console.Out.WriteLine(message); }
 
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-
 		public static void LogWarning(object message) { Log("Warning: " + message); }
 
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-
 		public static void LogError(object message) { Log("Error: " + message); }
-
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 
 		public static void LogException(Exception exception)
 		{
@@ -99,12 +91,6 @@ namespace UnityEngine
 
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue; }
 
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-		public static void DeleteKey(string key) { Values.Remove(key); }
-
-		public static void DeleteAll() { Values.Clear(); }
-
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 	}
 
@@ -117,10 +103,6 @@ namespace UnityEngine
 
 		/// <summary>The console player is a desktop player.</summary>
 		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
-
-		public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
-
-		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 
 		public static void Quit() { SceneList.quitRequested = true; }
 	}
@@ -207,10 +189,6 @@ namespace UnityEngine
 		}
 
 		public static bool GetMouseButtonDown(int button) { return tapFrame && button == 0; }
-
-		public static bool GetMouseButtonUp(int button) { return tapFrame && button == 0; }
-
-		public static bool GetMouseButton(int button) { return tapFrame && button == 0; }
 
 		internal static void EndFrame()
 		{

@@ -37,8 +37,6 @@ namespace DG.Tweening
 			DOTween.tweens.Add(this);
 		}
 
-		public void Kill() { DOTween.tweens.Remove(this); }
-
 		/// <summary>Returns whether the tween has ended.</summary>
 		internal bool Step(float deltaTime)
 		{

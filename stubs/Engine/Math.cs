@@ -186,8 +186,6 @@ namespace UnityEngine
 
 		public static int FloorToInt(float v) { return (int)Math.Floor(v); }
 
-		public static int CeilToInt(float v) { return (int)Math.Ceiling(v); }
-
 		public static int RoundToInt(float v) { return (int)Math.Round(v, MidpointRounding.ToEven); }
 
 		public static float Sqrt(float v) { return (float)Math.Sqrt(v); }
@@ -203,8 +201,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random random = new System.Random(1);
-
-		public static void InitState(int seed) { random = new System.Random(seed); }
 
 		public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
 

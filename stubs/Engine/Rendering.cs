@@ -42,8 +42,6 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 pos) { return pos; }
 
 		public Vector3 ScreenToWorldPoint(Vector3 pos) { return pos; }
-
-		public Vector3 ViewportToWorldPoint(Vector3 pos) { return pos; }
 	}
 
 	public class Material : Object

@@ -64,8 +64,6 @@ namespace UnityEngine
 			return blank;
 		}
 
-		public static void UnloadUnusedAssets() { }
-
 		internal static void Clear() { loaded.Clear(); }
 	}
 
