@@ -57,6 +57,8 @@ namespace DiceClient
 			// The 4 header bytes (size and id) have been read, so packetSize becomes the body
 			// length that handlers read. A header size of 12 leaves 8 body bytes.
 			packetSize -= 4;
+			if (protocol != eNetMessageID.MSG_PONG)
+				LocalRePlay.Instance.StampLog(LocalRePlay.Type.Relay, protocol.ToString(), packet);
 
 			// Relay messages (speech, skill-in-use, pong, score) are ignored while a re-enter
 			// restore is in progress.
@@ -91,7 +93,7 @@ namespace DiceClient
 		{
 			// Once MSG_BS_ON_END_GAME has been handled, every later packet is dropped but still
 			// reported as handled.
-			if (isGameEnd == true)
+			if (isGameEnd == true && AppMgr.Instance.ReplayMode == false)
 			{
 				return true;
 			}

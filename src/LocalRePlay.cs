@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 namespace DiceClient
@@ -10,7 +11,7 @@ namespace DiceClient
 	/// <summary>
 	/// Keeps a log of the battle server's packets and the lock changes, writes it to a file in the
 	/// working folder, and plays a written match back by handing its packets to the battle
-	/// server's proxy in order, as they came.
+	/// server's proxy in order, as they came, and releasing the lock where the user did.
 	/// </summary>
 	public class LocalRePlay : MonoSingleton<LocalRePlay>
 	{
@@ -18,6 +19,7 @@ namespace DiceClient
 		{
 			Server,
 			User,
+			Relay,
 		}
 
 		/// <summary>
@@ -32,6 +34,11 @@ namespace DiceClient
 			public string tag;
 			public byte[] packet;
 		}
+
+		/// <summary>
+		/// The proxy's handler of relay packets, which its network reader calls.
+		/// </summary>
+		private static readonly MethodInfo onRelayRecieve = typeof(GameServerProxy).GetMethod("OnRelayRecieve", BindingFlags.NonPublic | BindingFlags.Instance);
 
 		private readonly List<Stamp> log = new List<Stamp>();
 		private bool playSceneLoaded;
@@ -64,7 +71,8 @@ namespace DiceClient
 		}
 
 		/// <summary>
-		/// Plays the written match back, from the lobby; false when there is none.
+		/// Plays the written match back, from the lobby (which has left the battle server), out of
+		/// the last match's lock; false when there is none.
 		/// </summary>
 		public bool Replay()
 		{
@@ -74,12 +82,13 @@ namespace DiceClient
 			foreach (string line in File.ReadAllLines(LOG_FILE))
 			{
 				string[] f = line.Split('\t');
-				if (f[1] == Type.Server.ToString() && f[3].Length > 0)
-					stamps.Add(new Stamp { time = float.Parse(f[0], CultureInfo.InvariantCulture), type = Type.Server, tag = f[2], packet = Convert.FromBase64String(f[3]) });
+				if (f[3].Length > 0 || f[2] == "Unlock")
+					stamps.Add(new Stamp { time = float.Parse(f[0], CultureInfo.InvariantCulture), type = Enum.Parse<Type>(f[1]), tag = f[2], packet = Convert.FromBase64String(f[3]) });
 			}
-			if (stamps.Count == 0)
+			if (!stamps.Exists(s => s.type == Type.Server))
 				return false;
 			MonoSingleton<AppMgr>.Instance.ReplayMode = true;
+			MonoSingleton<ServerProxyMgr>.Instance.GameServerUnlock();
 			playSceneLoaded = false;
 			StartCoroutine(Feed(stamps));
 			return true;
@@ -93,10 +102,14 @@ namespace DiceClient
 		/// <summary>
 		/// Hands each packet on at its recorded time after the first. The clock runs on while a
 		/// packet is held by the proxy's lock and while the Play scene loads after the match
-		/// starts, so those waits take up the recorded gaps.
+		/// starts, so those waits take up the recorded gaps. The lock that a packet asking the
+		/// user takes is released at the recorded time of the next unlock, where the user's answer
+		/// released it; the scene releases the others itself.
 		/// </summary>
 		private IEnumerator Feed(List<Stamp> stamps)
 		{
+			GameServerProxy proxy = MonoSingleton<ServerProxyMgr>.Instance.GameServerProxy;
+			bool asked = false;
 			float clock = stamps[0].time;
 			foreach (Stamp s in stamps)
 			{
@@ -105,12 +118,18 @@ namespace DiceClient
 					yield return null;
 					clock += Time.deltaTime;
 				}
-				while (!MonoSingleton<ServerProxyMgr>.Instance.GameServerProxy.OnRecieve(s.packet))
+				if (s.type == Type.User && asked)
+					proxy.Unlock();
+				else if (s.type == Type.Relay)
+					onRelayRecieve.Invoke(proxy, new object[] { s.packet });
+				while (s.type == Type.Server && !proxy.OnRecieve(s.packet))
 				{
 					yield return null;
 					clock += Time.deltaTime;
 				}
-				if (BitConverter.ToUInt16(s.packet, 2) == (ushort)eNetMessageID.MSG_BS_ON_START_GAME)
+				if (s.type != Type.Relay)
+					asked = s.tag.StartsWith("MSG_BS_ASK_");
+				if (s.tag == eNetMessageID.MSG_BS_ON_START_GAME.ToString())
 				{
 					while (!playSceneLoaded)
 					{
