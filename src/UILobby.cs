@@ -889,6 +889,7 @@ namespace DiceClient
 		
 		public void OnBtnReplay()
 		{
+			MonoSingleton<LocalRePlay>.Instance.Replay();
 		}
 
 		public void OnBtnBlueVip()
