@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Server;
 using UnityEngine;
@@ -10,8 +11,9 @@ namespace DiceClient.Tests
 	{
 		/// <summary>
 		/// The lobby's replay button: with no match recorded in the working folder it leaves the
-		/// lobby as it was; after a single play it plays the match back with no input and no
-		/// battle request to the same result, whose button returns to the lobby.
+		/// lobby as it was; after a single play with a speech it plays the match back with no input
+		/// and no battle request, the speech too, to the same result, whose button returns to the
+		/// lobby.
 		/// </summary>
 		[Fact]
 		public void TheLastMatchIsReplayedFromTheLobby()
@@ -28,6 +30,9 @@ namespace DiceClient.Tests
 				play.WaitFor("Scene Play");
 				play.Screen("uiOrdering/btnCards3 [button]");
 				play.Do("click UIOrderingCards.OnBtnCard 1");
+				play.Screen("uiRollTheDicePanel/btnRoll [button]\n");
+				UIPlayerInfo me = BasePlayScene.Instance.GetUIPlay().uiPlayersInfo[0];
+				me.OnBtnSelectSpeech(Object.FindObjectsOfType<UIEmotionData>().First(x => x.emotionID == "emotion_1"));
 				play.PlayTurns(() => UIMgr.Instance.GetCurrentUI<UIPlayResult_2>() != null);
 				string result = Regex.Replace(play.Screen("items3/lbMoney"), "(?m)^(?!.*/Result/).*\n", "");
 				play.Do("click UIPlayResult_2.BtnToWaitRoom");
@@ -35,8 +40,13 @@ namespace DiceClient.Tests
 
 				int start = play.Output.Length;
 				play.Do("click UILobby.OnBtnReplay");
+				bool spoke = false;
 				for (int i = 0; i < 40000 && UIMgr.Instance.GetCurrentUI<UIPlayResult_2>() == null; i++)
+				{
 					Runtime.RunFrame();
+					spoke |= me.lbSpeech.gameObject.activeInHierarchy;
+				}
+				Assert.True(spoke);
 				Assert.Equal(result, Regex.Replace(play.Screen("items3/lbMoney"), "(?m)^(?!.*/Result/).*\n", ""));
 				Assert.DoesNotContain("battle: ", play.Output.Substring(start));
 				play.Do("click UIPlayResult_2.BtnToWaitRoom");
