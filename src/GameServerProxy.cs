@@ -92,7 +92,7 @@ namespace DiceClient
 		public override bool OnRecieve(byte[] packet)
 		{
 			// Once MSG_BS_ON_END_GAME has been handled, every later packet is dropped but still
-			// reported as handled.
+			// reported as handled, except in a replay, which plays a recorded match on this proxy.
 			if (isGameEnd == true && AppMgr.Instance.ReplayMode == false)
 			{
 				return true;
