@@ -45,13 +45,20 @@ namespace DiceClient.Tests
 					Assert.Equal(3000 + GameMgr.Instance.endGameChangeMoney, server.State.Find(0, "alice").Money);
 				}
 				play.Do("click UIPlayResult_2.BtnToWaitRoom");
-				string lobby = "";
-				for (int i = 0; i < 5000 && !lobby.Contains("> UIRewardOpen\n"); i++)
-					lobby = play.Do("screen");
-				Assert.Contains("Lobby/lbGold [label \"[b]5,000[/b]\"", lobby);
-				play.WaitFor("Lobby/lbGold [label \"[b]" + (5000 + gold).ToString("n0") + "[/b]\"", "screen");
-				Assert.Contains("UIRewardOpen/lbRewards [label \"Gold x" + gold, play.Do("screen"));
-				play.Do("click UIRewardOpen.OnBtnClose", "click UILobby.OnBtnSinglePlay");
+				// A match lost with no pawn home pays no gold, and then no reward shows.
+				if (gold > 0)
+				{
+					string lobby = "";
+					for (int i = 0; i < 5000 && !lobby.Contains("> UIRewardOpen\n"); i++)
+						lobby = play.Do("screen");
+					Assert.Contains("Lobby/lbGold [label \"[b]5,000[/b]\"", lobby);
+					play.WaitFor("Lobby/lbGold [label \"[b]" + (5000 + gold).ToString("n0") + "[/b]\"", "screen");
+					Assert.Contains("UIRewardOpen/lbRewards [label \"Gold x" + gold, play.Do("screen"));
+					play.Do("click UIRewardOpen.OnBtnClose");
+				}
+				else
+					play.Screen("scene Lobby");
+				play.Do("click UILobby.OnBtnSinglePlay");
 				play.Screen("uiOrdering/btnCards3 [button]");
 			}
 		}
