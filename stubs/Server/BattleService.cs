@@ -34,6 +34,7 @@ namespace Server
 		public void Register(Listener listener)
 		{
 			listener.On(eNetMessageID.MSG_BS_AUTH, Auth);
+			listener.On(eNetMessageID.MSG_BS_RE_ENTER_ROOM, ReEnterRoom);
 			On(listener, eNetMessageID.MSG_BS_LOADING_END, eNetMessageID.MSG_BS_ON_LOADING_END, (m, b) => m.LoadingEnd());
 			On(listener, eNetMessageID.MSG_BS_SELECT_ORDERING_CARD, eNetMessageID.MSG_BS_ON_SELECT_ORDERING_CARD, (m, b) => m.PickCard(Wire.Read<sReqSelectOrderingCard>(b).cardSlot));
 			On(listener, eNetMessageID.MSG_BS_DICE_NUMBER, eNetMessageID.MSG_BS_DICE_NUMBER, (m, b) => m.DiceNumber(Wire.Read<sReqDiceNumber>(b).luckyNumber));
@@ -98,6 +99,8 @@ namespace Server
 				error = (ushort)eNetErrorCode.ERR_BS_UID_ZERO;
 			else if (account.BattleKey == 0 || req.serverKey != account.BattleKey)
 				error = (ushort)eNetErrorCode.ERR_WS_USER_WB_AUTO_K;
+			else if (account.Match != null && account.Match.Key == req.serverKey && account.Match.Wait != Match.eWait.Loading)
+				error = account.Match.SignIn(session);
 			session.Send(eNetMessageID.MSG_BS_AUTH, error == 0 ? Wire.Write(new sResBSAuth { serverDate = ServerState.Now }) : Wire.ErrorBody(error));
 			if (error != 0)
 				return "uID=" + req.uID + " -> " + ErrorCode.Text(error);
@@ -105,8 +108,21 @@ namespace Server
 			int channel = Tables.GetChannelByMoney(account.Money);
 			Match match = new Match(state, board, session, account, Seats(account, Tables.ChannelData.FindBase(channel).SingleBetting), channel);
 			matches[account.UID] = match;
+			match.Watch(req.serverKey);
 			match.Start();
 			return "uID=" + req.uID + " -> 0, " + match.TakeLog();
+		}
+
+		/// <summary>
+		/// The account, signed in again to the match that it was away from, asks for its state.
+		/// </summary>
+		string ReEnterRoom(Session session, byte[] body)
+		{
+			Account account = state.Get(session.UID);
+			ushort error = account == null || account.Match == null ? (ushort)eNetErrorCode.ERR_BS_MGR_GET_ROOM : account.Match.ReEnter(session);
+			if (error != 0)
+				session.SendError(eNetMessageID.MSG_BS_RE_ENTER_ROOM, error);
+			return "uID=" + session.UID + " " + account?.Match?.TakeLog() + " -> " + ErrorCode.Text(error);
 		}
 
 		/// <summary>

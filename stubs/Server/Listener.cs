@@ -178,6 +178,10 @@ namespace Server
 		/// The account that this connection authenticated as; 0 before.
 		/// </summary>
 		public int UID;
+		/// <summary>
+		/// Set once the connection is closed, by either side; what is sent then is dropped.
+		/// </summary>
+		public volatile bool Closed;
 		readonly TcpClient client;
 		readonly NetworkStream stream;
 		readonly object writeLock = new object();
@@ -222,6 +226,8 @@ namespace Server
 		public void Send(eNetMessageID id, byte[] body)
 		{
 			byte[] packet = Wire.Packet((ushort)id, body);
+			if (Closed)
+				return;
 			lock (writeLock)
 			{
 				stream.Write(packet, 0, packet.Length);
@@ -243,6 +249,7 @@ namespace Server
 
 		public void Close()
 		{
+			Closed = true;
 			client.Close();
 		}
 	}

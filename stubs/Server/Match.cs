@@ -12,7 +12,7 @@ namespace Server
 	/// Bots act at once; the client queues what it is sent and plays it in order, so the match only
 	/// waits on the account's answers (Wait). Every move follows Board.GetWays, as the client's.
 	/// </summary>
-	public class Match
+	public partial class Match
 	{
 		/// <summary>What the match waits on from the account; None while it plays on.</summary>
 		public enum eWait
@@ -92,7 +92,8 @@ namespace Server
 		const int ManaDrain = 3;
 		static readonly int[] Faces = { -1, 1, 2, 3, 4, 5 };
 
-		public readonly Session Session;
+		/// <summary>The account's connection; a new one when it comes back (ReEnter).</summary>
+		public Session Session;
 		public readonly Account Account;
 		public readonly List<Seat> Seats;
 		public eWait Wait = eWait.Loading;
@@ -321,7 +322,7 @@ namespace Server
 				DiceEnd();
 				return;
 			}
-			if (!Current.Bot)
+			if (!Auto(Current))
 			{
 				Send(eNetMessageID.MSG_BS_ASK_MOVE_CHARACTER, Current);
 				Wait = eWait.Move;
@@ -476,7 +477,7 @@ namespace Server
 				Send(eNetMessageID.MSG_BS_ON_GA_CHANCECARD_INSTALL, new sOnGAChanceCardInstall { boardNodeID = (sbyte)node, chanceCardID = card });
 				Send(eNetMessageID.MSG_BS_ASK_USE_A_CHANCE_CARD, new sAskUseChanceCard { playerSlot = slot, chanceCardID = card });
 				log.Append("card " + card + "; ");
-				if (seat.Bot)
+				if (Auto(seat))
 					UseCard(seat, new sReqUseChanceCard { chanceCardId = card, targetPlayerSlot = -1, targetCarriageIndex = -1, targetNodeId = -1, myCarriageIndex = (sbyte)stack.Index });
 				else
 				{
@@ -711,7 +712,7 @@ namespace Server
 		void DiceEnd()
 		{
 			Send(eNetMessageID.MSG_BS_ASK_DICE_END, Current);
-			if (Current.Bot)
+			if (Auto(Current))
 				AfterDiceEnd();
 			else
 				Wait = eWait.DiceEnd;

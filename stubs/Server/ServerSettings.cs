@@ -121,6 +121,11 @@ namespace Server
 		public bool Matching;
 		[JsonIgnore]
 		public int BattleKey;
+		/// <summary>
+		/// The account's last match, over or still on.
+		/// </summary>
+		[JsonIgnore]
+		public Match Match;
 
 		/// <summary>
 		/// A deep copy, so that each server gets its own accounts from the same settings.

@@ -122,6 +122,8 @@ namespace Server
 			{
 				res.serverDate = ServerState.Now;
 				session.UID = account.UID;
+				if (account.Match != null && account.Match.On)
+					BackToMatch(session, account);
 			}
 			session.Send(eNetMessageID.MSG_WS_AUTH, res);
 			return "uID=" + req.uID + " -> " + ErrorCode.Text(res.errorCode);
@@ -306,16 +308,31 @@ namespace Server
 			return text;
 		}
 
-		string StartBattle(Session session, Account account)
+		/// <param name="key">The key of the match to go back to; 0 for a new match.</param>
+		string StartBattle(Session session, Account account, int key = 0)
 		{
 			account.Matching = false;
-			account.BattleKey = Random.Shared.Next(1, int.MaxValue);
+			account.BattleKey = key != 0 ? key : Random.Shared.Next(1, int.MaxValue);
 			sOnWSBattleStart on = new sOnWSBattleStart();
 			on.battleSCI.severIP = "127.0.0.1";
 			on.battleSCI.serverPort = (ushort)state.Settings.BattlePort;
 			on.battleSCI.serverKey = account.BattleKey;
 			session.Send(eNetMessageID.MSG_WS_ON_BATTLE_START, on);
 			return "MSG_WS_ON_BATTLE_START port=" + on.battleSCI.serverPort;
+		}
+
+		/// <summary>
+		/// An account whose match is still on is sent back to it with the match's key, once its
+		/// lobby has opened (after the while that matchmaking takes).
+		/// </summary>
+		void BackToMatch(Session session, Account account)
+		{
+			int key = account.Match.Key;
+			Task.Delay(MatchDelayMs).ContinueWith(_ =>
+			{
+				lock (state.Lock)
+					Console.WriteLine(session.Listener.Name + ": back to the match " + StartBattle(session, account, key));
+			});
 		}
 
 		string BattleExit(Session session, Account account, byte[] body)
