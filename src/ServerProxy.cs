@@ -24,6 +24,8 @@ namespace DiceClient
 
 		private readonly Queue<byte[]> relayed = new Queue<byte[]>();
 
+		private volatile bool lost;
+
 		public string Host { get; set; }
 
 		public int Port { get; set; }
@@ -31,6 +33,14 @@ namespace DiceClient
 		public bool IsConnected
 		{
 			get { return client != null && client.Connected; }
+		}
+
+		/// <summary>
+		/// The connection ended without Disconnect: the server closed it or it broke.
+		/// </summary>
+		public bool Lost
+		{
+			get { return lost; }
 		}
 
 		public virtual bool OnRecieve(byte[] packet)
@@ -78,9 +88,11 @@ namespace DiceClient
 
 		public void Disconnect()
 		{
-			client?.Close();
+			TcpClient closing = client;
 			client = null;
 			stream = null;
+			lost = false;
+			closing?.Close();
 		}
 
 		private void Read(NetworkStream from)
@@ -109,6 +121,8 @@ namespace DiceClient
 			catch (ObjectDisposedException)
 			{
 			}
+			if (from == stream)
+				lost = true;
 		}
 
 		/// <summary>
@@ -166,6 +180,7 @@ namespace DiceClient
 			catch (IOException e)
 			{
 				Debug.LogWarning(GetType().Name + " lost its connection: " + e.Message);
+				lost = true;
 			}
 		}
 

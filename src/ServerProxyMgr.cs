@@ -93,10 +93,19 @@ namespace DiceClient
 			Instance.DisconnectServer(eType.Lobby);
 			Instance.DisconnectServer(eType.Game);
 			MonoSingleton<UIMgr>.Instance.ChangeScene("Login", "Login", "Prefab/UI/Scene/Login/UILogin.prefab");
+			// On top: its re-enter wait panel shows while GameMgr.ReEnterInGame is set.
+			MonoSingleton<UIMgr>.Instance.GetCurrentUI<UILogin>().OnInit();
 		}
 
 		private void Update()
 		{
+			// A match whose battle connection is lost is entered again after the user signs in.
+			if (GameServerProxy.Lost && FindObjectOfType<UIPlay>() != null)
+			{
+				Debug.LogWarning("GameServerProxy lost its connection during a match");
+				MonoSingleton<GameMgr>.Instance.ReEnterInGame = true;
+				EnterTitleScene();
+			}
 			bool ping = Time.unscaledTime - lastPing >= PING_INTERVAL;
 			if (ping)
 				lastPing = Time.unscaledTime;
