@@ -58,8 +58,10 @@ namespace Server
 			public int Node;
 			public int Prev = -1;
 			public int Fork = -1;
-			/// <summary>Turns of its seat that it is held by a net.</summary>
+			/// <summary>Turns of its seat that it is held by a net, and that it cannot be captured (a
+			/// shield).</summary>
 			public int Net;
+			public int Shield;
 		}
 
 		/// <summary>A way for a pawn (from home when Stack is null) with one die.</summary>
@@ -91,6 +93,9 @@ namespace Server
 		const int SkillTurns = 2;
 		const int ManaDrain = 3;
 		static readonly int[] Faces = { -1, 1, 2, 3, 4, 5 };
+		/// <summary>Skills on another's stack, on another seat.</summary>
+		static readonly eSkillType[] OnStack = { eSkillType.RangedAttack, eSkillType.Net, eSkillType.PositionChange, eSkillType.CoercionMove, eSkillType.LeapAttack, eSkillType.Separation };
+		static readonly eSkillType[] OnPlayer = { eSkillType.NoUseSkill, eSkillType.ManaRemove, eSkillType.DiceBack };
 
 		/// <summary>The account's connection; a new one when it comes back (ReEnter).</summary>
 		public Session Session;
@@ -351,7 +356,7 @@ namespace Server
 			if (Row(step.Dest).end)
 				worth += 500;
 			else if (other != null)
-				worth += other.Slot == step.Seat.Info.slot ? 30 : 1000;
+				worth += other.Slot == step.Seat.Info.slot ? 30 : other.Shield > 0 ? 0 : 1000;
 			return worth;
 		}
 
@@ -400,7 +405,7 @@ namespace Server
 			log.Append("pawn " + step.Pawn + " " + stack.Node + ">" + step.Dest + "; ");
 			Charge(seat, step.Pawn);
 			Land(seat, stack, step.Dest);
-			if (Wait != eWait.Chance)
+			if (!Asking)
 				GoOn(seat);
 		}
 
@@ -418,8 +423,8 @@ namespace Server
 
 		/// <summary>
 		/// The stack comes to the node: the goal, a mine (it goes home), a spring (it jumps on
-		/// SpringSteps and lands again), another stack (joined if its own, else captured) or a
-		/// chance box (its card is drawn).
+		/// SpringSteps and lands again), another stack (joined if its own, else captured unless
+		/// shielded) or a chance box (its card is drawn).
 		/// </summary>
 		void Land(Seat seat, Stack stack, int node)
 		{
@@ -459,6 +464,8 @@ namespace Server
 				stacks.Remove(stack);
 				log.Append("combine; ");
 			}
+			else if (other != null && other.Shield > 0)
+				log.Append("not captured; ");
 			else if (other != null)
 			{
 				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_DEATH_MOVEAT, new sOnGADeathMoveAt { carriageIndex = (sbyte)other.Index, attackerCarriageIndex = (sbyte)stack.Index });
@@ -593,18 +600,29 @@ namespace Server
 		}
 
 		/// <summary>
-		/// The account uses a pawn's skill before its throw, paying its mana: the effect is sent
-		/// after the skill's own message. Skills not played here (those that split or gather
-		/// stacks, shield, leap or hit a line) are not answered, and the client goes on without.
+		/// The account uses a pawn's skill before its throw (Skill); where the rules refuse it,
+		/// the answer is the error.
 		/// </summary>
 		public ushort UseSkill(sReqUseSkill req)
 		{
-			Seat me = Me;
-			int pawn = req.pawnSlot;
-			if (Wait != eWait.Dice || pawn < 0 || pawn >= me.Cool.Length || StackOf(me, pawn) == null)
+			if (Wait != eWait.Dice)
 				return (ushort)eNetErrorCode.ERR_BS_SKILL_CHARACTER_REMAINTURN;
-			CharacterTable.Base.Param character = state.Tables.CharData.FindBase(me.Info.pawnInfos[pawn].id);
-			SkillTable.Base.Param skill = state.Tables.SkillData.FindBase(character.Skill);
+			ushort error = Skill(Me, req);
+			if (error == 0 && !Asking)
+				GoOn(Me);
+			return error;
+		}
+
+		/// <summary>
+		/// A seat uses a pawn's skill before its throw, paying its mana: the effect is sent after
+		/// the skill's own message. Nothing is sent when the rules refuse it (the error).
+		/// </summary>
+		ushort Skill(Seat me, sReqUseSkill req)
+		{
+			int pawn = req.pawnSlot;
+			if (pawn < 0 || pawn >= me.Cool.Length || StackOf(me, pawn) == null)
+				return (ushort)eNetErrorCode.ERR_BS_SKILL_CHARACTER_REMAINTURN;
+			SkillTable.Base.Param skill = SkillOf(me, pawn);
 			Seat target = Seats.Find(x => x.Info.slot == req.targetPlayerSlot);
 			Stack targetStack = target == null ? null : StackOf(target, req.targetPawnSlot);
 			Stack mine = StackOf(me, pawn);
@@ -617,22 +635,20 @@ namespace Server
 			if (me.Mana < skill.CostMana)
 				return (ushort)eNetErrorCode.ERR_BS_SKILL_PLAYER_MANA;
 			eSkillType type = (eSkillType)skill.SkillType;
-			bool onPawn = type == eSkillType.RangedAttack || type == eSkillType.Net || type == eSkillType.PositionChange || type == eSkillType.CoercionMove;
-			bool onPlayer = type == eSkillType.NoUseSkill || type == eSkillType.ManaRemove || type == eSkillType.DiceBack;
-			if ((onPawn && (targetStack == null || targetStack == mine)) || (onPlayer && (target == null || target == me)))
+			bool onPawn = Array.IndexOf(OnStack, type) >= 0 || type == eSkillType.LineCombine;
+			bool onPlayer = Array.IndexOf(OnPlayer, type) >= 0;
+			bool foe = type == eSkillType.RangedAttack || type == eSkillType.Net || type == eSkillType.LeapAttack || type == eSkillType.Separation;
+			if ((onPawn && (targetStack == null || targetStack == mine)) || (onPlayer && (target == null || target == me)) || (foe && target == me))
 				return (ushort)eNetErrorCode.ERR_BS_TARGET_CHARACTOR_SLOTNO;
+			ushort refused = Refuse(type, me, mine, target, targetStack, req.targetPawnSlot);
+			if (refused != 0)
+				return refused;
 			int jump = type == eSkillType.Teleportation ? 3 : type == eSkillType.MoveForward || type == eSkillType.CoercionMove ? 2 : type == eSkillType.MoveToShortcut ? Shortcut(mine) : 0;
-			if (Array.IndexOf(new[] { eSkillType.Separation, eSkillType.LineCombine, eSkillType.AutoCombine, eSkillType.Invincible, eSkillType.LeapAttack, eSkillType.LineAttack }, type) >= 0
-				|| (type == eSkillType.MoveToShortcut && jump == 0))
-			{
-				log.Append("skill " + skill.Index + " not played; ");
-				return 0;
-			}
 			Wait = eWait.None;
 			me.Cool[pawn] = SkillCoolTime;
 			Send(eNetMessageID.MSG_BS_ON_USE_SKILL, new sOnUseSkill { playerSlot = me.Info.slot, reqUseSkill = req, targetNodeId = (sbyte)(targetStack == null ? mine.Node : targetStack.Node) });
 			AddMana(me, -skill.CostMana);
-			log.Append("skill " + skill.Index + "; ");
+			log.Append("skill " + skill.Index + " of " + me.Info.slot + "; ");
 			switch (type)
 			{
 			case eSkillType.DiceDouble:
@@ -665,9 +681,14 @@ namespace Server
 				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_SETBUFNOMOVE, new sOnGASetBufNoMove { carriageIndex = (sbyte)targetStack.Index, remainTurn = SkillTurns });
 				break;
 			case eSkillType.RangedAttack:
-				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_DEATH_SKILL, new sOnGADeathSkill { carriageIndex = (sbyte)targetStack.Index, attackerCarriageIndex = (sbyte)mine.Index, skillIndex = skill.Index });
-				stacks.Remove(targetStack);
-				AddScore(me, CaptureScore * targetStack.Pawns.Count);
+			case eSkillType.LeapAttack:
+				Hit(me, mine, targetStack, skill.Index);
+				if (type == eSkillType.LeapAttack)
+					Jump(me, mine, pawn, skill.Index, targetStack.Node);
+				break;
+			case eSkillType.LineAttack:
+				foreach (Stack stack in Foes(me, mine.Node))
+					Hit(me, mine, stack, skill.Index);
 				break;
 			case eSkillType.PositionChange:
 				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_POSITION_CHANGE, new sOnGAPositionChange { carriageIndex = (sbyte)targetStack.Index, myCarriageIndex = (sbyte)mine.Index });
@@ -675,15 +696,23 @@ namespace Server
 				(mine.Prev, targetStack.Prev) = (targetStack.Prev, mine.Prev);
 				(mine.Fork, targetStack.Fork) = (targetStack.Fork, mine.Fork);
 				break;
+			case eSkillType.Separation:
+				Separate(targetStack);
+				break;
+			case eSkillType.AutoCombine:
+				mine.Pawns.Add(req.targetPawnSlot);
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_ADD_CHARACTER, new sOnGAAddPawn { playerSlot = me.Info.slot, pawnIndex = req.targetPawnSlot, carriageIndex = (sbyte)mine.Index });
+				break;
+			case eSkillType.Invincible:
+				mine.Shield = SkillTurns;
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_SETBUFDEFENCEACS, new sOnGASetBufDefenceACS { carriageIndex = (sbyte)mine.Index, remainTurn = SkillTurns });
+				break;
 			default:
 				Stack moved = type == eSkillType.CoercionMove ? targetStack : mine;
-				List<int> way = Board.GetWays(board, moved.Node, moved.Prev, moved.Fork, jump)[0];
-				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_MOVE_SKILL, new sOnGAMoveSkill { pawnSlot = (sbyte)pawn, carriageIndex = (sbyte)moved.Index, nodeId = (sbyte)way[way.Count - 1], skillIndex = skill.Index });
-				Land(moved == mine ? me : target, moved, way[way.Count - 1]);
+				List<int> way = Board.GetWays(board, moved.Node, moved.Prev, moved.Fork, Math.Max(1, jump))[0];
+				Jump(moved == mine ? me : target, moved, pawn, skill.Index, type == eSkillType.LineCombine ? targetStack.Node : way[way.Count - 1]);
 				break;
 			}
-			if (Wait != eWait.Chance)
-				GoOn(me);
 			return 0;
 		}
 
@@ -692,6 +721,100 @@ namespace Server
 		{
 			List<int> way = Board.GetWays(board, stack.Node, stack.Prev, stack.Fork, 6)[0];
 			return Math.Max(0, way.FindIndex(1, x => Row(x).diagonal != -1));
+		}
+
+		SkillTable.Base.Param SkillOf(Seat seat, int pawn)
+		{
+			return state.Tables.SkillData.FindBase(state.Tables.CharData.FindBase(seat.Info.pawnInfos[pawn].id).Skill);
+		}
+
+		/// <summary>
+		/// Why the rules refuse the skill on its target (0: they do not): a split needs a stack
+		/// of two or more, lining up an own stack ahead on the line, gathering a waiting pawn of
+		/// the seat, a line attack another seat's stack on the line, a move to the shortcut a
+		/// fork or the centre ahead.
+		/// </summary>
+		ushort Refuse(eSkillType type, Seat me, Stack mine, Seat target, Stack targetStack, int targetPawn)
+		{
+			switch (type)
+			{
+			case eSkillType.Separation:
+				return targetStack.Pawns.Count < 2 ? (ushort)eNetErrorCode.ERR_BS_TARGET_CARRIAGE_INDEX : (ushort)0;
+			case eSkillType.LineCombine:
+				return target == me && Line(mine.Node).Contains(targetStack.Node) ? (ushort)0 : (ushort)eNetErrorCode.ERR_BS_TARGET_LINE_NODE_ID;
+			case eSkillType.AutoCombine:
+				return target == me && targetPawn >= 0 && targetPawn < me.Done.Length && !me.Done[targetPawn] && StackOf(me, targetPawn) == null ? (ushort)0 : (ushort)eNetErrorCode.ERR_BS_TARGET_CHARACTOR_SLOTNO;
+			case eSkillType.LineAttack:
+				return Foes(me, mine.Node).Count > 0 ? (ushort)0 : (ushort)eNetErrorCode.ERR_BS_TARGET_LINE_NODE_ID;
+			case eSkillType.MoveToShortcut:
+				return Shortcut(mine) > 0 ? (ushort)0 : (ushort)eNetErrorCode.ERR_BS_TARGET_BRANCH_NODE_ID;
+			}
+			return 0;
+		}
+
+		/// <summary>The node and those ahead of it on its line up to the next corner, as the
+		/// client's Board.GetLine.</summary>
+		List<int> Line(int node)
+		{
+			List<int> line = new List<int>();
+			for (Board.NodeData row = Row(node); row != null && !line.Contains(row.id); row = Row(row.straight))
+			{
+				line.Add(row.id);
+				if (line.Count > 1 && (row.end || row.diagonal != -1 || row.parents.Length > 1))
+					break;
+			}
+			return line;
+		}
+
+		/// <summary>The other seats' stacks on the line from the node.</summary>
+		List<Stack> Foes(Seat me, int node)
+		{
+			List<int> line = Line(node);
+			return stacks.FindAll(x => x.Slot != me.Info.slot && line.Contains(x.Node));
+		}
+
+		/// <summary>A skill captures the stack: it goes home.</summary>
+		void Hit(Seat me, Stack mine, Stack target, int skillIndex)
+		{
+			Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_DEATH_SKILL, new sOnGADeathSkill { carriageIndex = (sbyte)target.Index, attackerCarriageIndex = (sbyte)mine.Index, skillIndex = skillIndex });
+			stacks.Remove(target);
+			AddScore(me, CaptureScore * target.Pawns.Count);
+		}
+
+		/// <summary>A skill moves the stack to the node, where it lands.</summary>
+		void Jump(Seat seat, Stack stack, int pawn, int skillIndex, int node)
+		{
+			Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_MOVE_SKILL, new sOnGAMoveSkill { pawnSlot = (sbyte)pawn, carriageIndex = (sbyte)stack.Index, nodeId = (sbyte)node, skillIndex = skillIndex });
+			Land(seat, stack, node);
+		}
+
+		/// <summary>The stack comes apart where it stands: each pawn but the first in a stack of its own.</summary>
+		void Separate(Stack stack)
+		{
+			foreach (int pawn in stack.Pawns.GetRange(1, stack.Pawns.Count - 1))
+			{
+				Stack part = new Stack { Index = FreeIndex(), Slot = stack.Slot, Node = stack.Node, Prev = stack.Prev, Fork = stack.Fork };
+				part.Pawns.Add(pawn);
+				stacks.Add(part);
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_MOVE_SEPARATE, new sOnGAMoveSeparate { carriageIndex = (sbyte)part.Index, nodeId = (sbyte)part.Node, playerSlot = (sbyte)part.Slot, pawnSlot = (sbyte)pawn });
+			}
+			stack.Pawns.RemoveRange(1, stack.Pawns.Count - 1);
+		}
+
+		/// <summary>At the end of a turn the seat's shields wear off after their turns.</summary>
+		void Wear()
+		{
+			foreach (Stack stack in stacks.FindAll(x => x.Slot == Current.Info.slot && x.Shield > 0))
+			{
+				if (--stack.Shield == 0)
+					Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_SETBUFDEFENCEACS, new sOnGASetBufDefenceACS { carriageIndex = (sbyte)stack.Index });
+			}
+		}
+
+		/// <summary>The match waits on the account's answer to an ask in the middle of a move.</summary>
+		bool Asking
+		{
+			get { return Wait == eWait.Chance; }
 		}
 
 		/// <summary>The lowest carriage index not in use (the client has let go of a used one).</summary>
@@ -746,6 +869,7 @@ namespace Server
 			foreach (Stack stack in stacks.FindAll(x => x.Slot == Current.Info.slot && x.Net > 0))
 				if (--stack.Net == 0)
 					Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_SETBUFNOMOVE, new sOnGASetBufNoMove { carriageIndex = (sbyte)stack.Index });
+			Wear();
 			if (++turn == order.Count)
 			{
 				turn = 0;
