@@ -46,6 +46,8 @@ namespace Server
 			On(listener, eNetMessageID.MSG_BS_DICE_END, eNetMessageID.MSG_BS_DICE_END, (m, b) => m.DiceEndAnswer());
 			On(listener, eNetMessageID.MSG_BS_USE_SKILL, eNetMessageID.MSG_BS_ON_USE_SKILL, (m, b) => m.UseSkill(Wire.Read<sReqUseSkill>(b)));
 			On(listener, eNetMessageID.MSG_BS_USE_A_CHANCE_CARD, eNetMessageID.MSG_BS_USE_A_CHANCE_CARD, (m, b) => m.UseChanceCard(Wire.Read<sReqUseChanceCard>(b)));
+			On(listener, eNetMessageID.MSG_BS_USE_B_CHANCE_CARD, eNetMessageID.MSG_BS_USE_B_CHANCE_CARD, (m, b) => m.UseBeforeCard(Wire.Read<sReqUseChanceCard>(b)));
+			On(listener, eNetMessageID.MSG_BS_USE_KEEPBUFSLOT, eNetMessageID.MSG_BS_ON_USE_KEEPBUFSLOT, (m, b) => m.UseKeep(Wire.Read<sReqUseKeepBufSlot>(b)));
 			On(listener, eNetMessageID.MSG_BS_SPEECH, eNetMessageID.MSG_BS_SPEECH, Relay(eNetMessageID.MSG_BS_SPEECH));
 			On(listener, eNetMessageID.MSG_BS_USING_SKILL, eNetMessageID.MSG_BS_USING_SKILL, Relay(eNetMessageID.MSG_BS_USING_SKILL));
 		}

@@ -23,6 +23,8 @@ namespace Server
 			Dice,
 			Move,
 			Chance,
+			Before,
+			Keep,
 			DiceEnd,
 			Over,
 		}
@@ -44,6 +46,14 @@ namespace Server
 			public bool Double;
 			public bool BackDo;
 			public readonly bool[] Done = new bool[Constants.MAX_PAWN_COUNT];
+			/// <summary>The before-move card it holds, asked for at its next turn (-1: none); the
+			/// cards that change its next throw, as sOnDiceNumber.chanceCardIds, and whether that
+			/// throw shows the lucky number (Hand of God).</summary>
+			public int Before = -1;
+			public readonly int[] ThrowCards = { -1, -1 };
+			public bool God;
+			/// <summary>Its kept cards by keep-buff slot (BigWinSlot, EvadeSlot; -1: empty).</summary>
+			public readonly int[] Kept = { -1, -1 };
 		}
 
 		/// <summary>
@@ -59,9 +69,10 @@ namespace Server
 			public int Prev = -1;
 			public int Fork = -1;
 			/// <summary>Turns of its seat that it is held by a net, and that it cannot be captured (a
-			/// shield).</summary>
+			/// shield); turns of every seat that it is hidden from skills.</summary>
 			public int Net;
 			public int Shield;
+			public int Hidden;
 		}
 
 		/// <summary>A way for a pawn (from home when Stack is null) with one die.</summary>
@@ -93,6 +104,9 @@ namespace Server
 		const int SkillTurns = 2;
 		const int ManaDrain = 3;
 		static readonly int[] Faces = { -1, 1, 2, 3, 4, 5 };
+		/// <summary>The keep-buff slots of the kept cards: the client plays the evade effect for slot 1.</summary>
+		const int BigWinSlot = 0;
+		const int EvadeSlot = 1;
 		/// <summary>Skills on another's stack, on another seat.</summary>
 		static readonly eSkillType[] OnStack = { eSkillType.RangedAttack, eSkillType.Net, eSkillType.PositionChange, eSkillType.CoercionMove, eSkillType.LeapAttack, eSkillType.Separation };
 		static readonly eSkillType[] OnPlayer = { eSkillType.NoUseSkill, eSkillType.ManaRemove, eSkillType.DiceBack };
@@ -113,6 +127,9 @@ namespace Server
 		readonly List<int> mines = new List<int>();
 		readonly List<int> springs = new List<int>();
 		int drawn;
+		/// <summary>The last ask to use a kept card, and what the card does once the account says yes.</summary>
+		int asked;
+		Action keepUse;
 		readonly StringBuilder log = new StringBuilder();
 		/// <summary>A card's place in the turn order, dealt at random.</summary>
 		readonly int[] cards;
@@ -229,7 +246,10 @@ namespace Server
 				Current.Cool[i] = Math.Max(0, Current.Cool[i] - 1);
 			Send(eNetMessageID.MSG_BS_ON_BEGIN_TURN, Current);
 			log.Append("turn " + Current.Info.slot + ": ");
-			Roll();
+			if (Current.Before != -1)
+				AskBefore();
+			else
+				Roll();
 		}
 
 		void Roll()
@@ -261,16 +281,20 @@ namespace Server
 			Seat seat = Current;
 			int d0 = seat.BackDo ? -1 : Faces[Random.Shared.Next(Faces.Length)];
 			int d1 = seat.Double ? d0 : Faces[Random.Shared.Next(Faces.Length)];
+			if (seat.God)
+				d0 = d1 = lucky > 0 ? lucky : Faces[Faces.Length - 1];
 			if (seat.Curse > 0)
 				d0 = d1 = 1;
-			seat.BackDo = seat.Double = false;
+			seat.BackDo = seat.Double = seat.God = false;
+			int[] throwCards = (int[])seat.ThrowCards.Clone();
+			seat.ThrowCards[0] = seat.ThrowCards[1] = -1;
 			thrown = true;
 			dropped = false;
 			dice.Clear();
 			dice.Add(d0);
 			dice.Add(d1);
 			bool hit = lucky > 0 && dice.Contains(lucky);
-			Send(eNetMessageID.MSG_BS_ON_DICE_NUMBER, new sOnDiceNumber { playerSlot = Current.Info.slot, luckyNumber = (sbyte)(hit ? lucky : -1), diceNumber = new sbyte[] { (sbyte)d0, (sbyte)d1, 0 }, chanceCardIds = new int[] { -1, -1 } });
+			Send(eNetMessageID.MSG_BS_ON_DICE_NUMBER, new sOnDiceNumber { playerSlot = Current.Info.slot, luckyNumber = (sbyte)(hit ? lucky : -1), diceNumber = new sbyte[] { (sbyte)d0, (sbyte)d1, 0 }, chanceCardIds = throwCards });
 			log.Append("dice " + d0 + "," + d1 + "; ");
 			if (d0 == d1 && seat.Curse == 0 && rolls < MaxRolls)
 			{
@@ -424,7 +448,8 @@ namespace Server
 		/// <summary>
 		/// The stack comes to the node: the goal, a mine (it goes home), a spring (it jumps on
 		/// SpringSteps and lands again), another stack (joined if its own, else captured unless
-		/// shielded) or a chance box (its card is drawn).
+		/// shielded or its seat evades) or a chance box (its card is drawn: a before-move card is
+		/// held for the seat's next turn, the others are used now).
 		/// </summary>
 		void Land(Seat seat, Stack stack, int node)
 		{
@@ -446,7 +471,10 @@ namespace Server
 			}
 			else if (mines.Remove(node))
 			{
-				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_DEATH_MINE, new sOnGADeathMine { carriageIndex = (sbyte)stack.Index });
+				sOnGADeathMine death = new sOnGADeathMine { carriageIndex = (sbyte)stack.Index };
+				if (Keep(seat, EvadeSlot, eNetMessageID.MSG_BS_ON_GA_CARRIAGE_DEATH_MINE, Wire.Write(death), () => Send(eNetMessageID.MSG_BS_ON_GA_MINE_INSTALL, new sOnGAMineInstall { nodeId = (sbyte)node })))
+					return;
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_DEATH_MINE, death);
 				stacks.Remove(stack);
 				log.Append("mine; ");
 			}
@@ -464,7 +492,7 @@ namespace Server
 				stacks.Remove(stack);
 				log.Append("combine; ");
 			}
-			else if (other != null && other.Shield > 0)
+			else if (other != null && (other.Shield > 0 || Keep(SeatOf(other), EvadeSlot, eNetMessageID.MSG_BS_ON_GA_CARRIAGE_DEATH_MOVEAT, Wire.Write(new sOnGADeathMoveAt { carriageIndex = (sbyte)other.Index, attackerCarriageIndex = (sbyte)stack.Index }), null)))
 				log.Append("not captured; ");
 			else if (other != null)
 			{
@@ -482,8 +510,13 @@ namespace Server
 			{
 				boxes.Remove(node);
 				Send(eNetMessageID.MSG_BS_ON_GA_CHANCECARD_INSTALL, new sOnGAChanceCardInstall { boardNodeID = (sbyte)node, chanceCardID = card });
-				Send(eNetMessageID.MSG_BS_ASK_USE_A_CHANCE_CARD, new sAskUseChanceCard { playerSlot = slot, chanceCardID = card });
 				log.Append("card " + card + "; ");
+				if (state.Tables.ChanceCardData.FindBase(card).Timing == ChanceCardTable.eTiming.BeforeMove)
+				{
+					seat.Before = card;
+					return;
+				}
+				Send(eNetMessageID.MSG_BS_ASK_USE_A_CHANCE_CARD, new sAskUseChanceCard { playerSlot = slot, chanceCardID = card });
 				if (Auto(seat))
 					UseCard(seat, new sReqUseChanceCard { chanceCardId = card, targetPlayerSlot = -1, targetCarriageIndex = -1, targetNodeId = -1, myCarriageIndex = (sbyte)stack.Index });
 				else
@@ -503,13 +536,15 @@ namespace Server
 				return (ushort)eNetErrorCode.ERR_BS_CHANCECARD_ID;
 			Wait = eWait.None;
 			UseCard(Me, req);
-			GoOn(Me);
+			if (!Asking)
+				GoOn(Me);
 			return 0;
 		}
 
 		/// <summary>
 		/// A card used after the move: a fine from every other seat, mana, a mine or a spring on a
-		/// free node, one more throw, the board cleared of mines and springs, or the skills ready.
+		/// free node, one more throw, the board cleared of mines and springs, the skills ready,
+		/// the stack that drew it hidden, or a card kept in its slot (Big Win, Evade).
 		/// </summary>
 		void UseCard(Seat seat, sReqUseChanceCard req)
 		{
@@ -525,8 +560,20 @@ namespace Server
 					other.Coin -= row.Value;
 					Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_REPAIR_MONEY, new sOnGARepairMoney { playerSlot = other.Info.slot, repairMoney = row.Value });
 				}
-				seat.Coin += row.Value * (Seats.Count - 1);
-				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_BONUS_MONEY, new sOnGABonusCoin { playerSlot = slot, bonusCoin = row.Value * (Seats.Count - 1) });
+				Bonus(seat, row.Value * (Seats.Count - 1));
+				break;
+			case ChanceCardTable.eType.BigWin:
+			case ChanceCardTable.eType.Evade:
+				int keep = row.Type == ChanceCardTable.eType.Evade ? EvadeSlot : BigWinSlot;
+				seat.Kept[keep] = row.Index;
+				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_KEEPBUF, new sOnGAPlayerSetKeepBuf { playerSlot = slot, keepBufSlot = (sbyte)keep, keepBuf = true });
+				break;
+			case ChanceCardTable.eType.Stealth:
+				Stack hidden = stacks.Find(x => x.Index == req.myCarriageIndex && x.Slot == slot);
+				if (hidden == null)
+					break;
+				hidden.Hidden = SkillTurns * Seats.Count;
+				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_SETBUFSTEALTH, new sOnGASetBufStealth { carriageIndex = (sbyte)hidden.Index, remainTurn = (sbyte)hidden.Hidden });
 				break;
 			case ChanceCardTable.eType.ManaCharge:
 				AddMana(seat, row.Value);
@@ -569,14 +616,16 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Each round begins with a chance box on a free node, up to MaxBoxes; its card is one of
-		/// those used after the move.
+		/// Each round begins with a chance box on a free node, up to MaxBoxes, with any card of
+		/// the table.
 		/// </summary>
 		void PlaceBox()
 		{
+			List<ChanceCardTable.Base.Param> deck = state.Tables.ChanceCardData.Bases;
+			if (boxes.Count >= MaxBoxes || deck.Count == 0)
+				return;
 			int node = FreeNode();
-			List<ChanceCardTable.Base.Param> deck = state.Tables.ChanceCardData.Bases.FindAll(x => x.Timing == ChanceCardTable.eTiming.AfterMove);
-			if (boxes.Count >= MaxBoxes || node == -1)
+			if (node == -1)
 				return;
 			boxes[node] = deck[Random.Shared.Next(deck.Count)].Index;
 			Send(eNetMessageID.MSG_BS_ON_GA_CHANCECARD_INSTALL, new sOnGAChanceCardInstall { boardNodeID = (sbyte)node, bInstall = true, chanceCardID = boxes[node] });
@@ -638,7 +687,7 @@ namespace Server
 			bool onPawn = Array.IndexOf(OnStack, type) >= 0 || type == eSkillType.LineCombine;
 			bool onPlayer = Array.IndexOf(OnPlayer, type) >= 0;
 			bool foe = type == eSkillType.RangedAttack || type == eSkillType.Net || type == eSkillType.LeapAttack || type == eSkillType.Separation;
-			if ((onPawn && (targetStack == null || targetStack == mine)) || (onPlayer && (target == null || target == me)) || (foe && target == me))
+			if ((onPawn && (targetStack == null || targetStack == mine || (targetStack.Hidden > 0 && target != me))) || (onPlayer && (target == null || target == me)) || (foe && target == me))
 				return (ushort)eNetErrorCode.ERR_BS_TARGET_CHARACTOR_SLOTNO;
 			ushort refused = Refuse(type, me, mine, target, targetStack, req.targetPawnSlot);
 			if (refused != 0)
@@ -674,6 +723,8 @@ namespace Server
 				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_NOUSESKILL, new sOnGASetNoUseSkill { playerSlot = target.Info.slot, remainTurn = SkillTurns });
 				break;
 			case eSkillType.Vision:
+				foreach (Stack stack in stacks.FindAll(x => x.Slot != me.Info.slot))
+					stack.Hidden = 0;
 				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_VISION, new sOnGAPlayerVision { team = me.Info.slot });
 				break;
 			case eSkillType.Net:
@@ -732,7 +783,7 @@ namespace Server
 		/// Why the rules refuse the skill on its target (0: they do not): a split needs a stack
 		/// of two or more, lining up an own stack ahead on the line, gathering a waiting pawn of
 		/// the seat, a line attack another seat's stack on the line, a move to the shortcut a
-		/// fork or the centre ahead.
+		/// fork or the centre ahead, vision a hidden stack of another seat.
 		/// </summary>
 		ushort Refuse(eSkillType type, Seat me, Stack mine, Seat target, Stack targetStack, int targetPawn)
 		{
@@ -748,6 +799,8 @@ namespace Server
 				return Foes(me, mine.Node).Count > 0 ? (ushort)0 : (ushort)eNetErrorCode.ERR_BS_TARGET_LINE_NODE_ID;
 			case eSkillType.MoveToShortcut:
 				return Shortcut(mine) > 0 ? (ushort)0 : (ushort)eNetErrorCode.ERR_BS_TARGET_BRANCH_NODE_ID;
+			case eSkillType.Vision:
+				return stacks.Exists(x => x.Slot != me.Info.slot && x.Hidden > 0) ? (ushort)0 : (ushort)eNetErrorCode.ERR_BS_TARGET_CHARACTOR_SLOTNO;
 			}
 			return 0;
 		}
@@ -801,7 +854,108 @@ namespace Server
 			stack.Pawns.RemoveRange(1, stack.Pawns.Count - 1);
 		}
 
-		/// <summary>At the end of a turn the seat's shields wear off after their turns.</summary>
+		/// <summary>The seat holds a before-move card: it is asked to use it before its throw; a
+		/// bot uses it at once.</summary>
+		void AskBefore()
+		{
+			Seat seat = Current;
+			Send(eNetMessageID.MSG_BS_ASK_USE_B_CHANCE_CARD, new sAskUseChanceCard { playerSlot = seat.Info.slot, chanceCardID = seat.Before });
+			if (seat.Bot)
+				UseBefore(seat, new sReqUseChanceCard { chanceCardId = seat.Before, targetPlayerSlot = -1, targetCarriageIndex = -1, targetNodeId = -1, myCarriageIndex = -1 });
+			else
+				Wait = eWait.Before;
+		}
+
+		/// <summary>The account uses the before-move card it was asked for.</summary>
+		public ushort UseBeforeCard(sReqUseChanceCard req)
+		{
+			if (Wait != eWait.Before || req.chanceCardId != Me.Before)
+				return (ushort)eNetErrorCode.ERR_BS_CHANCECARD_ID;
+			Wait = eWait.None;
+			UseBefore(Me, req);
+			return 0;
+		}
+
+		/// <summary>
+		/// A before-move card sets the seat's throw, which it then makes: a double (Double Dice),
+		/// a back-do (Step Back) or the lucky number on both dice (Hand of God).
+		/// </summary>
+		void UseBefore(Seat seat, sReqUseChanceCard req)
+		{
+			Send(eNetMessageID.MSG_BS_ON_USE_B_CHANCE_CARD, new sOnUseChanceCard { playerSlot = seat.Info.slot, reqUseChanceCard = req });
+			ChanceCardTable.eType type = state.Tables.ChanceCardData.FindBase(seat.Before).Type;
+			seat.Double |= type == ChanceCardTable.eType.Double;
+			seat.BackDo |= type == ChanceCardTable.eType.BackDo;
+			seat.God |= type == ChanceCardTable.eType.HandOfGod;
+			seat.ThrowCards[(int)(type == ChanceCardTable.eType.Double ? eChanceCard.DiceDouble : eChanceCard.DicePlus)] = seat.Before;
+			log.Append("before-move card " + seat.Before + "; ");
+			seat.Before = -1;
+			Roll();
+		}
+
+		/// <summary>
+		/// The seat's kept card of the slot applies to what is about to happen (the action, which
+		/// the ask carries): it is asked to use it, a bot at once; once used the card does what
+		/// it does (use) and leaves its slot. False when the slot is empty.
+		/// </summary>
+		bool Keep(Seat seat, int slot, eNetMessageID id, byte[] action, Action use)
+		{
+			if (seat.Kept[slot] == -1)
+				return false;
+			sbyte[] slots = { -1, -1, -1 };
+			if (seat.Info.slot < slots.Length)
+				slots[seat.Info.slot] = (sbyte)slot;
+			System.IO.MemoryStream body = new System.IO.MemoryStream();
+			body.Write(Wire.Write(new sAskUseKeepBufSlot { askUseKeepBufSlot = slots, askUseKeepBufIndex = ++asked }));
+			body.Write(BitConverter.GetBytes((ushort)id));
+			body.Write(action);
+			Session.Send(eNetMessageID.MSG_BS_ASK_USE_KEEPBUFSLOT, body.ToArray());
+			int index = asked;
+			keepUse = () =>
+			{
+				Send(eNetMessageID.MSG_BS_ON_USE_KEEPBUFSLOT, new sOnUseKeepBufSlot { playerSlot = seat.Info.slot, reqUseKeepBufSlot = new sReqUseKeepBufSlot { keepBufSlot = (sbyte)slot, askUseKeepBufIndex = index } });
+				use?.Invoke();
+				seat.Kept[slot] = -1;
+				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_KEEPBUF, new sOnGAPlayerSetKeepBuf { playerSlot = seat.Info.slot, keepBufSlot = (sbyte)slot });
+			};
+			log.Append("kept card " + seat.Kept[slot] + " of " + seat.Info.slot + "; ");
+			if (seat.Bot)
+				keepUse();
+			else
+				Wait = eWait.Keep;
+			return true;
+		}
+
+		/// <summary>The account uses the kept card it was asked for; the match goes on.</summary>
+		public ushort UseKeep(sReqUseKeepBufSlot req)
+		{
+			if (Wait != eWait.Keep || req.askUseKeepBufIndex != asked)
+				return (ushort)eNetErrorCode.ERR_BS_USE_KEEPBUFSLOT;
+			Wait = eWait.None;
+			keepUse();
+			GoOn(Current);
+			return 0;
+		}
+
+		/// <summary>The seat is paid the money; its kept Big Win multiplies it.</summary>
+		void Bonus(Seat seat, int money)
+		{
+			int times = seat.Kept[BigWinSlot] == -1 ? 1 : state.Tables.ChanceCardData.FindBase(seat.Kept[BigWinSlot]).Value;
+			Action pay = () =>
+			{
+				seat.Coin += money * times;
+				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_BONUS_MONEY, new sOnGABonusCoin { playerSlot = seat.Info.slot, bonusCoin = money * times });
+			};
+			if (!Keep(seat, BigWinSlot, eNetMessageID.MSG_BS_ON_GA_PLAYER_BONUS_MONEY, Wire.Write(new sOnGABonusCoin { playerSlot = seat.Info.slot, bonusCoin = money * times }), () =>
+			{
+				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_BIGWIN, new sOnGAPlayerSetBigWin { playerSlot = seat.Info.slot, bigWin = times });
+				pay();
+			}))
+				pay();
+		}
+
+		/// <summary>At the end of a turn the seat's shields wear off after their turns, and hidden
+		/// stacks (counted in every seat's turns) come out.</summary>
 		void Wear()
 		{
 			foreach (Stack stack in stacks.FindAll(x => x.Slot == Current.Info.slot && x.Shield > 0))
@@ -809,12 +963,22 @@ namespace Server
 				if (--stack.Shield == 0)
 					Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_SETBUFDEFENCEACS, new sOnGASetBufDefenceACS { carriageIndex = (sbyte)stack.Index });
 			}
+			foreach (Stack stack in stacks.FindAll(x => x.Hidden > 0))
+			{
+				if (--stack.Hidden == 0)
+					Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_SETBUFSTEALTH, new sOnGASetBufStealth { carriageIndex = (sbyte)stack.Index });
+			}
 		}
 
 		/// <summary>The match waits on the account's answer to an ask in the middle of a move.</summary>
 		bool Asking
 		{
-			get { return Wait == eWait.Chance; }
+			get { return Wait == eWait.Chance || Wait == eWait.Keep; }
+		}
+
+		Seat SeatOf(Stack stack)
+		{
+			return Seats.Find(x => x.Info.slot == stack.Slot);
 		}
 
 		/// <summary>The lowest carriage index not in use (the client has let go of a used one).</summary>
