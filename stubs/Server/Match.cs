@@ -258,10 +258,10 @@ namespace Server
 			thrown = false;
 			extra = false;
 			Send(eNetMessageID.MSG_BS_ASK_DICE_NUMBER, Current);
-			if (Current.Bot)
-				Throw(-1);
-			else
+			if (!Current.Bot)
 				Wait = eWait.Dice;
+			else if (rolls > 1 || !BotSkill(Current))
+				Throw(-1);
 		}
 
 		/// <summary>
@@ -434,11 +434,13 @@ namespace Server
 		}
 
 		/// <summary>After a move (or a skill before the throw) the seat goes on: it has won, it
-		/// throws (the account is waited on), or it moves with the dice left.</summary>
+		/// throws (a bot at once, the account is waited on), or it moves with the dice left.</summary>
 		void GoOn(Seat seat)
 		{
 			if (Array.TrueForAll(seat.Done, x => x))
 				EndGame(seat);
+			else if (!thrown && seat.Bot)
+				Throw(-1);
 			else if (!thrown)
 				Wait = eWait.Dice;
 			else
@@ -528,7 +530,8 @@ namespace Server
 		}
 
 		/// <summary>
-		/// The account uses the card it drew (it is shown the card and says OK).
+		/// The account uses the card it drew (it is shown the card and says OK); the seat in turn
+		/// goes on (a bot's skill may have pushed the account's stack onto the box).
 		/// </summary>
 		public ushort UseChanceCard(sReqUseChanceCard req)
 		{
@@ -537,7 +540,7 @@ namespace Server
 			Wait = eWait.None;
 			UseCard(Me, req);
 			if (!Asking)
-				GoOn(Me);
+				GoOn(Current);
 			return 0;
 		}
 
@@ -852,6 +855,56 @@ namespace Server
 				Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_MOVE_SEPARATE, new sOnGAMoveSeparate { carriageIndex = (sbyte)part.Index, nodeId = (sbyte)part.Node, playerSlot = (sbyte)part.Slot, pawnSlot = (sbyte)pawn });
 			}
 			stack.Pawns.RemoveRange(1, stack.Pawns.Count - 1);
+		}
+
+		/// <summary>
+		/// Before the first throw of its turn (so that none of its pawns still plays a capture of
+		/// an earlier throw) a bot uses the skill of the first of its stacks' leading pawns (the
+		/// ones the client shows) that has a target it may take (another seat's visible stack or
+		/// the seat, an own stack on the line, a waiting pawn; itself for the rest), by the rules
+		/// the account's skills follow; false when none. A line attack and a split are left out:
+		/// the client lets go of its lock twice for them, and the throw sent at once would be
+		/// played while their pawns still move.
+		/// </summary>
+		bool BotSkill(Seat bot)
+		{
+			foreach (Stack mine in stacks.FindAll(x => x.Slot == bot.Info.slot))
+			{
+				int pawn = mine.Pawns[0];
+				SkillTable.Base.Param skill = SkillOf(bot, pawn);
+				eSkillType type = (eSkillType)skill.SkillType;
+				if (type == eSkillType.LineAttack || type == eSkillType.Separation)
+					continue;
+				List<sReqUseSkill> reqs = new List<sReqUseSkill>();
+				foreach (Stack stack in stacks)
+				{
+					if (stack.Slot == bot.Info.slot ? type == eSkillType.LineCombine : Array.IndexOf(OnStack, type) >= 0)
+						reqs.Add(new sReqUseSkill { targetPlayerSlot = (sbyte)stack.Slot, targetPawnSlot = (sbyte)stack.Pawns[0] });
+				}
+				foreach (Seat seat in Seats)
+				{
+					if (seat != bot && Array.IndexOf(OnPlayer, type) >= 0)
+						reqs.Add(new sReqUseSkill { targetPlayerSlot = seat.Info.slot, targetPawnSlot = -1 });
+				}
+				for (int i = 0; i < bot.Done.Length && type == eSkillType.AutoCombine; i++)
+					reqs.Add(new sReqUseSkill { targetPlayerSlot = bot.Info.slot, targetPawnSlot = (sbyte)i });
+				if (reqs.Count == 0)
+					reqs.Add(new sReqUseSkill { targetPlayerSlot = bot.Info.slot, targetPawnSlot = (sbyte)pawn });
+				sReqUseSkill[] picks = reqs.ToArray();
+				Random.Shared.Shuffle(picks);
+				foreach (sReqUseSkill req in picks)
+				{
+					sReqUseSkill use = req;
+					use.skillIndex = skill.Index;
+					use.pawnSlot = (sbyte)pawn;
+					if (Skill(bot, use) != 0)
+						continue;
+					if (!Asking)
+						GoOn(bot);
+					return true;
+				}
+			}
+			return false;
 		}
 
 		/// <summary>The seat holds a before-move card: it is asked to use it before its throw; a
