@@ -15,7 +15,7 @@ namespace Server
 		readonly ServerState state;
 		readonly List<Board.NodeData> board = Board.ReadTable();
 		/// <summary>The last match of each account, kept after its end for the emotes of the result.</summary>
-		readonly Dictionary<int, Match> matches = new Dictionary<int, Match>();
+		static readonly Dictionary<int, Match> matches = new Dictionary<int, Match>();
 
 		public BattleService(ServerState state)
 		{
@@ -50,6 +50,15 @@ namespace Server
 			On(listener, eNetMessageID.MSG_BS_USE_KEEPBUFSLOT, eNetMessageID.MSG_BS_ON_USE_KEEPBUFSLOT, (m, b) => m.UseKeep(Wire.Read<sReqUseKeepBufSlot>(b)));
 			On(listener, eNetMessageID.MSG_BS_SPEECH, eNetMessageID.MSG_BS_SPEECH, Relay(eNetMessageID.MSG_BS_SPEECH));
 			On(listener, eNetMessageID.MSG_BS_USING_SKILL, eNetMessageID.MSG_BS_USING_SKILL, Relay(eNetMessageID.MSG_BS_USING_SKILL));
+		}
+
+		/// <summary>The match of the account (the last, also after its end): a test sets its state
+		/// under the server's lock.</summary>
+		public static Match Of(int uID)
+		{
+			Match match;
+			matches.TryGetValue(uID, out match);
+			return match;
 		}
 
 		/// <summary>

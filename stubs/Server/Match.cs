@@ -54,6 +54,8 @@ namespace Server
 			public bool God;
 			/// <summary>Its kept cards by keep-buff slot (BigWinSlot, EvadeSlot; -1: empty).</summary>
 			public readonly int[] Kept = { -1, -1 };
+			/// <summary>The faces its next throws show, before any at random (a test sets them).</summary>
+			public readonly Queue<int> Throws = new Queue<int>();
 		}
 
 		/// <summary>
@@ -130,6 +132,8 @@ namespace Server
 		/// <summary>The last ask to use a kept card, and what the card does once the account says yes.</summary>
 		int asked;
 		Action keepUse;
+		/// <summary>The nodes where the next boxes go, before any at random (a test sets them).</summary>
+		public readonly Queue<int> BoxNodes = new Queue<int>();
 		readonly StringBuilder log = new StringBuilder();
 		/// <summary>A card's place in the turn order, dealt at random.</summary>
 		readonly int[] cards;
@@ -279,8 +283,8 @@ namespace Server
 		void Throw(int lucky)
 		{
 			Seat seat = Current;
-			int d0 = seat.BackDo ? -1 : Faces[Random.Shared.Next(Faces.Length)];
-			int d1 = seat.Double ? d0 : Faces[Random.Shared.Next(Faces.Length)];
+			int d0 = seat.BackDo ? -1 : Face(seat);
+			int d1 = seat.Double ? d0 : Face(seat);
 			if (seat.God)
 				d0 = d1 = lucky > 0 ? lucky : Faces[Faces.Length - 1];
 			if (seat.Curse > 0)
@@ -627,7 +631,7 @@ namespace Server
 			List<ChanceCardTable.Base.Param> deck = state.Tables.ChanceCardData.Bases;
 			if (boxes.Count >= MaxBoxes || deck.Count == 0)
 				return;
-			int node = FreeNode();
+			int node = BoxNodes.Count > 0 ? BoxNodes.Dequeue() : FreeNode();
 			if (node == -1)
 				return;
 			boxes[node] = deck[Random.Shared.Next(deck.Count)].Index;
@@ -1032,6 +1036,11 @@ namespace Server
 		Seat SeatOf(Stack stack)
 		{
 			return Seats.Find(x => x.Info.slot == stack.Slot);
+		}
+
+		int Face(Seat seat)
+		{
+			return seat.Throws.Count > 0 ? seat.Throws.Dequeue() : Faces[Random.Shared.Next(Faces.Length)];
 		}
 
 		/// <summary>The lowest carriage index not in use (the client has let go of a used one).</summary>

@@ -133,8 +133,8 @@ namespace DiceClient.Tests
 		}
 
 		/// <summary>
-		/// Plays the user's turns as a person would (roll, OK on a chance card, a pawn's card with an
-		/// arrow, then a marked node) until done, calling the handlers that the console's commands call
+		/// Plays the user's turns as a person would (roll, OK on a chance card or a popup, a pawn's card
+		/// with an arrow, then a marked node) until done, calling the handlers that the console's commands call
 		/// (click, tap) without reading the output while the server writes to it.
 		/// </summary>
 		public void PlayTurns(Func<bool> done, int frames = 40000)
@@ -143,13 +143,15 @@ namespace DiceClient.Tests
 			for (int i = 0; i < frames && !done(); i++)
 			{
 				Runtime.RunFrame();
-				if (i % 15 != 0)
+				if (i % 15 != 0 || done())
 					continue;
 				Thread.Sleep(1);
 				if (ui.uiRollTheDicePanel.btnRoll.gameObject.activeInHierarchy && ui.uiRollTheDicePanel.btnRoll.isEnabled)
 					ui.uiRollTheDicePanel.OnBtnRoll();
 				if (ui.uiChanceCardPanel.btnOk.gameObject.activeInHierarchy)
 					ui.uiChanceCardPanel.OnBtnOk();
+				foreach (UIPopup popup in UnityEngine.Object.FindObjectsOfType<UIPopup>().Where(x => x.gameObject.activeInHierarchy))
+					popup.OnBtnOk();
 				foreach (UIPlayerInfo.UIPawnCard card in ui.uiPlayersInfo[0].lUIPawn)
 				{
 					if (!card.spArrow.gameObject.activeSelf)
