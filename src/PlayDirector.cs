@@ -31,7 +31,7 @@ namespace DiceClient
 		/// </summary>
 		public void StartPayToSystem(int playerIndex, long coin)
 		{
-			uiPlay.UpdateSystemCoin(BasePlayScene.Instance.GetPlayerByIndex(playerIndex), -coin);
+			Pay(BasePlayScene.Instance.GetPlayerByIndex(playerIndex), coin);
 		}
 
 		/// <summary>
@@ -39,7 +39,16 @@ namespace DiceClient
 		/// </summary>
 		public void StartPayFromSystem(int playerIndex, long coin)
 		{
-			uiPlay.UpdateSystemCoin(BasePlayScene.Instance.GetPlayerByIndex(playerIndex), -coin);
+			Pay(BasePlayScene.Instance.GetPlayerByIndex(playerIndex), coin);
+		}
+
+		/// <summary>The player's coin label counts the change; the pot's the other way.</summary>
+		void Pay(Player player, long coin)
+		{
+			uiPlay.UpdateSystemCoin(player, -coin);
+			UILabel label = player.GetUIPlayerInfo().lbCoin;
+			StartNumbering(player.Info.coin, player.Info.coin + coin, label, "{0:N0}", 1, null);
+			player.Info.coin += coin;
 		}
 
 		public void StartNumbering(long from, long to, UILabel label, string format, float duration, EffNumbering.Callback callback)

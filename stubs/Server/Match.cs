@@ -767,8 +767,8 @@ namespace Server
 				break;
 			default:
 				Stack moved = type == eSkillType.CoercionMove ? targetStack : mine;
-				List<int> way = Board.GetWays(board, moved.Node, moved.Prev, moved.Fork, Math.Max(1, jump))[0];
-				Jump(moved == mine ? me : target, moved, pawn, skill.Index, type == eSkillType.LineCombine ? targetStack.Node : way[way.Count - 1]);
+				List<int> way = type == eSkillType.LineCombine ? new List<int> { targetStack.Node } : Board.GetWays(board, moved.Node, moved.Prev, moved.Fork, jump)[0];
+				Jump(moved == mine ? me : target, moved, pawn, skill.Index, way[way.Count - 1]);
 				break;
 			}
 			return 0;

@@ -70,7 +70,8 @@ namespace DiceClient.Tests
 
 		/// <summary>
 		/// A kept Big Win (the table deals only the Fine until the box stands): the Fine that the
-		/// user draws pays the user double once the user says yes, and the panel shows the big win.
+		/// user draws pays the user double once the user says yes, and the panel shows the big win;
+		/// the coin labels count what each player paid or got.
 		/// </summary>
 		[Fact]
 		public void AKeptBigWinDoublesTheFinesMoney()
@@ -85,6 +86,7 @@ namespace DiceClient.Tests
 					match.Me.Kept[0] = bigWin.Index;
 				}, x => x.Type == ChanceCardTable.eType.Fine))
 				{
+					long mine = SkillTests.Seat(0).Info.coin, theirs = SkillTests.Seat(1).Info.coin;
 					play.WaitFor("box 2;");
 					lock (server.State.Lock)
 						server.State.Tables.ChanceCardData.Bases.Add(bigWin);
@@ -93,6 +95,7 @@ namespace DiceClient.Tests
 					SkillTests.Until(() => SkillTests.Seat(0).GetUIPlayerInfo().lbStatus.text == "Big win!");
 					lock (server.State.Lock)
 						Assert.Equal(40, BattleService.Of(1005).Me.Coin);
+					SkillTests.Until(() => SkillTests.Seat(0).GetUIPlayerInfo().lbCoin.text == string.Format("{0:N0}", mine + 40) && SkillTests.Seat(1).GetUIPlayerInfo().lbCoin.text == string.Format("{0:N0}", theirs - 20));
 				}
 			}
 		}
