@@ -91,6 +91,12 @@ namespace Server
 			case eWait.DiceEnd:
 				DiceEndAnswer();
 				break;
+			case eWait.Before:
+				UseBeforeCard(new sReqUseChanceCard { chanceCardId = Me.Before, targetPlayerSlot = -1, targetCarriageIndex = -1, targetNodeId = -1, myCarriageIndex = -1 });
+				break;
+			case eWait.Keep:
+				UseKeep(new sReqUseKeepBufSlot { askUseKeepBufIndex = asked });
+				break;
 			}
 		}
 
@@ -102,15 +108,15 @@ namespace Server
 		public ushort SignIn(Session session)
 		{
 			Session.Close();
-			if (Wait == eWait.Move || Wait == eWait.Chance || Wait == eWait.DiceEnd)
+			if (Wait == eWait.Move || Wait == eWait.Chance || Wait == eWait.Keep || Wait == eWait.DiceEnd)
 				PlayAway();
 			session.UID = Account.UID;
 			return (ushort)(Wait == eWait.Over ? eNetErrorCode.ERR_WS_USER_WB_AUTO_R : eNetErrorCode.ERR_BS_NEED_RE_ENTER_ROOM);
 		}
 
 		/// <summary>
-		/// The account plays on, on this connection: the match's state, then the throw that the
-		/// match waits on is asked again. The client puts a pawn back on its node with no way
+		/// The account plays on, on this connection: the match's state, then the throw (or the
+		/// before-move card) that the match waits on is asked again. The client puts a pawn back on its node with no way
 		/// behind it (Pawn.SetPositionData), so the stacks go on from there as it does.
 		/// </summary>
 		public ushort ReEnter(Session session)
@@ -149,7 +155,7 @@ namespace Server
 				w.Write(new[] { (byte)stack.Index, (byte)stack.Slot, (byte)stack.Node, (byte)stack.Pawns.Count });
 				foreach (int pawn in stack.Pawns)
 					w.Write(new[] { (byte)stack.Slot, (byte)pawn });
-				w.Write(new[] { (byte)0, (byte)stack.Net, (byte)0 });
+				w.Write(new[] { (byte)stack.Hidden, (byte)stack.Net, (byte)stack.Shield });
 				log.Append(" slot " + stack.Slot + " pawns " + string.Join(",", stack.Pawns) + " on " + stack.Node + ";");
 			}
 			w.Write((byte)0);
@@ -163,7 +169,8 @@ namespace Server
 				w.Write(seat.Score);
 				w.Write(seat.Mana);
 				w.Write(seat.Coin);
-				w.Write(new byte[3]);
+				for (int i = 0; i < 3; i++)
+					w.Write(i < seat.Kept.Length && seat.Kept[i] != -1);
 				w.Write(0f);
 				w.Write(new[] { (byte)seat.Curse, (byte)seat.Silence, (byte)0, (byte)0 });
 				w.Write(seat.Double);
@@ -186,7 +193,9 @@ namespace Server
 			}
 			log.Append(" boxes " + string.Join(",", boxes.Keys) + "; ");
 			Session.Send(eNetMessageID.MSG_BS_RE_ENTER_ROOM, stream.ToArray());
-			if (Wait == eWait.Dice)
+			if (Wait == eWait.Before)
+				AskBefore();
+			else if (Wait == eWait.Dice)
 				Send(eNetMessageID.MSG_BS_ASK_DICE_NUMBER, Current);
 			return 0;
 		}
