@@ -52,6 +52,8 @@ namespace DiceClient
 		private int diceCurseTurn;
 		private int askChanceCard = -1;
 		private bool askBefore;
+		/// <summary>The OK to the kept card's ask that the user has not given yet.</summary>
+		private CallBack keepAnswer;
 
 		public RoomPlayer Info { get; set; }
 		public int Index { get; set; }
@@ -169,7 +171,7 @@ namespace DiceClient
 
 		private void Update()
 		{
-			if (IsAuto && IsMine && IsMyTurn)
+			if (IsAuto && IsMine && (IsMyTurn || keepAnswer != null))
 				AutoPlay();
 			if (!IsMine || !Input.GetMouseButtonDown(0) || UICamera.isOverUI)
 				return;
@@ -187,14 +189,19 @@ namespace DiceClient
 
 		/// <summary>
 		/// On auto, the step that the turn waits for is played through the taps' calls: OK on a
-		/// chance card; before the throw, once a skill asked for has played, the skill of the first
+		/// kept card's ask (in any turn) or a chance card; before the throw, once a skill asked for has played, the skill of the first
 		/// card whose advisor gives one, on the target it left (a pick that takes none is let go),
 		/// else the roll; the first pawn card with an arrow that has a way, to its first marked node.
 		/// </summary>
 		private void AutoPlay()
 		{
 			UIRollTheDicePanel roll = UI.uiRollTheDicePanel;
-			if (UI.uiChanceCardPanel.btnOk.gameObject.activeInHierarchy)
+			if (keepAnswer != null)
+			{
+				MonoSingleton<UIMgr>.Instance.ClosePopupImmediate();
+				keepAnswer();
+			}
+			else if (UI.uiChanceCardPanel.btnOk.gameObject.activeInHierarchy)
 				UI.uiChanceCardPanel.OnBtnOk();
 			else if (roll.btnRoll.gameObject.activeInHierarchy && roll.btnRoll.isEnabled && usingSkillPawn == null)
 			{
@@ -709,8 +716,12 @@ namespace DiceClient
 
 		public void AskUseKeepBuf(int keepBufSlot, int askUseKeepBufIndex)
 		{
-			MonoSingleton<UIMgr>.Instance.ShowPopup(UIPopup.eType.OnlyOk, UIPopup.eMsgType.Default, NJGLocalization.Get("ui_ask_use_keep_card"),
-				() => ServerProxyMgr.Instance.GameServerProxy.ReqUseKeepCard((sbyte)keepBufSlot, askUseKeepBufIndex));
+			keepAnswer = () =>
+			{
+				keepAnswer = null;
+				ServerProxyMgr.Instance.GameServerProxy.ReqUseKeepCard((sbyte)keepBufSlot, askUseKeepBufIndex);
+			};
+			MonoSingleton<UIMgr>.Instance.ShowPopup(UIPopup.eType.OnlyOk, UIPopup.eMsgType.Default, NJGLocalization.Get("ui_ask_use_keep_card"), keepAnswer);
 		}
 
 		public void UIShowKeepCard(sbyte keepBufSlot, bool keepBuf)
@@ -1057,7 +1068,7 @@ namespace DiceClient
 
 		public void PrepareSkillCoercionMove(Pawn pawn)
 		{
-			BeginSelect(pawn, FindActivePawns(eSelectPawnState.All, null), "play_select_ranged_attack_target_pawn");
+			BeginSelect(pawn, FindActivePawns(eSelectPawnState.All, pawn), "play_select_ranged_attack_target_pawn");
 		}
 
 		public void PrepareSelectPlayer(Pawn pawn, string msgKey)

@@ -42,7 +42,8 @@ namespace DiceClient.Tests
 
 		/// <summary>
 		/// Evade drawn from a box fills its keep slot; when the bot's pawn lands on the user's,
-		/// the user is asked to use it, says yes, and the pawn stays; the slot empties.
+		/// the user is asked to use it and lets her timer run out: auto says yes, the pawn stays
+		/// and the slot empties.
 		/// </summary>
 		[Fact]
 		public void AKeptEvadeSavesThePawnFromCapture()
@@ -62,8 +63,8 @@ namespace DiceClient.Tests
 				}
 				play.PlayTurns(() => me.spKeepCard[1].gameObject.activeSelf);
 				play.PlayTurns(Asked);
-				play.Do("click UIPopup.OnBtnOk");
-				SkillTests.Until(() => !me.spKeepCard[1].gameObject.activeSelf);
+				SkillTests.Until(() => !me.spKeepCard[1].gameObject.activeSelf && !Asked());
+				Assert.True(SkillTests.Seat(0).IsAuto);
 				Assert.True(SkillTests.Seat(0).GetPawn(0).IsOnBoard());
 			}
 		}
