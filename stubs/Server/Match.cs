@@ -1090,8 +1090,10 @@ namespace Server
 			}
 			Send(eNetMessageID.MSG_BS_ON_END_TURN, Current);
 			log.Append("end; ");
-			Current.Silence = Math.Max(0, Current.Silence - 1);
-			Current.Curse = Math.Max(0, Current.Curse - 1);
+			if (Current.Silence > 0 && --Current.Silence == 0)
+				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_NOUSESKILL, new sOnGASetNoUseSkill { playerSlot = Current.Info.slot });
+			if (Current.Curse > 0 && --Current.Curse == 0)
+				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_DICEONE, new sOnGAPlayerSetDiceCurse { playerSlot = Current.Info.slot });
 			foreach (Stack stack in stacks.FindAll(x => x.Slot == Current.Info.slot && x.Net > 0))
 				if (--stack.Net == 0)
 					Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_SETBUFNOMOVE, new sOnGASetBufNoMove { carriageIndex = (sbyte)stack.Index });
