@@ -907,15 +907,18 @@ namespace DiceClient
 			UpdateSkillInfo();
 		}
 
+		/// <summary>The pawns on the board take the mark once; a pawn at its start takes it when
+		/// it sets out (Pawn.StartMove).</summary>
 		public void SetNoUseSkill(sbyte remainTurn)
 		{
+			bool marked = RemainNoUseSkill > 0;
 			RemainNoUseSkill = remainTurn;
 			foreach (Pawn pawn in ListPawn)
 			{
-				if (remainTurn > 0)
-					pawn.SetNoUseSkill();
-				else
+				if (remainTurn <= 0)
 					pawn.EndNoUseSkill();
+				else if (!marked && pawn.IsOnBoard())
+					pawn.SetNoUseSkill();
 			}
 		}
 

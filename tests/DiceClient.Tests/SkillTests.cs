@@ -152,8 +152,8 @@ namespace DiceClient.Tests
 		};
 
 		/// <summary>
-		/// A bot's skill lands on the user: the bot's pawns are all Crows, whose curse falls on the
-		/// seat after the bot, the user, whose dice are cursed.
+		/// A bot's skill lands on the user: the bot's pawns are all Wasps, whose silence marks the
+		/// user's pawns on the board (not those at the start) until its turns run out.
 		/// </summary>
 		[Fact]
 		public void AComputerPlayersSkillLandsOnTheUser()
@@ -162,14 +162,17 @@ namespace DiceClient.Tests
 			using (GameServer server = Play.Server(out config))
 			using (Play play = Start(server, config, new[] { 16 }, Enumerable.Repeat(-1, 12).ToArray(), new[] { 3, -1 }, null, null, tables =>
 			{
-				CharacterTable.Base.Param crow = tables.CharData.FindBase(10);
-				tables.CharData.Bases.ForEach(x => x.Show = x == crow);
-				tables.CharData.Bases.AddRange(new[] { crow, crow, crow });
-				tables.CharData.FindStatus(crow.Index).CharacterManaCharge = 10f;
+				CharacterTable.Base.Param wasp = tables.CharData.FindBase(19);
+				tables.CharData.Bases.ForEach(x => x.Show = x == wasp);
+				tables.CharData.Bases.AddRange(new[] { wasp, wasp, wasp });
+				tables.CharData.FindStatus(wasp.Index).CharacterManaCharge = 10f;
 			}))
 			{
-				play.PlayTurns(() => Seat(0).DiceCurse);
-				play.Screen("uiRollTheDicePanel/lbCurse [label \"2\"]");
+				Func<Pawn, bool> marked = x => x.transform.Find("Poison(Clone)")?.gameObject.activeSelf == true;
+				play.PlayTurns(() => Seat(0).RemainNoUseSkill > 0);
+				Assert.Equal(Seat(0).ListPawn.Select(x => x.IsOnBoard()), Seat(0).ListPawn.Select(marked));
+				play.PlayTurns(() => Seat(0).RemainNoUseSkill == 0);
+				Until(() => !Seat(0).ListPawn.Any(marked));
 			}
 		}
 	}
