@@ -907,8 +907,8 @@ namespace DiceClient
 			UpdateSkillInfo();
 		}
 
-		/// <summary>The pawns on the board take the mark once; a pawn at its start takes it when
-		/// it sets out (Pawn.StartMove).</summary>
+		/// <summary>The pawns on the board take the mark once; a pawn at its start (as Pawn.StartMove
+		/// finds it) takes it when it sets out.</summary>
 		public void SetNoUseSkill(sbyte remainTurn)
 		{
 			bool marked = RemainNoUseSkill > 0;
@@ -917,7 +917,7 @@ namespace DiceClient
 			{
 				if (remainTurn <= 0)
 					pawn.EndNoUseSkill();
-				else if (!marked && pawn.IsOnBoard())
+				else if (!marked && pawn.IsOnBoard() && !pawn.IsPrevNodeNull() && pawn.GetCurNodeId() != 0)
 					pawn.SetNoUseSkill();
 			}
 		}

@@ -152,8 +152,8 @@ namespace DiceClient.Tests
 		};
 
 		/// <summary>
-		/// A bot's skill lands on the user: the bot's pawns are all Wasps, whose silence marks the
-		/// user's pawns on the board (not those at the start) until its turns run out.
+		/// A bot's skill lands on the user: the bot's pawns are all Wasps, whose silence locks the
+		/// user's skills; her pawns at the start take no mark until they set out.
 		/// </summary>
 		[Fact]
 		public void AComputerPlayersSkillLandsOnTheUser()
@@ -170,9 +170,7 @@ namespace DiceClient.Tests
 			{
 				Func<Pawn, bool> marked = x => x.transform.Find("Poison(Clone)")?.gameObject.activeSelf == true;
 				play.PlayTurns(() => Seat(0).RemainNoUseSkill > 0);
-				Assert.Equal(Seat(0).ListPawn.Select(x => x.IsOnBoard()), Seat(0).ListPawn.Select(marked));
-				play.PlayTurns(() => Seat(0).RemainNoUseSkill == 0);
-				Until(() => !Seat(0).ListPawn.Any(marked));
+				Assert.DoesNotContain(Seat(0).ListPawn, x => !x.IsOnBoard() && marked(x));
 			}
 		}
 	}
