@@ -998,12 +998,13 @@ namespace Server
 		void Bonus(Seat seat, int money)
 		{
 			int times = seat.Kept[BigWinSlot] == -1 ? 1 : state.Tables.ChanceCardData.FindBase(seat.Kept[BigWinSlot]).Value;
+			sOnGABonusCoin bonus = new sOnGABonusCoin { playerSlot = seat.Info.slot, bonusCoin = money * times };
 			Action pay = () =>
 			{
-				seat.Coin += money * times;
-				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_BONUS_MONEY, new sOnGABonusCoin { playerSlot = seat.Info.slot, bonusCoin = money * times });
+				seat.Coin += bonus.bonusCoin;
+				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_BONUS_MONEY, bonus);
 			};
-			if (!Keep(seat, BigWinSlot, eNetMessageID.MSG_BS_ON_GA_PLAYER_BONUS_MONEY, Wire.Write(new sOnGABonusCoin { playerSlot = seat.Info.slot, bonusCoin = money * times }), () =>
+			if (!Keep(seat, BigWinSlot, eNetMessageID.MSG_BS_ON_GA_PLAYER_BONUS_MONEY, Wire.Write(bonus), () =>
 			{
 				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_BIGWIN, new sOnGAPlayerSetBigWin { playerSlot = seat.Info.slot, bigWin = times });
 				pay();
@@ -1011,10 +1012,15 @@ namespace Server
 				pay();
 		}
 
-		/// <summary>At the end of a turn the seat's shields wear off after their turns, and hidden
-		/// stacks (counted in every seat's turns) come out.</summary>
+		/// <summary>At the end of a turn the seat's nets and shields wear off after their turns,
+		/// and hidden stacks (counted in every seat's turns) come out.</summary>
 		void Wear()
 		{
+			foreach (Stack stack in stacks.FindAll(x => x.Slot == Current.Info.slot && x.Net > 0))
+			{
+				if (--stack.Net == 0)
+					Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_SETBUFNOMOVE, new sOnGASetBufNoMove { carriageIndex = (sbyte)stack.Index });
+			}
 			foreach (Stack stack in stacks.FindAll(x => x.Slot == Current.Info.slot && x.Shield > 0))
 			{
 				if (--stack.Shield == 0)
@@ -1094,9 +1100,6 @@ namespace Server
 				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_NOUSESKILL, new sOnGASetNoUseSkill { playerSlot = Current.Info.slot });
 			if (Current.Curse > 0 && --Current.Curse == 0)
 				Send(eNetMessageID.MSG_BS_ON_GA_PLAYER_SET_DICEONE, new sOnGAPlayerSetDiceCurse { playerSlot = Current.Info.slot });
-			foreach (Stack stack in stacks.FindAll(x => x.Slot == Current.Info.slot && x.Net > 0))
-				if (--stack.Net == 0)
-					Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_SETBUFNOMOVE, new sOnGASetBufNoMove { carriageIndex = (sbyte)stack.Index });
 			Wear();
 			if (++turn == order.Count)
 			{
