@@ -48,8 +48,11 @@ namespace DiceClient.Tests
 		{
 			string config;
 			using (GameServer server = Play.Server(out config))
-			using (Play play = SinglePlay(config))
 			{
+				// No kept cards: their ask, unanswered while auto is off, would run her timer out to auto.
+				lock (server.State.Lock)
+					server.State.Tables.ChanceCardData.Bases.RemoveAll(x => x.Type == ChanceCardTable.eType.BigWin || x.Type == ChanceCardTable.eType.Evade);
+				using Play play = SinglePlay(config);
 				play.Do("click UIOrderingCards.OnBtnCard 1");
 				Player alice = BasePlayScene.Instance.GetPlayerByIndex(0);
 				UIPlay ui = BasePlayScene.Instance.GetUIPlay();
