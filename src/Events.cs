@@ -5,7 +5,7 @@ namespace DiceClient
 {
 	/// <summary>
 	/// A bus of handlers by event. One event may carry handlers of several forms; an invoke
-	/// reaches those of its own form.
+	/// reaches those of its own form, and none of an object that has been destroyed.
 	/// </summary>
 	public static class Events
 	{
@@ -33,6 +33,15 @@ namespace DiceClient
 			return list;
 		}
 
+		/// <summary>
+		/// The handlers of an event, less those whose object has been destroyed (they go with it).
+		/// </summary>
+		private static Delegate[] Live(EventEnum eventType)
+		{
+			Handlers(eventType).RemoveAll(handler => handler.Target is UnityEngine.Object owner && !owner);
+			return Handlers(eventType).ToArray();
+		}
+
 		public static void Subscribe(EventEnum eventType, HandlerImpl0.Method handler) { Handlers(eventType).Add(handler); }
 
 		public static void Subscribe<T>(EventEnum eventType, HandlerImpl1<T>.Method handler) { Handlers(eventType).Add(handler); }
@@ -47,19 +56,19 @@ namespace DiceClient
 
 		public static void Invoke(EventEnum eventType)
 		{
-			foreach (Delegate handler in Handlers(eventType).ToArray())
+			foreach (Delegate handler in Live(eventType))
 				(handler as HandlerImpl0.Method)?.Invoke();
 		}
 
 		public static void Invoke<T>(EventEnum eventType, T a)
 		{
-			foreach (Delegate handler in Handlers(eventType).ToArray())
+			foreach (Delegate handler in Live(eventType))
 				(handler as HandlerImpl1<T>.Method)?.Invoke(a);
 		}
 
 		public static void Invoke<T1, T2>(EventEnum eventType, T1 a, T2 b)
 		{
-			foreach (Delegate handler in Handlers(eventType).ToArray())
+			foreach (Delegate handler in Live(eventType))
 				(handler as HandlerImpl2<T1, T2>.Method)?.Invoke(a, b);
 		}
 	}

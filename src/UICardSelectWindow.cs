@@ -27,13 +27,15 @@ namespace DiceClient
 		/// </summary>
 		public void Hide()
 		{
-			mTeamMgr.DisableChangeMode();
+			if (mTeamMgr != null)
+				mTeamMgr.DisableChangeMode();
 			gameObject.SetActive(false);
 		}
 
 		public void OnBtnCancel()
 		{
-			mTeamMgr.OnReleaseSelectCradItem();
+			if (mTeamMgr != null)
+				mTeamMgr.OnReleaseSelectCradItem();
 			Hide();
 		}
 	}

@@ -86,6 +86,7 @@ namespace DiceClient.Tests
 			using (GameServer server = GameServer.Start())
 			using (Play play = Play.Lobby("alice"))
 			{
+				Assert.Contains("dialogs: UILobby\n", play.Do("click UILobby.OnBtnuiTeamMgrDlgOpen", "click UITeamMgr.OnBtnClose", "wait 1", "screen"));
 				string team = play.Do("click UILobby.OnBtnuiTeamMgrDlgOpen", "click UITeamMgr.OnBtnMoreInfo", "screen");
 				Assert.Contains("tgChara [toggle on]", team);
 				Assert.Contains("UIStatusItem_Team_All(Clone)/lbName [label \"Auto charging\"]", team);

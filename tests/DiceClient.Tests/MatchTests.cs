@@ -13,7 +13,7 @@ namespace DiceClient.Tests
 		/// Single play from the lobby against the battle server's bots, played as a person would
 		/// (roll, OK on a chance card, a pawn's card with an arrow, then a marked node) to the
 		/// result and back to the lobby, where the reward counts the gold up (L2); a second match
-		/// deals the turn-order cards again.
+		/// signs in to the battle server once and deals the turn-order cards again.
 		/// </summary>
 		[Fact]
 		public void SinglePlayIsPlayedFromTheLobbyToTheResult()
@@ -58,8 +58,13 @@ namespace DiceClient.Tests
 				}
 				else
 					play.Screen("scene Lobby");
+				// The lobbies left behind answer no battle start: one sign-in, and its match plays.
+				int start = play.Output.Length;
 				play.Do("click UILobby.OnBtnSinglePlay");
 				play.Screen("uiOrdering/btnCards3 [button]");
+				play.Do("click UIOrderingCards.OnBtnCard 1");
+				play.Screen("uiRollTheDicePanel/btnRoll [button]\n");
+				Assert.Single(Regex.Matches(play.Output.Substring(start), "MSG_BS_AUTH uID="));
 			}
 		}
 	}
