@@ -252,7 +252,7 @@ namespace DiceClient.Tests
 				Assert.Contains("lUIEquipCard0/lbName [label \"[b]Fox[/b]\"]", start);
 				Assert.Contains("dialogs: UILobby > UIGameStartMgr\n", start);
 				play.Do("click UIGameStartMgr.OnBtnPrev");
-				play.WaitFor("sound BGM_lobby (playing)", "screen");
+				play.Screen("LobbyScene [LobbyScene, EffBlackHole]");
 
 				string waiting = play.Do("click UILobby.OnBtnPlay", "wait 0.5", "screen");
 				Assert.Contains("lbWait [label \"Looking for players... 0s\"]", waiting);
