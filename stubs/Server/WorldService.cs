@@ -308,11 +308,12 @@ namespace Server
 			return text;
 		}
 
-		/// <param name="key">The key of the match to go back to; 0 for a new match.</param>
+		/// <param name="key">The key of the match to go back to; 0 for a new match, or for the
+		/// account's match while that is on (as the battle server then answers: re-enter it).</param>
 		string StartBattle(Session session, Account account, int key = 0)
 		{
 			account.Matching = false;
-			account.BattleKey = key != 0 ? key : Random.Shared.Next(1, int.MaxValue);
+			account.BattleKey = key != 0 ? key : account.Match != null && account.Match.On ? account.Match.Key : Random.Shared.Next(1, int.MaxValue);
 			sOnWSBattleStart on = new sOnWSBattleStart();
 			on.battleSCI.severIP = "127.0.0.1";
 			on.battleSCI.serverPort = (ushort)state.Settings.BattlePort;

@@ -147,9 +147,32 @@ namespace DiceClient.Tests
 				() => Seat(0).GetPawn(0).IsInvincible() },
 			{ "the bot's pawn ahead on the line goes home", 18, new[] { 1, 1, -1, 1 }, new[] { 4, -1 }, null, null,
 				() => !Seat(1).GetPawn(0).IsOnBoard() && BasePlayScene.Instance.UsingSkillPlayer == null },
-			{ "no shortcut lies ahead: the server's error", 12, new[] { 5, 5 }, new[] { -1, -1, -1, -1, -1, -1 }, null, null,
-				() => UnityEngine.Object.FindObjectsOfType<UIPopup>().Any(x => x.gameObject.activeInHierarchy && x.lbMsg.text.Contains("ERR_BS_TARGET_BRANCH_NODE_ID")) },
 		};
+
+		/// <summary>
+		/// No shortcut lies ahead of the Burrow: the server's error, whose OK leads to the login
+		/// screen; signing in again and single play (before the world server sends her back)
+		/// take erin back to her match.
+		/// </summary>
+		[Fact]
+		public void ARefusedSkillIsTheServersErrorAndSigningInLeadsBackToTheMatch()
+		{
+			string config;
+			using (GameServer server = Play.Server(out config))
+			using (Play play = Start(server, config, new[] { 12 }, new[] { 5, 5 }, new[] { -1, -1, -1, -1, -1, -1 }))
+			{
+				play.PlayTurns(() => CanUse(0));
+				UseSkill(0, null);
+				UIPopup popup = null;
+				Until(() => (popup = UnityEngine.Object.FindObjectsOfType<UIPopup>().FirstOrDefault(x => x.gameObject.activeInHierarchy && x.lbMsg.text.Contains("ERR_BS_TARGET_BRANCH_NODE_ID"))) != null);
+				popup.OnBtnOk();
+				play.Do("type UILogin.ipUserID erin", "click UILogin.OnBtnNext");
+				play.Screen("scene Lobby");
+				play.Do("click UILobby.OnBtnSinglePlay");
+				play.WaitFor("battle: MSG_BS_RE_ENTER_ROOM");
+				play.Screen("uiRollTheDicePanel/btnRoll [button]\n");
+			}
+		}
 
 		/// <summary>
 		/// A bot's skill lands on the user: the bot's pawns are all Wasps, whose silence locks the
