@@ -106,6 +106,14 @@ namespace DiceClient
             for (int i = 0; i < uiPlayersInfo.Length; ++i)
             {
                 uiPlayersInfo[i].name = "UIPlayerInfo" + (i + 1).ToString(); // 이름 재조정
+                // The last match's score and pawn cards do not stay: a new match's pawns all wait
+                // off the board, unfinished.
+                uiPlayersInfo[i].lbScore.text = "0";
+                foreach (UIPlayerInfo.UIPawnCard card in uiPlayersInfo[i].lUIPawn)
+                {
+                    card.ShowPawn(true);
+                    card.spComplete.gameObject.SetActive(false);
+                }
             }
 
             for (int i = 0; i < uiPlayersInfo.Length; ++i)
@@ -196,6 +204,8 @@ namespace DiceClient
             StopTimer();
 
             uiRollTheDicePanel.HideAll();
+            HideDice();
+            ShowAutoMsg(false);
 
             // A new finger is created on every Init; ShowFinger and HideFinger do nothing while it
             // is null.
