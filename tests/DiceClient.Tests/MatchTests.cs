@@ -13,7 +13,8 @@ namespace DiceClient.Tests
 		/// Single play from the lobby against the battle server's bots, played as a person would
 		/// (roll, OK on a chance card, a pawn's card with an arrow, then a marked node) to the
 		/// result and back to the lobby, where the reward counts the gold up (L2); a second match
-		/// signs in to the battle server once and deals the turn-order cards again.
+		/// signs in to the battle server once, shows none of the first's state (her auto, scores,
+		/// cards, dice) and deals the turn-order cards again.
 		/// </summary>
 		[Fact]
 		public void SinglePlayIsPlayedFromTheLobbyToTheResult()
@@ -33,6 +34,8 @@ namespace DiceClient.Tests
 				UIPlay ui = BasePlayScene.Instance.GetUIPlay();
 				ui.uiPlayersInfo[0].OnBtnSelectSpeech(UnityEngine.Object.FindObjectsOfType<UIEmotionData>().First(x => x.emotionID == "emotion_1"));
 				Assert.Contains("UIPlayerInfo1/lbSpeech [label \"Hello!\"]", play.Screen("UIPlayerInfo1/lbSpeech"));
+				// She lets her roll time run out, and auto plays for her.
+				SkillTests.Until(() => ui.auto.activeSelf);
 				play.PlayTurns(() => UIMgr.Instance.GetCurrentUI<UIPlayResult_2>() != null);
 				screen = play.Do("screen");
 				Assert.Contains("dialogs: UIPlay > UIPlayResult_2", screen);
@@ -61,6 +64,13 @@ namespace DiceClient.Tests
 				// The lobbies left behind answer no battle start: one sign-in, and its match plays.
 				int start = play.Output.Length;
 				play.Do("click UILobby.OnBtnSinglePlay");
+				// From its start (it loads) it shows its own state: scores zero, every card's face, no auto, no dice.
+				SkillTests.Until(() => play.Output.IndexOf("Scene Play", start) >= 0);
+				screen = play.Do("wait 0.1", "screen");
+				Assert.Equal(4, Regex.Matches(screen, "lbScore \\[label \"0\"\\]").Count);
+				Assert.Equal(16, Regex.Matches(screen, "lUIPawn\\d/spIcon ").Count);
+				Assert.DoesNotContain("labelAuto", screen);
+				Assert.DoesNotContain("diceInfo", screen);
 				play.Screen("uiOrdering/btnCards3 [button]");
 				play.Do("click UIOrderingCards.OnBtnCard 1");
 				play.Screen("uiRollTheDicePanel/btnRoll [button]\n");

@@ -44,6 +44,10 @@ namespace DiceClient.Tests
 				}
 				Assert.NotEmpty(pawns);
 				Assert.Equal(pawns.OrderBy(x => x), shown.OrderBy(x => x));
+				// Each pawn card shows its face exactly while its pawn is off the board.
+				foreach (Player player in Enumerable.Range(0, 4).Select(BasePlayScene.Instance.GetPlayerBySlot))
+					for (int i = 0; i < 4; i++)
+						Assert.True(player.GetUIPlayerInfo().lUIPawn[i].spIcon.gameObject.activeSelf == !pawns.Any(x => x.StartsWith(player.Slot + "/" + i + "@")), "card " + player.Slot + "/" + i);
 				foreach (System.Text.RegularExpressions.Match seat in Regex.Matches(state, "slot (\\d+) score (\\d+)"))
 					Assert.Equal(int.Parse(seat.Groups[2].Value), BasePlayScene.Instance.GetPlayerBySlot(int.Parse(seat.Groups[1].Value)).Score);
 				Assert.False(GameMgr.Instance.ReEnterInGame);
@@ -73,13 +77,15 @@ namespace DiceClient.Tests
 
 		/// <summary>
 		/// When the server closes her battle connection the login screen shows the re-enter wait
-		/// panel, and signing in brings the match back.
+		/// panel, and signing in brings the match back. It closes as a pawn attacks, before the
+		/// card of the pawn it takes comes back, so that card is left as the cut found it.
 		/// </summary>
 		[Fact]
 		public void AClosedBattleConnectionLeadsToTheLoginAndBackToTheMatch()
 		{
 			LeaveAndComeBack((server, play) =>
 			{
+				play.PlayTurns(() => Enumerable.Range(0, 4).Any(i => BasePlayScene.Instance.GetPlayerBySlot(i).ListPawn.Any(x => x.State == Pawn.eState.Attack)));
 				lock (server.State.Lock)
 					server.State.Find(0, "alice").Match.Session.Close();
 				play.Screen("Login/goReEnterWaitPanel [UIPanel]");
