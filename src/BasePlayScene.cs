@@ -210,7 +210,8 @@ namespace DiceClient
                 }
 
                 // On reconnect the snapshot is restored instead of playing the intro. A normal
-                // start reports loading done and prepares the intro.
+                // start reports loading done (a replay has no server to report to) and prepares
+                // the intro.
                 if (gameServerProxy.ReEnter)
                 {
                     MonoSingleton<PlayDirector>.Instance.Init();
@@ -220,7 +221,8 @@ namespace DiceClient
                 }
                 else
                 {
-                    MonoSingleton<ServerProxyMgr>.Instance.GameServerProxy.ReqEndLoading();
+                    if (MonoSingleton<AppMgr>.Instance.ReplayMode == false)
+                        MonoSingleton<ServerProxyMgr>.Instance.GameServerProxy.ReqEndLoading();
                     InitIntro();
                 }
             }
@@ -610,8 +612,9 @@ namespace DiceClient
         {
             uiPlay.ShowOrderingCards();
 
-            // Only one auto-select timer runs at a time, so repeated calls do not stack timers.
-            if (crAutoSelectOrderingCard == null)
+            // Only one auto-select timer runs at a time, so repeated calls do not stack timers; a
+            // replay picks none, its recorded picks play.
+            if (crAutoSelectOrderingCard == null && MonoSingleton<AppMgr>.Instance.ReplayMode == false)
             {
                 crAutoSelectOrderingCard = StartCoroutine(CheckAutoTime());
             }

@@ -1124,9 +1124,9 @@ namespace DiceClient
 				return;
 			}
 
-			// Only the client whose slot ends the dice phase sends the response. Every client
-			// unlocks.
-			if (player.IsMine)
+			// Only the client whose slot ends the dice phase sends the response, not in a replay.
+			// Every client unlocks.
+			if (player.IsMine && AppMgr.Instance.ReplayMode == false)
 			{
 				ReqDiceEnd();
 			}

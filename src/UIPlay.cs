@@ -757,9 +757,9 @@ namespace DiceClient
                 if (timerPlayer == null)
                     return;
 
-                // Only the local player's timeout switches it to auto-play; other players' timers
-                // just stop at zero.
-                if (timerPlayer.IsMine == true)
+                // Only the local player's timeout switches it to auto-play, and not in a replay,
+                // whose recorded packets play her turns; other players' timers just stop at zero.
+                if (timerPlayer.IsMine == true && MonoSingleton<AppMgr>.Instance.ReplayMode == false)
                 {
                     timerPlayer.SetAuto(true);
                 }
