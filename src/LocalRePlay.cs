@@ -104,7 +104,8 @@ namespace DiceClient
 		/// packet is held by the proxy's lock and while the Play scene loads after the match
 		/// starts, so those waits take up the recorded gaps. The lock that a packet asking the
 		/// user takes is released at the recorded time of the next unlock, where the user's answer
-		/// released it; the scene releases the others itself.
+		/// released it; the scene releases the others itself. A turn-order pick waits until the
+		/// intro has dealt the cards, whose pace the recorded times do not keep.
 		/// </summary>
 		private IEnumerator Feed(List<Stamp> stamps)
 		{
@@ -122,6 +123,11 @@ namespace DiceClient
 					proxy.Unlock();
 				else if (s.type == Type.Relay)
 					onRelayRecieve.Invoke(proxy, new object[] { s.packet });
+				while (s.tag == eNetMessageID.MSG_BS_ON_SELECT_ORDERING_CARD.ToString() && !BasePlayScene.Instance.GetUIPlay().IsActiveOrderingCards())
+				{
+					yield return null;
+					clock += Time.deltaTime;
+				}
 				while (s.type == Type.Server && !proxy.OnRecieve(s.packet))
 				{
 					yield return null;
