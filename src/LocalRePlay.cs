@@ -123,12 +123,7 @@ namespace DiceClient
 					proxy.Unlock();
 				else if (s.type == Type.Relay)
 					onRelayRecieve.Invoke(proxy, new object[] { s.packet });
-				while (s.tag == eNetMessageID.MSG_BS_ON_SELECT_ORDERING_CARD.ToString() && !BasePlayScene.Instance.GetUIPlay().IsActiveOrderingCards())
-				{
-					yield return null;
-					clock += Time.deltaTime;
-				}
-				while (s.type == Type.Server && !proxy.OnRecieve(s.packet))
+				while (s.type == Type.Server && ((s.tag == eNetMessageID.MSG_BS_ON_SELECT_ORDERING_CARD.ToString() && !BasePlayScene.Instance.GetUIPlay().IsActiveOrderingCards()) || !proxy.OnRecieve(s.packet)))
 				{
 					yield return null;
 					clock += Time.deltaTime;
