@@ -205,6 +205,7 @@ namespace DiceClient
 
             uiRollTheDicePanel.HideAll();
             HideDice();
+            HideChanceCard();
             ShowAutoMsg(false);
 
             // A new finger is created on every Init; ShowFinger and HideFinger do nothing while it

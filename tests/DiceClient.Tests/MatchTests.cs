@@ -14,7 +14,7 @@ namespace DiceClient.Tests
 		/// (roll, OK on a chance card, a pawn's card with an arrow, then a marked node) to the
 		/// result and back to the lobby, where the reward counts the gold up (L2); a second match
 		/// signs in to the battle server once, shows none of the first's state (her auto, scores,
-		/// cards, dice) and deals the turn-order cards again.
+		/// cards, dice, a drawn chance card) and deals the turn-order cards again.
 		/// </summary>
 		[Fact]
 		public void SinglePlayIsPlayedFromTheLobbyToTheResult()
@@ -39,6 +39,8 @@ namespace DiceClient.Tests
 				play.PlayTurns(() => UIMgr.Instance.GetCurrentUI<UIPlayResult_2>() != null);
 				screen = play.Do("screen");
 				Assert.Contains("dialogs: UIPlay > UIPlayResult_2", screen);
+				// A bot's drawn card may still show when the match ends.
+				ui.ShowChanceCard(SkillTests.Seat(1), new[] { GameMgr.Instance.GameTableData.ChanceCardData.FindBase(7) }, false);
 
 				string reward = play.Do("click UIPlayResult_2.BtnToReward", "screen");
 				int gold = int.Parse(Regex.Match(reward, "uiResultReward/lbGold \\[label \"([0-9,]+)\"\\]").Groups[1].Value, NumberStyles.AllowThousands);
@@ -64,13 +66,14 @@ namespace DiceClient.Tests
 				// The lobbies left behind answer no battle start: one sign-in, and its match plays.
 				int start = play.Output.Length;
 				play.Do("click UILobby.OnBtnSinglePlay");
-				// From its start (it loads) it shows its own state: scores zero, every card's face, no auto, no dice.
+				// From its start (it loads) it shows its own state: scores zero, every card's face, no auto, no dice, no chance card.
 				SkillTests.Until(() => play.Output.IndexOf("Scene Play", start) >= 0);
 				screen = play.Do("wait 0.1", "screen");
 				Assert.Equal(4, Regex.Matches(screen, "lbScore \\[label \"0\"\\]").Count);
 				Assert.Equal(16, Regex.Matches(screen, "lUIPawn\\d/spIcon ").Count);
 				Assert.DoesNotContain("labelAuto", screen);
 				Assert.DoesNotContain("diceInfo", screen);
+				Assert.DoesNotContain("uiChanceCardPanel", screen);
 				play.Screen("uiOrdering/btnCards3 [button]");
 				play.Do("click UIOrderingCards.OnBtnCard 1");
 				play.Screen("uiRollTheDicePanel/btnRoll [button]\n");
