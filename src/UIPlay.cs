@@ -206,6 +206,7 @@ namespace DiceClient
             uiRollTheDicePanel.HideAll();
             HideDice();
             HideChanceCard();
+            ShowPreviewChanceCard(-1);
             ShowAutoMsg(false);
 
             // A new finger is created on every Init; ShowFinger and HideFinger do nothing while it

@@ -14,7 +14,7 @@ namespace DiceClient.Tests
 		/// (roll, OK on a chance card, a pawn's card with an arrow, then a marked node) to the
 		/// result and back to the lobby, where the reward counts the gold up (L2); a second match
 		/// signs in to the battle server once, shows none of the first's state (her auto, scores,
-		/// cards, dice, a drawn chance card) and deals the turn-order cards again.
+		/// cards, dice, chance cards) and deals the turn-order cards again.
 		/// </summary>
 		[Fact]
 		public void SinglePlayIsPlayedFromTheLobbyToTheResult()
@@ -39,8 +39,9 @@ namespace DiceClient.Tests
 				play.PlayTurns(() => UIMgr.Instance.GetCurrentUI<UIPlayResult_2>() != null);
 				screen = play.Do("screen");
 				Assert.Contains("dialogs: UIPlay > UIPlayResult_2", screen);
-				// A bot's drawn card may still show when the match ends.
+				// A bot's drawn card, and the card that changed a throw, may still show when the match ends.
 				ui.ShowChanceCard(SkillTests.Seat(1), new[] { GameMgr.Instance.GameTableData.ChanceCardData.FindBase(7) }, false);
+				ui.ShowPreviewChanceCard(7);
 
 				string reward = play.Do("click UIPlayResult_2.BtnToReward", "screen");
 				int gold = int.Parse(Regex.Match(reward, "uiResultReward/lbGold \\[label \"([0-9,]+)\"\\]").Groups[1].Value, NumberStyles.AllowThousands);
@@ -66,7 +67,7 @@ namespace DiceClient.Tests
 				// The lobbies left behind answer no battle start: one sign-in, and its match plays.
 				int start = play.Output.Length;
 				play.Do("click UILobby.OnBtnSinglePlay");
-				// From its start (it loads) it shows its own state: scores zero, every card's face, no auto, no dice, no chance card.
+				// From its start (it loads) it shows its own state: scores zero, every card's face, no auto, no dice, no chance cards.
 				SkillTests.Until(() => play.Output.IndexOf("Scene Play", start) >= 0);
 				screen = play.Do("wait 0.1", "screen");
 				Assert.Equal(4, Regex.Matches(screen, "lbScore \\[label \"0\"\\]").Count);
@@ -74,6 +75,7 @@ namespace DiceClient.Tests
 				Assert.DoesNotContain("labelAuto", screen);
 				Assert.DoesNotContain("diceInfo", screen);
 				Assert.DoesNotContain("uiChanceCardPanel", screen);
+				Assert.DoesNotContain("previewChanceCard", screen);
 				play.Screen("uiOrdering/btnCards3 [button]");
 				play.Do("click UIOrderingCards.OnBtnCard 1");
 				play.Screen("uiRollTheDicePanel/btnRoll [button]\n");
