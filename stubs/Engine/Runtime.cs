@@ -52,6 +52,9 @@ namespace UnityEngine
 		/// <summary>Runs one frame of the player loop.</summary>
 		public static void RunFrame()
 		{
+			// A scene asked for in the last frame loads as this one begins, so that its objects
+			// have started before a screen shows them, as in the engine.
+			SceneList.LoadPending();
 			Time.Advance();
 			foreach (Action action in nextFrame.ToArray())
 			{
@@ -97,7 +100,6 @@ namespace UnityEngine
 					DestroyNow(d.obj);
 				}
 			coroutines.RemoveAll(c => c.done);
-			SceneList.LoadPending();
 			Input.EndFrame();
 		}
 
