@@ -1121,6 +1121,7 @@ namespace DiceClient
 			var player = BasePlayScene.Instance.GetPlayerBySlot(pkt.playerSlot);
 			if (player == null)
 			{
+				Unlock();
 				return;
 			}
 
