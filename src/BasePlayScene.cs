@@ -1909,7 +1909,7 @@ namespace DiceClient
                         sOnSelectOrderingCard onSelectOrderingCard;
                         onSelectOrderingCard.playerSlot = playerInfos[i].roomPlayer.slot;
                         onSelectOrderingCard.cardSlot = (sbyte)firstCardIndexs[i];
-                        if (firstCardIndexs[i] == battleInfo.firstPlayerSlot)
+                        if (playerInfos[i].roomPlayer.slot == battleInfo.firstPlayerSlot)
                         {
                             onSelectOrderingCard.leadCard = true;
                         }

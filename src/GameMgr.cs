@@ -196,13 +196,12 @@ namespace DiceClient
 		//*********************************************************
 		//!< プレイヤー情報を取得。
 		//*********************************************************
-		public int GetPlayerBettingMoney( int index )
+		public long GetPlayerBettingMoney( int index )
 		{
 			RoomPlayer roomPlayer = this.GetPlayer( index );
 			if( roomPlayer == null ) return 0;
-			// bettingMoney is cast to int, so values past the int range wrap around. Out-of-range
-			// indexes give 0.
-			return (int) roomPlayer.bettingMoney;
+			// Out-of-range indexes give 0.
+			return roomPlayer.bettingMoney;
 		}
 
 		//*********************************************************

@@ -441,9 +441,11 @@ namespace DiceClient
                 MineOn = show;
             }
 
-            // Hiding turns off the obstacle loop at once, which is shared by mine and spring.
+            // Hiding turns off the obstacle loop at once, which is shared by mine and spring, and
+            // stops a pending idle start from turning it on again.
             if (!show)
             {
+                StopCoroutine("StartIdleMineAni");
                 psObstacle.gameObject.SetActive(false);
             }
         }
@@ -487,6 +489,7 @@ namespace DiceClient
 
             if (!show)
             {
+                StopCoroutine("StartIdleSpringAni");
                 psObstacle.gameObject.SetActive(false);
             }
         }

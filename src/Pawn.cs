@@ -1389,16 +1389,16 @@ namespace DiceClient
         }
 
         /// <summary>
-        /// This resets remainNoMovementTurn, not RemainDefenceACSTurn. psDefence is stopped but the
-        /// field is not cleared.
+        /// Ends the defence: RemainDefenceACSTurn is reset and psDefence stopped and cleared.
         /// </summary>
         private void EndDefenceACS()
         {
-            remainNoMovementTurn = 0;
+            RemainDefenceACSTurn = 0;
 
             if (psDefence != null)
             {
                 MonoSingleton<EffectMgr>.Instance.Stop(psDefence);
+                psDefence = null;
             }
         }
 
@@ -2271,9 +2271,7 @@ namespace DiceClient
             {
                 shortPath = false;
             }
-            // shortPath is worked out above for node 10, but this call passes true and never uses
-            // it.
-            length = MonoSingleton<Board>.Instance.GetLengthToEnd(positionData.CurNode, true);
+            length = MonoSingleton<Board>.Instance.GetLengthToEnd(positionData.CurNode, shortPath);
 
             int count2 = Owner.GetCompletePawnCount();
 

@@ -209,8 +209,10 @@ namespace DiceClient
             ShowPreviewChanceCard(-1);
             ShowAutoMsg(false);
 
-            // A new finger is created on every Init; ShowFinger and HideFinger do nothing while it
-            // is null.
+            // A new finger replaces the last one on every Init; ShowFinger and HideFinger do nothing
+            // while it is null.
+            if (finger != null)
+                Destroy(finger);
             finger = MonoSingleton<ResourceMgr>.Instance.Instantiate("Prefab/Play/Finger.prefab", true);
             guideMsgTime = guideTime = 0.0f;
 
