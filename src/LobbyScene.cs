@@ -162,10 +162,11 @@ namespace DiceClient
 
 			bool ret = true;
 			// Walks the loaded pawns, not the deck, so a deck shorter than the pawn array would
-			// index past its end. The first differing character ID is enough to force a reload.
+			// index past its end. The first differing character ID, or a slot an earlier load left
+			// empty, is enough to force a reload.
 			for( int i=0; i<lPawn.Length; ++i )
 			{
-				if( lPawn[i].CharacterID != old.characterIDs[i] )
+				if( lPawn[i] == null || lPawn[i].CharacterID != old.characterIDs[i] )
 				{
 					ret = false;
 					break;
@@ -182,8 +183,9 @@ namespace DiceClient
 				for( int j = 0; j < lPawn.Length; ++j )
 				{
 					// ResetPawn runs before DestroyImmediate because the object, and the pawn
-					// component on it, is gone at once after the destroy.
-					lPawn[j].ResetPawn(); DestroyImmediate( lPawn[j].gameObject );
+					// component on it, is gone at once after the destroy. A slot an earlier load
+					// left empty has nothing to destroy.
+					if( lPawn[j] != null ) { lPawn[j].ResetPawn(); DestroyImmediate( lPawn[j].gameObject ); }
 					lPawn[j] = null;
 				}
 

@@ -389,6 +389,9 @@ namespace DiceClient
 
 			for(int i=0; i<lCharaFoothold.Length; ++i)
 			{
+				// A slot that the pawn load left empty (no table entry) has no pawn to place.
+				if(MonoSingleton<LobbyScene>.Instance.lPawn[i] == null)
+					continue;
 				// Pawns show only while this lobby object is active, so a refresh after the lobby
 				// is hidden leaves them hidden.
 				MonoSingleton<LobbyScene>.Instance.lPawn[i].transform.position = mapData.lFootholdPos[i].transform.position;
@@ -757,7 +760,10 @@ namespace DiceClient
 			}
 			
 			if(achieveCount > 0)
-				NGUITools.SetActive(gdAchieve.gameObject, false);
+			{
+				NGUITools.SetActive(gdAchieve.gameObject, true);
+				gdAchieve.Set(achieveCount);
+			}
 			else
 				NGUITools.SetActive(gdAchieve.gameObject, false);
 		}

@@ -24,7 +24,26 @@ namespace DiceClient.Tests
 				Assert.Equal(4, screen.Split('\n').Count(l => l.StartsWith("LobbyScene/Pawn(Clone) [Pawn")));
 				Assert.Contains("gdBox/lbCount [label \"[b]1[/b]\"]", screen);
 				Assert.Contains("gdPost/lbCount [label \"[b]2[/b]\"]", screen);
+				Assert.Contains("gdAchieve/lbCount [label \"[b]2[/b]\"]", screen);
 				Assert.Contains("dialogs: UILobby", screen);
+			}
+		}
+
+		/// <summary>
+		/// A deck character that the client's table lacks: the pawns before it load and stand on
+		/// the map, and the lobby's refreshes find the slots left empty.
+		/// </summary>
+		[Fact]
+		public void ADeckCharacterWithNoTableEntryLeavesItsSlotEmpty()
+		{
+			ServerSettings settings = ServerSettings.Load();
+			settings.Accounts.Find(a => a.PID == "alice").Decks[0].characterIDs[2] = 99;
+			using (GameServer.Start(settings))
+			using (Play play = Play.Lobby("alice"))
+			{
+				string screen = play.Do("click UILobby.OnBtnPost", "click UIPostMgr.OnBtnClose", "wait 1", "screen");
+				Assert.Equal(2, screen.Split('\n').Count(l => l.StartsWith("LobbyScene/Pawn(Clone) [Pawn")));
+				Assert.Empty(UnityEngine.Runtime.Errors);
 			}
 		}
 
