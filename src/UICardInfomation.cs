@@ -671,9 +671,9 @@ namespace DiceClient
                     break;
             }
 
-            // This turns the badge on again even when the branch above hid it for unowned cards.
-            // Only SetUIInfomationOnly hides it again, and only when level-up is off.
-            spLevelBG.gameObject.SetActive(true);
+            // The badge stays hidden where the branch above hid it for an unowned card.
+            if (itemData.state != UICardItemData.eState.NotFound)
+                spLevelBG.gameObject.SetActive(true);
 
             switch (itemData.state)
             {
@@ -1244,9 +1244,8 @@ namespace DiceClient
                 pawn.Active(true, true);
                 pawn.PlayLobbySelectAnim();
             }
-            // This line reads pawn.transform even when pawn is null; it runs after the guarded
-            // block above.
-            MonoSingleton<EffectMgr>.Instance.Play("FX_Card_Level_UP_Circle", pawn.transform.position + Vector3.up * 0.7f, false, false);
+            if (pawn != null)
+                MonoSingleton<EffectMgr>.Instance.Play("FX_Card_Level_UP_Circle", pawn.transform.position + Vector3.up * 0.7f, false, false);
 
             playSound = MonoSingleton<SoundManager>.Instance.PlayOnce("ui_cardlevelup");
         }

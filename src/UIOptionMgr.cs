@@ -26,11 +26,16 @@ namespace DiceClient
 
         /// <summary>
         /// Scene-change subscription made in Start, so it only exists once this object has been
-        /// enabled.
+        /// enabled, and removed when it is destroyed.
         /// </summary>
         void Start()
         {
             Events.Subscribe(EventEnum.OnChangeSceneLoadingStart, OnChangeSceneLoadingStart);
+        }
+
+        void OnDestroy()
+        {
+            Events.Unsubscribe(EventEnum.OnChangeSceneLoadingStart, OnChangeSceneLoadingStart);
         }
 
         public void SetShow()

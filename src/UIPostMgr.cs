@@ -224,7 +224,9 @@ namespace DiceClient
 
         public void OnBtnGetAll()
         {
-            // The merged reward list is emptied before each get-all run.
+            // The merged reward list is emptied before each get-all run; a run still waiting keeps it.
+            if (mIsGetAll)
+                return;
             mIsGetAll = true;
             lGetAllItem.Clear();
             StartCoroutine(IEGetAllPost());
@@ -237,7 +239,7 @@ namespace DiceClient
 
             // Batches of ten, e.g. 23 readable mails give 3 batches, the last with 3 IDs and 7
             // zero slots.
-            int readableBundleCnt = lReadablePost.Count / 10 + 1;
+            int readableBundleCnt = (lReadablePost.Count + 9) / 10;
             int readableRemain = lReadablePost.Count % 10;
 
             List<List<long>> llReadablePost = new List<List<long>>();
@@ -275,7 +277,7 @@ namespace DiceClient
 
             // The take list was gathered before the reads were sent, so it reflects mail state at
             // the start.
-            int takableBundleCnt = lTakablePost.Count / 10 + 1;
+            int takableBundleCnt = (lTakablePost.Count + 9) / 10;
             int takableRemain = lTakablePost.Count % 10;
 
             List<List<long>> llTakablePost = new List<List<long>>();

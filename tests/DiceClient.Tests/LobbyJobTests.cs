@@ -138,6 +138,11 @@ namespace DiceClient.Tests
 				Assert.Contains("PopupMessage [label \"Not enough gold\"]", bear);
 				play.Do("click UICardInfomation.OnBtnPrev", "wait 1");
 				Assert.Contains("lbCardName [label \"Fox\"]", play.Do("screen"));
+
+				// A card she does not own shows no level badge.
+				string mole = play.Do("click UICardInfomation.OnBtnClose", "wait 1", "click UICardItem#3.OnBtnClick", "click UICardItem#3.OnBtnInfo", "wait 0.5", "screen");
+				Assert.Contains("lbCardName [label \"Mole\"]", mole);
+				Assert.DoesNotContain("spLevelBG", mole);
 			}
 		}
 
@@ -166,6 +171,11 @@ namespace DiceClient.Tests
 				Assert.DoesNotContain("grid/UIPostItem(Clone)(Clone)/spState [sprite \"mail_close\"]", mail);
 				Assert.Contains("dialogs: UILobby > UIPostMgr\n", mail);
 				Assert.Equal(5500, Get(server, "alice", a => a.Gold));
+
+				// With nothing left to read or take, take all asks the server nothing.
+				int asked = play.Output.Length;
+				play.Do("click UIPostMgr.OnBtnGetAll", "wait 1");
+				Assert.DoesNotContain("World server: MSG_WS_MAIL", play.Output.Substring(asked));
 			}
 		}
 
