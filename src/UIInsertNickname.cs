@@ -112,7 +112,7 @@ namespace DiceClient
             if(bFirst)
             {
                 bFirst = false;
-                curRecommendStringIndex = 0;
+                curRecommendStringIndex = -1;
                 ReqRecommandNickName();
             }
         }
@@ -156,11 +156,13 @@ namespace DiceClient
         }
 
         /// <summary>
-        /// curItem must be set; it is cleared on every refresh and set again only when a name is
-        /// picked.
+        /// Does nothing while no name is picked: curItem is cleared on every refresh and set again
+        /// only when a name is picked.
         /// </summary>
         public void OnRegister()
         {
+            if (curItem == null)
+                return;
             MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserNameSet(curItem.nickName);
 
             // 2번째 튜토리얼일 경우 튜토리얼 초이스를 보낸다.
@@ -267,17 +269,18 @@ namespace DiceClient
             lRecommendStr.Clear();
             queShowNickName.Clear();
             queShowNickNameItem.Clear();
-            curRecommendStringIndex = 0;
+            curRecommendStringIndex = -1;
             curItem = null;
             MonoSingleton<UIMgr>.Instance.PopUI();
         }
 
         public void OnUserNameRecommand(string[] userNames)
         {
-            // An empty list opens the typed-name popup, and OnRefresh still runs after it.
+            // An empty list opens the typed-name popup and asks no more.
             if(userNames.Length == 0)
             {
                 OnBtnInsertName(NJGLocalization.Get("ui_nickname_templatename_full"));
+                return;
             }
             // New names are appended, not replaced, so curRecommendStringIndex stays valid across
             // requests.
