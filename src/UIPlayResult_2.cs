@@ -43,8 +43,8 @@ namespace DiceClient
 				goTutorialTouch.transform.parent = transform;
 				Helper.InitialTransform(goTutorialTouch);
 			}
-			// It is always hidden here and hidden again when the reward view opens.
-			goTutorialTouch.SetActive(false);
+			// It is shown here and hidden when the reward view opens.
+			goTutorialTouch.SetActive(true);
 
 			MonoSingleton<GameMgr>.Instance.isEndGameReward = true;
 

@@ -36,7 +36,11 @@ namespace DiceClient.Tests
 
 				play.Do("click UIPlay.OnBtnNextTutorial");
 				play.WaitFor("dialogs: UIPlay > UIPlayResult_2", "screen");
+				// The touch blocker (a blank object on the screen) stands over the result until the reward shows.
+				UIPlayResult_2 result = UIMgr.Instance.GetCurrentUI<UIPlayResult_2>();
+				Assert.True(result.goTutorialTouch.activeSelf);
 				screen = play.Do("click UIPlayResult_2.BtnToReward", "screen");
+				Assert.False(result.goTutorialTouch.activeSelf);
 				Assert.Contains("uiResultReward/lbGold [label \"100\"]", screen);
 				Assert.Contains("uiResultReward/lbMoney [label \"20\"]", screen);
 
