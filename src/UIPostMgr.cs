@@ -112,6 +112,8 @@ namespace DiceClient
         {
             base.OnFinishedPopupHide();
 
+            // A take-all that the close cut short ends with it, so the next opening can take all.
+            mIsGetAll = false;
             MonoSingleton<UIMgr>.Instance.PopUI();
         }
 
