@@ -70,10 +70,12 @@ namespace DiceClient.Tests
 				Assert.True(ui.uiRollTheDicePanel.btnRoll.isEnabled);
 				Assert.Equal(throws, Count(play, "MSG_BS_DICE_NUMBER"));
 				// A dice-end ask for a slot that no player holds leaves the packets after it handled.
-				ushort askDiceEnd = (ushort)eNetMessageID.MSG_BS_ASK_DICE_END;
-				byte[] ask = { 5, 0, (byte)askDiceEnd, (byte)(askDiceEnd >> 8), 4 };
-				Assert.True(ServerProxyMgr.Instance.GameServerProxy.OnRecieve(ask));
-				Assert.True(ServerProxyMgr.Instance.GameServerProxy.OnRecieve(ask));
+				Packet ask = new Packet();
+				ask.Push((ushort)eNetMessageID.MSG_BS_ASK_DICE_END);
+				ask.Push(new byte[] { 4 }, 1);
+				ask.UpdateHeader();
+				Assert.True(ServerProxyMgr.Instance.GameServerProxy.OnRecieve(ask.Data));
+				Assert.True(ServerProxyMgr.Instance.GameServerProxy.OnRecieve(ask.Data));
 
 				Run(() => UIMgr.Instance.GetCurrentUI<UIPlayResult_2>() != null);
 				Assert.True(alice.IsAuto);
