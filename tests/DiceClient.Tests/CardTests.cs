@@ -21,7 +21,7 @@ namespace DiceClient.Tests
 		}
 
 		/// <summary>
-		/// The P4 job: the before-move card that the user holds (Double Dice) is offered at the
+		/// The before-move card that the user holds (Double Dice) is offered at the
 		/// user's turn and taken; the throw that follows is a double.
 		/// </summary>
 		[Fact]

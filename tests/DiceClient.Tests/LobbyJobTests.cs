@@ -7,7 +7,7 @@ using Xunit;
 
 namespace DiceClient.Tests
 {
-	/// <summary>The lobby jobs L3-L10 and L13 of JOBS.md, one test each, through the first-commit handlers.</summary>
+	/// <summary>The lobby's screens and requests, one test each, through the game's own handlers.</summary>
 	public class LobbyJobTests
 	{
 		/// <summary>Runs frames until done, for five seconds at most.</summary>
@@ -34,7 +34,7 @@ namespace DiceClient.Tests
 		}
 
 		[Fact]
-		public void L3_ANicknameIsTypedOrChosenFromSuggestions()
+		public void ANicknameIsTypedOrChosenFromSuggestions()
 		{
 			using (GameServer server = GameServer.Start())
 			using (Play play = Play.Lobby("dave"))
@@ -61,7 +61,7 @@ namespace DiceClient.Tests
 		}
 
 		[Fact]
-		public void L4_TheBoxTutorialOpensTheBoxAndGoesOnToTheNextMatch()
+		public void TheBoxTutorialOpensTheBoxAndGoesOnToTheNextMatch()
 		{
 			using (GameServer server = GameServer.Start())
 			using (Play play = Play.Lobby("carol"))
@@ -81,7 +81,7 @@ namespace DiceClient.Tests
 		}
 
 		[Fact]
-		public void L5_TheTeamScreenPutsACharacterDiceAndStandInTheDeck()
+		public void TheTeamScreenPutsACharacterDiceAndStandInTheDeck()
 		{
 			using (GameServer server = GameServer.Start())
 			using (Play play = Play.Lobby("alice"))
@@ -109,7 +109,7 @@ namespace DiceClient.Tests
 		}
 
 		[Fact]
-		public void L6_CardDetailsLevelACardUpUntilGoldOrPiecesRunOut()
+		public void CardDetailsLevelACardUpUntilGoldOrPiecesRunOut()
 		{
 			ServerSettings settings = ServerSettings.Load();
 			Account alice = settings.Accounts.Find(a => a.PID == "alice");
@@ -147,7 +147,7 @@ namespace DiceClient.Tests
 		}
 
 		[Fact]
-		public void L7_MailIsReadAndItsItemsTakenOneByOneOrAll()
+		public void MailIsReadAndItsItemsTakenOneByOneOrAll()
 		{
 			ServerSettings settings = ServerSettings.Load();
 			settings.Accounts.Find(a => a.PID == "alice").Mails.Add(new sMailInfo { idx = 3, item = new sItemInfo { id = 3002, cnt = 2 }, title = "Stone pieces" });
@@ -180,7 +180,7 @@ namespace DiceClient.Tests
 		}
 
 		[Fact]
-		public void L8_TheShopSellsGoldForDiamondsAndDiamondsOnlyWhenPaid()
+		public void TheShopSellsGoldForDiamondsAndDiamondsOnlyWhenPaid()
 		{
 			using (GameServer server = GameServer.Start())
 			using (Play play = Play.Lobby("alice"))
@@ -207,7 +207,7 @@ namespace DiceClient.Tests
 		}
 
 		[Fact]
-		public void L9_ABoxOpensForFreeWhenReadyOrForDiamondsWhileItWaits()
+		public void ABoxOpensForFreeWhenReadyOrForDiamondsWhileItWaits()
 		{
 			using (GameServer server = GameServer.Start())
 			using (Play play = Play.Lobby("alice"))
@@ -232,7 +232,7 @@ namespace DiceClient.Tests
 		}
 
 		[Fact]
-		public void L10_AnAchievementShowsItsProgressAndIsClaimed()
+		public void AnAchievementShowsItsProgressAndIsClaimed()
 		{
 			using (GameServer server = GameServer.Start())
 			using (Play play = Play.Lobby("alice"))
@@ -253,7 +253,7 @@ namespace DiceClient.Tests
 		}
 
 		[Fact]
-		public void L13_AMatchIsAskedForAndTheBattleServerCalled()
+		public void AMatchIsAskedForAndTheBattleServerCalled()
 		{
 			using (GameServer server = GameServer.Start())
 			using (Play play = Play.Lobby("alice"))

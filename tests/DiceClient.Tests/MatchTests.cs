@@ -12,7 +12,7 @@ namespace DiceClient.Tests
 		/// <summary>
 		/// Single play from the lobby against the battle server's bots, played as a person would
 		/// (roll, OK on a chance card, a pawn's card with an arrow, then a marked node) to the
-		/// result and back to the lobby, where the reward counts the gold up (L2); a second match
+		/// result and back to the lobby, where the reward counts the gold up; a second match
 		/// signs in to the battle server once, shows none of the first's state (her auto, scores,
 		/// cards, dice, chance cards) and deals the turn-order cards again.
 		/// </summary>

@@ -84,7 +84,7 @@ namespace DiceClient.Tests
 		}
 
 		/// <summary>
-		/// The P3 job: the user's Kangaroo leaps onto the bot's pawn, which goes home.
+		/// The user's Kangaroo leaps onto the bot's pawn, which goes home.
 		/// </summary>
 		[Fact]
 		public void ASkillUsedOnAPawnShowsItsEffectOnTheBoard()
