@@ -125,7 +125,7 @@ namespace DiceClient
 			// already false.
 			if (ReEnter == true)
 			{
-				if ((ushort)protocol > 1513)
+				if (protocol > eNetMessageID.MSG_BS_ON_LOADING_END)
 				{
 					ReEnter = false;
 				}
@@ -423,7 +423,7 @@ namespace DiceClient
 
 			case eNetMessageID.MSG_BS_ON_GA_PLAYER_MANA:
 				{
-					sOnGAPlayerMana(br);
+					OnGAPlayerMana(br);
 				}
 				break;
 
@@ -728,7 +728,7 @@ namespace DiceClient
 			{
 				// A per-entry length prefix is read and discarded. The entry is parsed field by
 				// field instead.
-				ushort unknowSize = br.ReadUInt16();
+				br.ReadUInt16();
 
 				CarriageInfos[i].index = br.ReadSByte();
 				CarriageInfos[i].team = br.ReadSByte();
@@ -776,7 +776,7 @@ namespace DiceClient
 			for (int i = 0; i < playerInfoCount; ++i)
 			{
 				// This is the same discarded length prefix as for carriages.
-				ushort unknowSize = br.ReadUInt16();
+				br.ReadUInt16();
 
 				// room player
 				recvSize = Marshal.SizeOf(typeof(RoomPlayer));
@@ -972,7 +972,7 @@ namespace DiceClient
 		/// Slot and mana are read as raw fields rather than as a packetSize struct. The layout is 1
 		/// signed byte followed by a 4-byte float.
 		/// </summary>
-		void sOnGAPlayerMana(System.IO.BinaryReader br)
+		void OnGAPlayerMana(System.IO.BinaryReader br)
 		{
 			sbyte playerSlot = br.ReadSByte();
 			float mana = br.ReadSingle();
@@ -1356,19 +1356,19 @@ namespace DiceClient
 
 		/// <summary>
 		/// The body is an sAskUseKeepBufSlot block, then a 2-byte message id, then the embedded
-		/// action body. With packetSize 30 and a struct of 10, dummySize is 20. That reads 10
+		/// action body. With packetSize 30 and a struct of 10, actionSize is 20. That reads 10
 		/// bytes, the id, and 18 action bytes.
 		/// </summary>
 		void AskUseKeepBuf(System.IO.BinaryReader br)
 		{
 			var askUseKeepBufSlotSize = Marshal.SizeOf(typeof(sAskUseKeepBufSlot));
-			var dummySize = packetSize - askUseKeepBufSlotSize;
-			var data = br.ReadBytes(packetSize - dummySize);
+			var actionSize = packetSize - askUseKeepBufSlotSize;
+			var data = br.ReadBytes(packetSize - actionSize);
 			var msgID = br.ReadUInt16();
 
 			// This must run before the prompt is shown, because it records the carriage the keep
 			// card will apply to.
-			ParseAction(msgID, br.ReadBytes(dummySize - 2));
+			ParseAction(msgID, br.ReadBytes(actionSize - 2));
 
 			var pkt = Helper.PtrToStructure<sAskUseKeepBufSlot>(data);
 			BasePlayScene.Instance.AskUseKeepBuf(pkt);

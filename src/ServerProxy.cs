@@ -57,7 +57,7 @@ namespace DiceClient
 		/// </summary>
 		private static bool IsRelay(ushort id)
 		{
-			return id == (ushort)eNetMessageID.MSG_PONG || id == (ushort)eNetMessageID.MSG_BS_ON_GA_PLAYER_GAMEPOINT || (id >= 1800 && id < 2000);
+			return id == (ushort)eNetMessageID.MSG_PONG || id == (ushort)eNetMessageID.MSG_BS_ON_GA_PLAYER_GAMEPOINT || (id >= (ushort)eNetMessageID.MSG_BS_CLIENT_RELAY_START && id <= (ushort)eNetMessageID.MSG_BS_CLIENT_RELAY_END);
 		}
 
 		public bool Connect()
