@@ -11,7 +11,7 @@ namespace DiceClient
 	/// </summary>
 	public class ChanceCardBoxMgr
 	{
-		public delegate void EndCallback(sOnGAChanceCardInstall a0, UnityEngine.GameObject a1);
+		public delegate void EndCallback(sOnGAChanceCardInstall info, UnityEngine.GameObject box);
 
 		private const string PoolKey = "ChanceCardBoxItem";
 

@@ -568,10 +568,9 @@ namespace DiceClient
 
         public Vector3 GetPosition()
         {
-            Vector3 pos = transform.localPosition;
             // Returns the local position raised by Constants.PAWN_Y_POS on y, where a pawn stands
             // on this node.
-            return new Vector3(pos.x, transform.localPosition.y + Constants.PAWN_Y_POS, transform.localPosition.z);
+            return new Vector3(transform.localPosition.x, transform.localPosition.y + Constants.PAWN_Y_POS, transform.localPosition.z);
         }
 
         public void PlayLineAttack()

@@ -515,7 +515,7 @@ namespace DiceClient
 
         public int GetCurNodeId()
         {
-            Node curNode = null;
+            Node curNode;
 
             if (CombineState == eCombineState.Child)
             {
@@ -856,10 +856,9 @@ namespace DiceClient
                 {
                     FixChooseCenterNode();
 
-                    sPositionData pos = positionData;
-                    Vector3 n = node.GetPosition();
-                    transform.localPosition = n;
-                    pos.Pos = n;
+                    Vector3 pos = node.GetPosition();
+                    transform.localPosition = pos;
+                    positionData.Pos = pos;
 
                     if (bySkill)
                     {
@@ -1464,10 +1463,9 @@ namespace DiceClient
 
             Active(true);
 
-            sPositionData pos = positionData;
-            Vector3 n = destNode.GetPosition();
-            transform.localPosition = n;
-            pos.Pos = n;
+            Vector3 pos = destNode.GetPosition();
+            transform.localPosition = pos;
+            positionData.Pos = pos;
 
             positionData.CurNode = destNode;
             destNode.AddPawn(this);
@@ -1477,10 +1475,9 @@ namespace DiceClient
         {
             Active(true);
 
-            sPositionData pos = positionData;
-            Vector3 n = data.CurNode.GetPosition();
-            transform.localPosition = n;
-            pos.Pos = n;
+            Vector3 pos = data.CurNode.GetPosition();
+            transform.localPosition = pos;
+            positionData.Pos = pos;
 
             positionData.CurNode = data.CurNode;
 
@@ -2073,12 +2070,12 @@ namespace DiceClient
                 return true;
             }
 
-            Node[] node = positionData.CurNode.parents;
-            if (node.Length > 0)
+            Node[] parents = positionData.CurNode.parents;
+            if (parents.Length > 0)
             {
-                for (int i = 0; i < node.Length; ++i)
+                for (int i = 0; i < parents.Length; ++i)
                 {
-                    List<Pawn> list = node[i].GetTargetPawn(this);
+                    List<Pawn> list = parents[i].GetTargetPawn(this);
 
                     if (list.Count > 0)
                     {
@@ -2149,7 +2146,7 @@ namespace DiceClient
 
         private bool CheckAutoSkillRangedAttack(bool findCombinePawns)
         {
-            List<Pawn> list = null;
+            List<Pawn> list;
 
             if (findCombinePawns == false)
             {
@@ -2273,11 +2270,11 @@ namespace DiceClient
             }
             length = MonoSingleton<Board>.Instance.GetLengthToEnd(positionData.CurNode, shortPath);
 
-            int count2 = Owner.GetCompletePawnCount();
+            int completeCount = Owner.GetCompletePawnCount();
 
             // Falls back to targeting this pawn itself only when the owner already has at least
             // two completed pawns and this pawn is 12 or more nodes from the goal.
-            if (count2 >= 2 && length >= 12)
+            if (completeCount >= 2 && length >= 12)
             {
                 Owner.AutoSkillTargetPawn = this;
 
@@ -2289,18 +2286,18 @@ namespace DiceClient
 
         private bool CheckAutoSkillVision()
         {
-            int length2 = MonoSingleton<Board>.Instance.GetLengthToEnd(positionData.CurNode, true);
+            int myLength = MonoSingleton<Board>.Instance.GetLengthToEnd(positionData.CurNode, true);
             List<Pawn> OpponentList = Owner.FindStealthPawn(Player.eSelectPawnState.Opponent);
             for (int i = 0; i < OpponentList.Count; ++i)
             {
                 int length = MonoSingleton<Board>.Instance.GetLengthToEnd(OpponentList[i].GetCurNode(), true);
 
-                if (length2 - length <= 0)//상대가 뒤와 있으면
+                if (myLength - length <= 0)//상대가 뒤와 있으면
                 {
                     continue;
                 }
 
-                if (length2 - length < 5)// 5칸 이내에 
+                if (myLength - length < 5)// 5칸 이내에 
                 {
                     return true;
                 }
@@ -2586,7 +2583,7 @@ namespace DiceClient
 
                 if (targetPawn != null)
                 {
-                    ParticleSystem ps = MonoSingleton<EffectMgr>.Instance.Play(Param.SkillTargetStart, MonoSingleton<EffectMgr>.Instance.GetLocalPos(Param.SkillTargetStart) + targetPawn.GetPos());
+                    MonoSingleton<EffectMgr>.Instance.Play(Param.SkillTargetStart, MonoSingleton<EffectMgr>.Instance.GetLocalPos(Param.SkillTargetStart) + targetPawn.GetPos());
                     BasePlayScene.Instance.StartCoroutine(BasePlayScene.Instance.DelayUnlock(2.5f));
                 }
             }
