@@ -97,7 +97,7 @@ namespace DiceClient
 
         private IEnumerator LoadMap(int arg1, int arg2)
         {
-            string mapName = string.Empty;
+            string mapName;
             {
                 ChannelTable.Base.Param cb = MonoSingleton<GameMgr>.Instance.GameTableData.ChannelData.FindBase(MonoSingleton<GameMgr>.Instance.MyInfo.Channel);
                 // With no channel entry no map is created, and StartMap stays null.
@@ -845,15 +845,15 @@ namespace DiceClient
 
             // Skill index 6 is ranged, 17 is leap and 18 is line. Other skill indexes do nothing
             // here.
-            if (onGADeathSkill.skillIndex == 6/* 원거리 */)
+            if (onGADeathSkill.skillIndex == (int)eSkillId.RangedAttack/* 원거리 */)
             {
                 RangeAttackCarriage(onGADeathSkill);
             }
-            else if (onGADeathSkill.skillIndex == 17/* 리프 어택 */)
+            else if (onGADeathSkill.skillIndex == (int)eSkillId.LeapAttack/* 리프 어택 */)
             {
                 LeapAttackCarriage(onGADeathSkill);
             }
-            else if (onGADeathSkill.skillIndex == 18/* 라인 어택 */)
+            else if (onGADeathSkill.skillIndex == (int)eSkillId.LineAttack/* 라인 어택 */)
             {
                 // 여기서는 LineAttackCarriage를 호출해서 Unlock하는게 아닌 라인의 조각상을 흔들게하고 바로 Unlock한다.
                 MonoSingleton<ServerProxyMgr>.Instance.GameServerUnlock();
@@ -1308,11 +1308,11 @@ namespace DiceClient
                 return;
             }
 
-            string effInfo1 = myCarriage.MainPawn.Param.SkillMoveStart;
-            string effInfo2 = myCarriage.MainPawn.Param.SkillMoveEnd;
+            string moveStartEff = myCarriage.MainPawn.Param.SkillMoveStart;
+            string moveEndEff = myCarriage.MainPawn.Param.SkillMoveEnd;
 
-            string effInfo3 = myCarriage.MainPawn.Param.SkillTargetStart;
-            string effInfo4 = myCarriage.MainPawn.Param.SkillTargetEnd;
+            string targetStartEff = myCarriage.MainPawn.Param.SkillTargetStart;
+            string targetEndEff = myCarriage.MainPawn.Param.SkillTargetEnd;
 
             List<Pawn> myPawns = myCarriage.OriginMainPawn.GetAllPawnOnCurNode();
             if (myPawns == null ||
@@ -1334,7 +1334,7 @@ namespace DiceClient
             listTargetPawn = targetCarriage.OriginMainPawn.GetAllPawnOnCurNode();
             Pawn.sPositionData targetPositionData = new Pawn.sPositionData(targetCarriage.OriginMainPawn);
 
-            bool active = false;
+            bool active;
 
             for (int i = 0; i < listTargetPawn.Count; ++i)
             {
@@ -1354,7 +1354,7 @@ namespace DiceClient
                 // others follow along.
                 if (i == 0)
                 {
-                    MonoSingleton<EffectMgr>.Instance.Play(effInfo3, pawn.GetCenterPos(), false, false);
+                    MonoSingleton<EffectMgr>.Instance.Play(targetStartEff, pawn.GetCenterPos(), false, false);
                     active = true;
                 }
                 else
@@ -1362,11 +1362,8 @@ namespace DiceClient
                     active = false;
                 }
 
-                pawn.PositionChange(myPositionData, active, effInfo4);
+                pawn.PositionChange(myPositionData, active, targetEndEff);
             }
-
-            // Resets the flag so the second pass again marks only its first pawn as active.
-            active = false;
 
             for (int i = 0; i < myPawns.Count; ++i)
             {
@@ -1384,7 +1381,7 @@ namespace DiceClient
 
                 if (i == 0)
                 {
-                    MonoSingleton<EffectMgr>.Instance.Play(effInfo1, pawn.GetCenterPos(), false, false);
+                    MonoSingleton<EffectMgr>.Instance.Play(moveStartEff, pawn.GetCenterPos(), false, false);
                     active = true;
                 }
                 else
@@ -1392,7 +1389,7 @@ namespace DiceClient
                     active = false;
                 }
 
-                pawn.PositionChange(targetPositionData, active, effInfo2);
+                pawn.PositionChange(targetPositionData, active, moveEndEff);
             }
 
             // The skill ends 1 second after the swap duration, so both move effects finish before

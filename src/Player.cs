@@ -414,9 +414,9 @@ namespace DiceClient
 			ServerProxyMgr.Instance.GameServerUnlock();
 		}
 
-		public void SetMyTurn(bool b)
+		public void SetMyTurn(bool isMyTurn)
 		{
-			IsMyTurn = b;
+			IsMyTurn = isMyTurn;
 		}
 
 		public void SetState(Player.eState state)
@@ -424,11 +424,11 @@ namespace DiceClient
 			this.state = state;
 		}
 
-		public void SetAuto(bool b)
+		public void SetAuto(bool auto)
 		{
-			IsAuto = b;
+			IsAuto = auto;
 			if (IsMine)
-				UI.ShowAutoMsg(b);
+				UI.ShowAutoMsg(auto);
 		}
 
 		public void AutoOff()
@@ -890,9 +890,9 @@ namespace DiceClient
 			usingSkillPawn = pawn;
 		}
 
-		public void PlayLockSkill(int pawnIndex, bool b)
+		public void PlayLockSkill(int pawnIndex, bool locked)
 		{
-			GetUIPlayerInfo().lUIPawn[pawnIndex].uiSkill.SetLock(b);
+			GetUIPlayerInfo().lUIPawn[pawnIndex].uiSkill.SetLock(locked);
 		}
 
 		public void PlayUnLockSkill(int pawnIndex)

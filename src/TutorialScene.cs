@@ -87,7 +87,7 @@ namespace DiceClient
             me.level = 1;
             me.coin = MonoSingleton<GameMgr>.Instance.MyInfo.Money;
             me.slot = 0;
-            me.pawnInfos = new sPawnInfo[4];
+            me.pawnInfos = new sPawnInfo[Constants.MAX_PAWN_COUNT];
             UserInfo.sDeckInfo deckInfo = MonoSingleton<GameMgr>.Instance.MyInfo.GetDeck();
             for (int slot = 0; slot < me.pawnInfos.Length; ++slot)
             {
@@ -112,7 +112,7 @@ namespace DiceClient
                     other.level = 1;
                     other.coin = 0;
                     other.slot = (sbyte)(idx + 1);
-                    other.pawnInfos = new sPawnInfo[4];
+                    other.pawnInfos = new sPawnInfo[Constants.MAX_PAWN_COUNT];
                     for (int slot = 0; slot < other.pawnInfos.Length; ++slot)
                     {
                         other.pawnInfos[slot].id = (slot + 1) + (idx * 4);
@@ -130,7 +130,7 @@ namespace DiceClient
         {
             // Progress below 40 runs the movement lesson. From 40 up to 99 it runs the skill
             // lesson. From 100 on no state is set and no coroutine starts.
-            if ((int)MonoSingleton<GameMgr>.Instance.MainTutorial < 40)
+            if (MonoSingleton<GameMgr>.Instance.MainTutorial < GameMgr.eMainTutorial.FirstPlayTutorial_End)
             {
                 //0. navigator
                 navi = gameObject.AddComponent<Navigator>();
@@ -138,7 +138,7 @@ namespace DiceClient
                 state = ePlayTutorialState.Start;
                 uiPlay.SetTutorialIndex(1);
             }
-            else if ((int)MonoSingleton<GameMgr>.Instance.MainTutorial < 100)
+            else if (MonoSingleton<GameMgr>.Instance.MainTutorial < GameMgr.eMainTutorial.SecondPlayTutorial_End)
             {
                 state = ePlayTutorialState.Start_DiceDouble;
                 uiPlay.SetTutorialIndex(10);
@@ -350,7 +350,7 @@ namespace DiceClient
         IEnumerator Intro()
         {
             listPlayer[0].LockSelect = true;
-            MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(1);
+            MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.FirstPlayTutorial);
             yield return StartCoroutine(WaitForComment());
             NextState();
         }
@@ -376,7 +376,7 @@ namespace DiceClient
             float count = 1;
             listPlayer[0].ShowEffectPath(0, navi);
             yield return new WaitForSeconds(listPlayer[0].EffShortCutDuration * count);
-            MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(2);
+            MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.FirstPlayTutorial_Path_1_End);
             listPlayer[0].HideEffShortcut();
             navi.Hide();
             yield return StartCoroutine(WaitForComment());
@@ -390,7 +390,7 @@ namespace DiceClient
             uiPlay.SetMsg(NJGLocalization.Get("tutorial_shortcut_2"), 0);
             yield return new WaitForSeconds(listPlayer[0].EffShortCutDuration * count);
             uiPlay.SetMsg(NJGLocalization.Get(""), 0);
-            MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(3);
+            MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.FirstPlayTutorial_Path_2_End);
             listPlayer[0].HideEffShortcut();
             navi.Hide();
             yield return StartCoroutine(WaitForComment());
@@ -427,7 +427,7 @@ namespace DiceClient
             SetShowMovableNode(0);
             if (loopCount == 0)
             {
-                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(4);
+                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.FirstPlayTutorial_Roll_End);
                 yield return StartCoroutine(WaitForComment());
                 ShowFinger(uiPlay.GetPawnCardPos(0, 0));
                 uiPlay.EnableUIPawnBtn(true, 0, 0);
@@ -578,7 +578,7 @@ namespace DiceClient
             if (loopCount == 0)
             {
                 SetDicesValue(0, 2, 3, -1);
-                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(5);
+                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.FirstPlayTutorial_FirstMove_End);
             }
             else if (loopCount == 1)
             {
@@ -591,7 +591,7 @@ namespace DiceClient
                 SetCompleteCarriage(0);
                 float wait = CompleteCarriage(onGAComplete);
                 yield return new WaitForSeconds(wait + Constants.MOVE_PAWN_CARD_DURATION + 0.5f);
-                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(6);
+                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.FirstPlayTutorial_FirstComplete);
                 uiPlay.PawnCardHighlight(true);
                 yield return StartCoroutine(WaitForComment());
                 uiPlay.PawnCardHighlight(false);
@@ -616,7 +616,7 @@ namespace DiceClient
                 float wait = CompleteCarriage(onGAComplete);
                 yield return new WaitForSeconds(wait);
                 Board.Instance.RestoreAllNodeLayer();
-                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(7);
+                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.FirstPlayTutorial_SecondComplete);
                 SetDicesValue(0, 1, 4, -1);
             }
             else if (loopCount == 7)
@@ -630,7 +630,7 @@ namespace DiceClient
             if (loopCount > 2)
             {
                 loopCount = 0;
-                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(8);
+                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.FirstPlayTutorial_ThirdComplete);
                 NextState();
             }else
             {
@@ -641,7 +641,7 @@ namespace DiceClient
 
         IEnumerator EndTutorial_Move()
         {
-            MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(40);
+            MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.FirstPlayTutorial_End);
             yield return null;
         }
 
@@ -652,7 +652,7 @@ namespace DiceClient
             // 20 for player 1 so a target exists.
             if (loopCount == 0)
             {
-                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(81);
+                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.SecondPlayTutorial);
                 listPlayer[0].AddMana(5f);
                 listPlayer[0].SetUIPawn(new byte[] { 1, 1, 0 }, new sbyte[3]);
                 listPlayer[0].UnlockSkillImmediate((int)ePawnSkillTiming.Active);
@@ -715,7 +715,7 @@ namespace DiceClient
         {
             if (loopCount == 0)
             {
-                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(82);
+                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.SecondPlayTutorial_UseSkill);
                 HideFinger();
                 yield return StartCoroutine(WaitForComment());
                 ShowFinger(Helper.Get2DPosFrom3DPos(MonoSingleton<PlaySceneMgr>.Instance.orthoCamera, listPlayer[1].GetPawn(2).GetCenterPos()));
@@ -749,7 +749,7 @@ namespace DiceClient
                 // Hits the targeted enemy pawn with the skill, with a value of 3. Mana is then
                 // animated down by 5 and removed.
                 listPlayer[1].GetPawn(2).SetNoMovement(3, pawn);
-                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(83);
+                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.SecondPlayTutorial_InvokeSkill);
                 listPlayer[0].GetUIPlayerInfo().uiPlayerMana.PlayModify(Constants.EFF_Mana_DURATION * 0.55f, 5f, 0f);
                 yield return new WaitForSeconds(1.5f);
                 listPlayer[0].AddMana(-5f);
@@ -888,7 +888,7 @@ namespace DiceClient
                 SetCompleteCarriage(1);
                 float wait = CompleteCarriage(onGAComplete);
                 yield return new WaitForSeconds(wait);
-                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(84);
+                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.SecondPlayTutorial_Complete);
                 NextState();
             }
             else
@@ -900,7 +900,7 @@ namespace DiceClient
 
         IEnumerator EndTutorial_DiceDouble()
         {
-            MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(100);
+            MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.SecondPlayTutorial_End);
             yield return null;
         }
     }
