@@ -102,8 +102,7 @@ namespace DiceClient
             {
                 Ray ray = MonoSingleton<LobbyScene>.Instance.CardInfoCamera.ScreenPointToRay(Input.mousePosition);
                 RaycastHit hit;
-                // 2048 is a layer mask for layer 11 only.
-                if (Physics.Raycast(ray, out hit, Mathf.Infinity, 2048))
+                if (Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << (int)eLayer.obj_pawn))
                 {
                     Pawn hitPawn = hit.transform.GetComponent<Pawn>();
                     if (hitPawn != null)
@@ -246,8 +245,6 @@ namespace DiceClient
                 {
                     case GoodsType.Character:
                         {
-                            CharacterTable.Base.Param prevChar = MonoSingleton<GameMgr>.Instance.GameTableData.GetPrevCharacter(itemData.ID);
-
                             int pos = deck.GetCharaSlot(itemData.ID);
                             // Going back from slot 0 gives -1, which wraps around to the deck's
                             // dice.
@@ -334,8 +331,6 @@ namespace DiceClient
                 {
                     case GoodsType.Character:
                         {
-                            CharacterTable.Base.Param prevChar = MonoSingleton<GameMgr>.Instance.GameTableData.GetPrevCharacter(itemData.ID);
-
                             int pos = deck.GetCharaSlot(itemData.ID);
                             // Going forward past the last slot, MAX_PAWN_COUNT or more, wraps
                             // around to the dice.
@@ -425,20 +420,19 @@ namespace DiceClient
             // full, with the raw experience and no "/max" suffix.
             if (maxLv == null)
             {
-                int _EXP = user.Exp;
+                int totalExp = user.Exp;
                 sliderExp.value = 1;
                 lbSliderExp.GetComponent<NumberRollEffect>().AddString = string.Empty;
 
                 if (rollEffect)
-                    lbSliderExp.GetComponent<NumberRollEffect>().MoveToTime(_EXP);
+                    lbSliderExp.GetComponent<NumberRollEffect>().MoveToTime(totalExp);
                 else
-                    lbSliderExp.GetComponent<NumberRollEffect>().InitValue(_EXP);
+                    lbSliderExp.GetComponent<NumberRollEffect>().InitValue(totalExp);
             }
             else
             {
-                ulong max = 0;
-                int curExp = user.Exp;
-                int exp = 0;
+                ulong max;
+                int exp;
 
                 if (minLv != null)
                 {
@@ -490,13 +484,8 @@ namespace DiceClient
                         UICardItemData.eState state = UICardItemData.eState.NotFound;
 
                         int index = cardIndex;
-                        // level is filled in but not read anywhere in this method.
-                        int level = -1;
                         if (MonoSingleton<GameMgr>.Instance.MyInfo.ContainCharacter(index))
                         {
-                            UserInfo.sCharacterInfo myInfo = MonoSingleton<GameMgr>.Instance.MyInfo.GetCharacterInfo(index);
-
-                            level = myInfo.level;
                             if (MonoSingleton<GameMgr>.Instance.MyInfo.UseCharacter(index))
                             {
                                 state = UICardItemData.eState.Use;
@@ -523,14 +512,12 @@ namespace DiceClient
                         UICardItemData.eState state = UICardItemData.eState.NotFound;
 
                         UserInfo.sDiceInfo info = MonoSingleton<GameMgr>.Instance.MyInfo.listDiceInfo.Find(x => x.ID == diceInfo.Index);
-                        int level = -1;
                         if (info == null)
                         {
                             state = UICardItemData.eState.NotFound;
                         }
                         else
                         {
-                            level = info.level;
                             if (MonoSingleton<GameMgr>.Instance.MyInfo.UseDiceInfo.ID == diceInfo.Index)
                             {
                                 state = UICardItemData.eState.Use;
@@ -762,8 +749,8 @@ namespace DiceClient
                     DiceTable.Base.Param diceInfo = MonoSingleton<GameMgr>.Instance.GameTableData.GetDice(itemData.ID);
                     // A dice takes its grade from the material it is made of, not from its own
                     // row.
-                    int matInfo = MonoSingleton<GameMgr>.Instance.GameTableData.GetMaterial(diceInfo.DicePiece).Grade;
-                    gradeStr = ((GameData.eGrade)matInfo).ToString();
+                    int materialGrade = MonoSingleton<GameMgr>.Instance.GameTableData.GetMaterial(diceInfo.DicePiece).Grade;
+                    gradeStr = ((GameData.eGrade)materialGrade).ToString();
                     goChargeMana.SetActive(false);
                     break;
             }
@@ -823,7 +810,7 @@ namespace DiceClient
         {
             mIsLoading = true;
             MonoSingleton<UIMgr>.Instance.ShowProgess(true);
-            Vector3 pos = Vector2.zero;
+            Vector3 pos;
 
             switch (itemData.type)
             {
@@ -944,7 +931,7 @@ namespace DiceClient
                 {
                     // Example: 3 held of 10 needed gives 0.3 and a yellow bar; 10 of 10 gives 1
                     // and a green bar.
-                    sliderAmount.value = (float)itemData.holdAmount / (float)itemData.maxAmount;
+                    sliderAmount.value = (float)itemData.holdAmount / itemData.maxAmount;
 
                     if (sliderAmount.value == 1f)
                         ((UISprite)sliderAmount.foregroundWidget).spriteName = "gauge_glass_bar_green";
@@ -974,7 +961,7 @@ namespace DiceClient
         /// </summary>
         private void SetCharaStatus( CharacterTable.Base.Param charaInfo )
         {
-            int level = 1;
+            int level;
             ConfigTable.Status.Param maxStatusRef = MonoSingleton<GameMgr>.Instance.GameTableData.Config.FindStatus("MaxStatusValue");
             if( MonoSingleton<GameMgr>.Instance.MyInfo.ContainCharacter( charaInfo.Index ) )
             {
@@ -1048,7 +1035,7 @@ namespace DiceClient
         /// </summary>
         private void SetDiceStatus(DiceTable.Base.Param diceInfo)
         {
-            int level = 1;
+            int level;
             ConfigTable.Status.Param maxStatusRef = MonoSingleton<GameMgr>.Instance.GameTableData.Config.FindStatus("MaxStatusValue");
             
             UserInfo.sDiceInfo userDiceInfo = MonoSingleton<GameMgr>.Instance.MyInfo.GetDice(diceInfo.Index);
@@ -1514,8 +1501,7 @@ namespace DiceClient
 
         void SetDiceDirection()
         {
-            Vector3 pawnToDice = Vector3.zero;
-            pawnToDice = new Vector3(0f, 0f, -1f);
+            Vector3 pawnToDice = new Vector3(0f, 0f, -1f);
 
             for (int i = 0; i < previewDices.Length; ++i)
             {

@@ -245,7 +245,6 @@ namespace DiceClient
 
 				UserInfo.sDiceInfo info = user.listDiceInfo.Find(x => x.ID == diceInfo.Index);
 
-				int diceLevel = -1;
 				if (info == null)
 				{
 					// An unowned dice shows as Lock while the player's channel is below the
@@ -263,8 +262,6 @@ namespace DiceClient
 				}
 				else
 				{
-					diceLevel = info.level;
-
 					if (user.UseDiceInfo.ID == diceInfo.Index)
 					{
 						// The equipped dice is left out of the list because it already appears in
@@ -310,12 +307,8 @@ namespace DiceClient
 
 				int charID = info.Index;
 				
-				int charLevel = -1;
-				
 				if (user.ContainCharacter(charID))
 				{
-					var character = user.GetCharacterInfo(charID);
-					charLevel = character.level;
 					if (user.UseCharacter(charID))
 					{
 						// Characters already in the deck are left out, since they appear in the
@@ -615,7 +608,7 @@ namespace DiceClient
 
 			if (CheckLevelUP)
 			{
-				bool bLevelUp = MonoSingleton<GameMgr>.Instance.MyInfo.IsUserLevelUp();	
+				MonoSingleton<GameMgr>.Instance.MyInfo.IsUserLevelUp();	
 			}
 
 			CheckGuideDot();
@@ -788,9 +781,8 @@ namespace DiceClient
 			}
 			else
 			{
-				ulong calcValue = 0;
-				int totalExp = myInfo.Exp;
-				int currExp = 0;
+				ulong calcValue;
+				int currExp;
 				if (currTable != null)
 				{
 					// Progress is measured within the current level. For example, with a current
@@ -900,7 +892,6 @@ namespace DiceClient
 					data.bSelect = true;
 					curCardItemData = data;
 
-					Bounds BGBounds = NGUIMath.CalculateAbsoluteWidgetBounds2(grid.m_ReuseScrollView.panel.transform, grid.m_ReuseScrollView.panel);
 					Bounds CellBounds = NGUIMath.CalculateAbsoluteWidgetBounds2(grid.GetCell(data.Index).transform, grid.m_ReuseScrollView.panel);
 					
 					cardItem.spIcon.gameObject.SetActive(true);
@@ -912,8 +903,8 @@ namespace DiceClient
 					xMinData = -grid.m_ReuseScrollView.panel.GetViewSize().x / 2.0f;
 					xMaxData = grid.m_ReuseScrollView.panel.GetViewSize().x / 2.0f;
 					
-					float xMaxPos = CellBounds.min.x + grid.m_ReuseScrollView.panel.transform.localPosition.x;
-					float xMinPos = CellBounds.max.x + grid.m_ReuseScrollView.panel.transform.localPosition.x;
+					float xMinPos = CellBounds.min.x + grid.m_ReuseScrollView.panel.transform.localPosition.x;
+					float xMaxPos = CellBounds.max.x + grid.m_ReuseScrollView.panel.transform.localPosition.x;
 						
 					float xMin = xMinData - CellBounds.min.x;
 					float xMax = xMaxData - CellBounds.max.x;
@@ -923,12 +914,12 @@ namespace DiceClient
 					// that edge lines up with the left, plus half the clip softness. When its
 					// right edge is past the right of the view, it springs to line up with the
 					// right. Otherwise the panel does not move.
-					if (xMaxPos < xMinData)
+					if (xMinPos < xMinData)
 					{
 						float fOffset = scrollview.panel.clipSoftness.x / 2.0f;
 						SpringPanel.Begin(grid.m_ReuseScrollView.gameObject, new Vector3(xMin + fOffset, BGPosition.y, 0.0f), selectScrollSpeed, true);
 					}
-					else if (xMaxData < xMinPos)
+					else if (xMaxData < xMaxPos)
 					{
 						SpringPanel.Begin(grid.m_ReuseScrollView.gameObject, new Vector3(xMax, BGPosition.y, 0.0f), selectScrollSpeed, true);
 					}
@@ -1074,8 +1065,8 @@ namespace DiceClient
 			case GoodsType.Dice:
 				goto case GoodsType.Character;
 			case GoodsType.Foothold:
-				UIStandInfomation window2 = MonoSingleton<UIMgr>.Instance.PushUI<UIStandInfomation>("UIStandInfomation", "Prefab/UI/Scene/Lobby/UIStandInfomation.prefab");
-				window2.SetShow(data.ID);
+				UIStandInfomation standWindow = MonoSingleton<UIMgr>.Instance.PushUI<UIStandInfomation>("UIStandInfomation", "Prefab/UI/Scene/Lobby/UIStandInfomation.prefab");
+				standWindow.SetShow(data.ID);
 				break;
 			}
 		}
@@ -1093,8 +1084,8 @@ namespace DiceClient
 			case GoodsType.Dice:
 				goto case GoodsType.Character;
 			case GoodsType.Foothold:
-				UIStandInfomation window2 = MonoSingleton<UIMgr>.Instance.PushUI<UIStandInfomation>("UIStandInfomation", "Prefab/UI/Scene/Lobby/UIStandInfomation.prefab");
-				window2.SetShow(data.ID);
+				UIStandInfomation standWindow = MonoSingleton<UIMgr>.Instance.PushUI<UIStandInfomation>("UIStandInfomation", "Prefab/UI/Scene/Lobby/UIStandInfomation.prefab");
+				standWindow.SetShow(data.ID);
 				break;
 			}
 		}
@@ -1116,7 +1107,6 @@ namespace DiceClient
 			
 			for (int i = 0; i < lUIEquipCard.Length; i++)
 			{
-				UICardItemData card = lUIEquipCard[i].itemData;
 				lUIEquipCard[i].ShowSelectable(false);
 				lUIEquipCard[i].transform.parent = gridEquip.transform;
 			}

@@ -1,7 +1,7 @@
 namespace DiceClient
 {
 	/// <summary>
-	/// Layer numbers: the pawns that a tap finds (the card screen's mask 2048 is this layer), and effects drawn on the interface.
+	/// Layer numbers: the pawns that a tap finds, and effects drawn on the interface.
 	/// </summary>
 	public enum eLayer
 	{
