@@ -441,7 +441,7 @@ namespace DiceClient
 			MonoSingleton<SoundManager>.Instance.PlayLoop("BGM_lobby", 0.5f);
 		}
 
-		public void OnTimeBoxOpen(int boxID, UserInfo.sInvenInfo[] SIs)
+		public void OnTimeBoxOpen(int boxID, UserInfo.sInvenInfo[] items)
 		{
 			RewardBoxTable.Base.Param boxData = MonoSingleton<GameMgr>.Instance.GameTableData.GetBoxInfo(boxID);
 
@@ -479,7 +479,7 @@ namespace DiceClient
 			}
 
 			UIBoxOpen boxOpen = MonoSingleton<UIMgr>.Instance.PushUI<UIBoxOpen>("UIBoxOpen", "Prefab/UI/Scene/Lobby/UIBoxOpen.prefab");
-			boxOpen.SetShow(boxID, new List<UserInfo.sInvenInfo>(SIs));
+			boxOpen.SetShow(boxID, new List<UserInfo.sInvenInfo>(items));
 		}
 
 		public void OnFinishBoxOpen()
@@ -656,7 +656,7 @@ namespace DiceClient
 								comment.text = NJGLocalization.Get("tutorial_openbox_003");
 								bIsReturn = true;
 							}
-							else if (boxState == 0)
+							else if (boxState == UserInfo.sTimeBoxInfo.State.None)
 							{
 								tutorialStep = 12;
 

@@ -33,8 +33,8 @@ namespace DiceClient
             SetUserInfo();
             // Slots 0 to 3 hold characters, so lUIEquipCard needs at least six entries for the
             // dice at 4 and the tile at 5.
-            int nCharacterCount = 4;
-            int nSlot = -1;
+            int nCharacterCount = Constants.MAX_PAWN_COUNT;
+            int nSlot;
             UserInfo.sCharacterInfo _sCharacterInfo = null;
             CharacterTable.Base.Param _CharacterData = null;
             UICardItemData itemData = null;
@@ -85,8 +85,7 @@ namespace DiceClient
             lbGold.text = MonoSingleton<GameMgr>.Instance.MyInfo.Gold.ToString("n0");
             lbDia.text = MonoSingleton<GameMgr>.Instance.MyInfo.Dia.ToString("n0");
             lbMoney.text= MonoSingleton<GameMgr>.Instance.MyInfo.Money.ToString("n0");
-            string strTemp = $"{MonoSingleton<GameMgr>.Instance.MyInfo.Name}";
-            labelInfo.text = strTemp;
+            labelInfo.text = $"{MonoSingleton<GameMgr>.Instance.MyInfo.Name}";
             uiUserInfo.UpdateInfo();
         }
 
@@ -96,7 +95,7 @@ namespace DiceClient
         /// </summary>
         public void OnSelectEquipItem(UICardItemData data)
         {
-            UITeamMgr uiTeamMgr = null;
+            UITeamMgr uiTeamMgr;
             switch (data.type)
             {
                 case GoodsType.Character:

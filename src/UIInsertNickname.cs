@@ -121,7 +121,7 @@ namespace DiceClient
         {
             // Only Chinese and Korean get their own list; Japanese and all other languages ask for
             // English.
-            eLanguageType eLanguage = eLanguageType.English;
+            eLanguageType eLanguage;
             switch (MonoSingleton<AppMgr>.Instance.language)
             {
                 case SystemLanguage.Chinese:
@@ -170,7 +170,7 @@ namespace DiceClient
             {
                 // During the second tutorial the step is sent next to the name request, without
                 // waiting for its reply.
-                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep(101);
+                MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqUserTutorialStep((sbyte)GameMgr.eMainTutorial.InsertName);
             }
         }
 
@@ -195,7 +195,7 @@ namespace DiceClient
             }
             else
             {
-                UINickNameItem item = null;
+                UINickNameItem item;
                 curRecommendStringIndex += 1;
                 // Only three names show at once; the oldest goes back to the pool, moved up out of
                 // view to y 378.
@@ -233,10 +233,10 @@ namespace DiceClient
 
         public void OnClickNickName(UINickNameItem item)
         {
-            UINickNameItem[] temp = queShowNickNameItem.ToArray();
-            for (int i = 0; i < temp.Length; i++)
+            UINickNameItem[] shownItems = queShowNickNameItem.ToArray();
+            for (int i = 0; i < shownItems.Length; i++)
             {
-                temp[i].SetUIDiable();
+                shownItems[i].SetUIDiable();
             }
             item.SetUISelect();
             curItem = item;

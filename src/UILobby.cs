@@ -472,15 +472,13 @@ namespace DiceClient
 				
 			uiUserInfo.UpdateInfo();
 
-			int count = 4;
-			int characterId = -1;
+			int count = Constants.MAX_PAWN_COUNT;
 			UserInfo.sCharacterInfo characterInfo = null;
 			CharacterTable.Base.Param characterParam = null;
 			UICardItemData cardData = null;
 			// Loops over pawn slots 0 to 3, but the card data it builds is never used afterwards.
 			for(int i=0; i<count; ++i){
-				characterId = i;
-				characterInfo = MonoSingleton<GameMgr>.Instance.MyInfo.GetPawnInfoBySlot(characterId);
+				characterInfo = MonoSingleton<GameMgr>.Instance.MyInfo.GetPawnInfoBySlot(i);
 				if(characterInfo != null){
 					characterParam = MonoSingleton<GameMgr>.Instance.GameTableData.GetCharacter(characterInfo.ID);
 					cardData = new UICardItemData(characterParam, GoodsType.Character, UICardItemData.eState.Use);
@@ -542,7 +540,7 @@ namespace DiceClient
 			int boxOpenableCount = 0;
 			int boxIsNewCount = 0;
 			int slot = 0;
-			UserInfo.sTimeBoxInfo info = null;
+			UserInfo.sTimeBoxInfo info;
 			info = MonoSingleton<GameMgr>.Instance.MyInfo.GetBoxBySlotNum(slot);
 			if(info != null)
 			{
@@ -587,8 +585,6 @@ namespace DiceClient
 				if(Helper.IsNewCard(GoodsType.Box, info.boxID, slot))
 					boxIsNewCount++;
 			}
-			
-			slot++;
 			
 			if(boxIsNewCount > 0)
 			{
@@ -728,7 +724,7 @@ namespace DiceClient
 		/// </summary>
 		private void CheckGuideDot_Shop()
 		{
-			int freeBoxCount = 0;
+			int freeBoxCount;
 			DateTime latestOpenTime = Helper.GetDateTime(MonoSingleton<GameMgr>.Instance.MyInfo.FreeBoxDate);
 			if(MonoSingleton<GameMgr>.Instance.MyInfo.Now >= latestOpenTime.AddHours(8))
 				freeBoxCount = 2;
@@ -1006,7 +1002,6 @@ namespace DiceClient
 		private IEnumerator IEPlayRewardEndGame()
 		{
 			mIsPlayRewardGame = true;
-			Vector3 tempPanelPos = Vector3.zero;
 			
 			sOnEndGame onEndGameRewardData = MonoSingleton<GameMgr>.Instance.endGameRewardData;
 			List<UserInfo.sInvenInfo> rewardList = new List<UserInfo.sInvenInfo>();

@@ -233,22 +233,8 @@ namespace DiceClient
                         {
                             // 进入游戏
 
-                            // 服务器索引
-                            string serverID = Environment.Instance.GetArgument("serverId");
-                            if (string.IsNullOrEmpty(serverID))
-                                serverID = "1";
-
                             // OpenID
                             string openID = Environment.Instance.GetArgument("ID");
-
-                            // 用户名
-                            string username = Environment.Instance.GetArgument("ID");
-
-                            // 用户ID
-                            string userID = "1";
-
-                            // accessToken
-                            string accessToken = Environment.Instance.GetArgument("Key");
 
                             // 手Q Pid
                             string pid = Environment.Instance.GetArgument("PID");
@@ -299,10 +285,7 @@ namespace DiceClient
 
         public void OnLoginAuth()
         {
-            ServerProxyMgr serverManager = MonoSingleton<ServerProxyMgr>.Instance;
-            ServerProxyMgr.eType lobbyType = ServerProxyMgr.eType.Lobby;
-            CallBack callback = ()=> MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqWSAuth();
-            serverManager.ConnectServer(lobbyType, callback, null);
+            MonoSingleton<ServerProxyMgr>.Instance.ConnectServer(ServerProxyMgr.eType.Lobby, ()=> MonoSingleton<ServerProxyMgr>.Instance.LobbyServerProxy.ReqWSAuth(), null);
         }
 
         protected bool RetryRequestQQProfile()

@@ -172,21 +172,21 @@ namespace DiceClient
             // is Low, 1 is Middle, 2 is High.
             if (tgQltLow.value == true)
             {
-                PlayerPrefs.SetInt("Quality", 0);
+                PlayerPrefs.SetInt("Quality", (int)AppMgr.eQualityLevel.Low);
                 MonoSingleton<AppMgr>.Instance.QualityLevel = AppMgr.eQualityLevel.Low;
-                QualitySettings.SetQualityLevel(0, true);
+                QualitySettings.SetQualityLevel((int)AppMgr.eQualityLevel.Low, true);
             }
             else if (tgQltMid.value == true)
             {
-                PlayerPrefs.SetInt("Quality", 1);
+                PlayerPrefs.SetInt("Quality", (int)AppMgr.eQualityLevel.Middle);
                 MonoSingleton<AppMgr>.Instance.QualityLevel = AppMgr.eQualityLevel.Middle;
-                QualitySettings.SetQualityLevel(1, true);
+                QualitySettings.SetQualityLevel((int)AppMgr.eQualityLevel.Middle, true);
             }
             else if (tgQltHigh.value == true)
             {
-                PlayerPrefs.SetInt("Quality", 2);
+                PlayerPrefs.SetInt("Quality", (int)AppMgr.eQualityLevel.High);
                 MonoSingleton<AppMgr>.Instance.QualityLevel = AppMgr.eQualityLevel.High;
-                QualitySettings.SetQualityLevel(2, true);
+                QualitySettings.SetQualityLevel((int)AppMgr.eQualityLevel.High, true);
             }
         }
     }

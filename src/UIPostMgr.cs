@@ -148,24 +148,24 @@ namespace DiceClient
             }
         }
 
-        void OnMailItemTake(long[] idx, UserInfo.sInvenInfo[] Sls)
+        void OnMailItemTake(long[] idx, UserInfo.sInvenInfo[] items)
         {
             if (mIsGetAll)
             {
                 mIsResMailTake = true;
 
-                for (int i = 0; i < Sls.Length; i++)
+                for (int i = 0; i < items.Length; i++)
                 {
                     // Rewards with the same ID add up, e.g. 100 gold from one batch and 50 from
                     // another give one entry of 150.
-                    UserInfo.sInvenInfo findItem = lGetAllItem.Find(delegate(UserInfo.sInvenInfo x) { return x.ID == Sls[i].ID; });
+                    UserInfo.sInvenInfo findItem = lGetAllItem.Find(delegate(UserInfo.sInvenInfo x) { return x.ID == items[i].ID; });
                     if (findItem != null)
                     {
-                        findItem.cnt += Sls[i].cnt;
+                        findItem.cnt += items[i].cnt;
                     }
                     else
                     {
-                        lGetAllItem.Add(new UserInfo.sInvenInfo(Sls[i].ID, Sls[i].cnt));
+                        lGetAllItem.Add(new UserInfo.sInvenInfo(items[i].ID, items[i].cnt));
                     }
                 }
             }
@@ -175,7 +175,7 @@ namespace DiceClient
 
                 // A single take closes the detail view and shows its rewards at once; -1 is passed
                 // through as given.
-                MonoSingleton<LobbyScene>.Instance.OnTimeBoxOpen(-1, Sls);
+                MonoSingleton<LobbyScene>.Instance.OnTimeBoxOpen(-1, items);
             }
         }
 
@@ -188,7 +188,7 @@ namespace DiceClient
         {
             // Bit 0 of state marks the mail as read; unread mail is first read on the server and
             // opened when the answer arrives.
-            if ((mail.state & 0x1) == 0)
+            if ((mail.state & sMailInfo.READ) == 0)
             {
                 // Read requests always carry ten slots; here one ID is set and the other nine stay
                 // zero.
@@ -242,7 +242,6 @@ namespace DiceClient
             // Batches of ten, e.g. 23 readable mails give 3 batches, the last with 3 IDs and 7
             // zero slots.
             int readableBundleCnt = (lReadablePost.Count + 9) / 10;
-            int readableRemain = lReadablePost.Count % 10;
 
             List<List<long>> llReadablePost = new List<List<long>>();
             for (int i = 0; i < readableBundleCnt; i++)
@@ -280,7 +279,6 @@ namespace DiceClient
             // The take list was gathered before the reads were sent, so it reflects mail state at
             // the start.
             int takableBundleCnt = (lTakablePost.Count + 9) / 10;
-            int takableRemain = lTakablePost.Count % 10;
 
             List<List<long>> llTakablePost = new List<List<long>>();
             for (int i = 0; i < takableBundleCnt; i++)

@@ -240,7 +240,7 @@ namespace DiceClient
 			Tutorial = (sbyte)GameMgr.eMainTutorial.InsertName;
 			ChannelNotice = Channel;
 			FreeBoxDate = MissionBoxDate = ServerDate;
-			foreach (CharacterTable.Base.Param row in Tables.CharData.Bases.FindAll(x => x.Show).GetRange(0, 4))
+			foreach (CharacterTable.Base.Param row in Tables.CharData.Bases.FindAll(x => x.Show).GetRange(0, Constants.MAX_PAWN_COUNT))
 			{
 				listPawnInfo.Add(new sCharacterInfo { ID = row.Index, level = 1 });
 				inventory.Add(new sInvenInfo(row.CharacterPiece, 5));
@@ -358,9 +358,9 @@ namespace DiceClient
 			return Upgradable(stand.StandPiece, stand.NeedPiece, stand.Gold, 0);
 		}
 
-		private UICardItemData.eUpgradeState Upgradable(int piece, int pieces, int gold, int userLevel)
+		private UICardItemData.eUpgradeState Upgradable(int pieceID, int pieces, int gold, int userLevel)
 		{
-			if (GetMaterialCount(piece) < pieces || Level < userLevel)
+			if (GetMaterialCount(pieceID) < pieces || Level < userLevel)
 				return UICardItemData.eUpgradeState.None;
 			return Gold < gold ? UICardItemData.eUpgradeState.LackGold : UICardItemData.eUpgradeState.Upgradable;
 		}
