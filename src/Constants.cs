@@ -10,6 +10,8 @@ namespace DiceClient
 
 		public const int MAX_GAME_TURN = 30;
 		public const int MAX_PAWN_COUNT = 4;
+		/// <summary>The points that open the mission box, and the most that are kept.</summary>
+		public const int MISSION_GOAL_COUNT = 20;
 		public const int EFF_FX_Toon_Circle_COUNT = 5;
 
 		public const float ACTION_TIME = 15f;

@@ -79,7 +79,7 @@ namespace DiceClient
 
             // Progress as a ratio, e.g. 3 of 5 gives 0.6; a ConditionCount of zero gives infinity
             // or NaN in float division, not an exception.
-            float slider = (float)itemData.achiveGroup.curConditionCnt / (float)itemData.achiveGroup.curAchiveData.ConditionCount ;
+            float slider = (float)itemData.achiveGroup.curConditionCnt / itemData.achiveGroup.curAchiveData.ConditionCount ;
             sliderAchive.value = slider;
             lbSlider.text = string.Format("{0}/{1}", itemData.achiveGroup.curConditionCnt.ToString("n0"), itemData.achiveGroup.curAchiveData.ConditionCount.ToString("n0"));
             lbSlider.ToBold();

@@ -31,9 +31,9 @@ namespace DiceClient
 			lbDesc.text = string.Empty;
 		}
 
-		public void Active(bool b)
+		public void Active(bool active)
 		{
-			gameObject.SetActive(b);
+			gameObject.SetActive(active);
 		}
 	}
 }

@@ -301,13 +301,12 @@ namespace DiceClient
         }
 
         /// <summary>
-        /// time is taken as ticks; the converted TimeSpan is not used further here.
+        /// time is taken as ticks and is not used here.
         /// </summary>
         public IEnumerator IEPlayIntro(int turn, long time)
         {         
             labelAnte.text = "0";
             labelTurn.text = string.Format("{0}", turn);
-            TimeSpan ts = System.TimeSpan.FromTicks(time);
 
             startAni = true;
             currentAniIndex = 0;

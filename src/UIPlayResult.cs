@@ -39,8 +39,6 @@ namespace DiceClient
 			}
 
 			bool win = onEndGame.win;
-			long battleReward = onEndGame.battleReward.gold;
-			Color battleRewardColor = Color.green;
 			if (win)
 			{
 				NGUITools.SetActive(lbWin.gameObject, true);
@@ -53,7 +51,6 @@ namespace DiceClient
 			{
 				NGUITools.SetActive(lbWin.gameObject, false);
 				NGUITools.SetActive(lbLose.gameObject, true);
-				battleRewardColor = Color.red;
 
 				MonoSingleton<SoundManager>.Instance.PlayOnce("result_lose", 1.0f);
 			}

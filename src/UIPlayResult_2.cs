@@ -55,9 +55,9 @@ namespace DiceClient
 			MonoSingleton<GameMgr>.Instance.endGameChangeMoney = onEndGame.changeMoneys[MonoSingleton<GameMgr>.Instance.MySlot];
 
 			// 20 넘지않게.
-			if (MonoSingleton<GameMgr>.Instance.MyInfo.MissionGoalCount + onEndGame.battleReward.goalCnt > 20)
+			if (MonoSingleton<GameMgr>.Instance.MyInfo.MissionGoalCount + onEndGame.battleReward.goalCnt > Constants.MISSION_GOAL_COUNT)
 			{
-				MonoSingleton<GameMgr>.Instance.endGameChangeGoal = 20 - MonoSingleton<GameMgr>.Instance.MyInfo.MissionGoalCount;
+				MonoSingleton<GameMgr>.Instance.endGameChangeGoal = Constants.MISSION_GOAL_COUNT - MonoSingleton<GameMgr>.Instance.MyInfo.MissionGoalCount;
 			}
 			else
 			{
@@ -71,7 +71,6 @@ namespace DiceClient
 			}
 
 			mWin = onEndGame.win;
-			long battleReward = onEndGame.battleReward.gold;
 
 			if (mWin)
 			{

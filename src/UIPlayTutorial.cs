@@ -19,7 +19,7 @@ namespace DiceClient
         /// </summary>
         public void OnInit(GameObject obj, string method)
         {
-            UIButton uiBtn = null;
+            UIButton uiBtn;
             EventDelegate ed = new EventDelegate(obj.GetComponent<MonoBehaviour>(), method);
 
             uiBtn = tutorialPanel1.GetComponentInChildren<UIButton>();

@@ -43,14 +43,14 @@ namespace DiceClient
 			UpdatePlayerInfo(true, true);
 		}
 
-		public void Active(bool b)
+		public void Active(bool active)
 		{
-			gameObject.SetActive(b);
+			gameObject.SetActive(active);
 		}
 
-		public void ShowDark(bool b)
+		public void ShowDark(bool show)
 		{
-			spDark.gameObject.SetActive(b);
+			spDark.gameObject.SetActive(show);
 		}
 
 		/// <summary>
@@ -62,10 +62,10 @@ namespace DiceClient
 				card.spArrow.gameObject.SetActive(card.Pawn != null && !card.Pawn.IsNoMovement(false));
 		}
 
-		public void ShowAllArrow(bool b)
+		public void ShowAllArrow(bool show)
 		{
 			foreach (UIPawnCard card in lUIPawn)
-				card.spArrow.gameObject.SetActive(b);
+				card.spArrow.gameObject.SetActive(show);
 		}
 
 		/// <summary>
@@ -130,9 +130,9 @@ namespace DiceClient
 			lUIPawn[pawnIndex].PlayEffSummon();
 		}
 
-		public void SetEnablePawnBtn(int pawnIndex, bool b)
+		public void SetEnablePawnBtn(int pawnIndex, bool enable)
 		{
-			lUIPawn[pawnIndex].btnPawn.isEnabled = b;
+			lUIPawn[pawnIndex].btnPawn.isEnabled = enable;
 		}
 
 		public IEnumerator IEPlayIntroPawn()
@@ -293,14 +293,14 @@ namespace DiceClient
 
 			private Pawn pawn;
 
-			public void Active(bool b)
+			public void Active(bool active)
 			{
-				gameObject.SetActive(b);
+				gameObject.SetActive(active);
 			}
 
-			public void Highlight(bool b)
+			public void Highlight(bool on)
 			{
-				goHighlight.SetActive(b);
+				goHighlight.SetActive(on);
 			}
 
 			/// <param name="forceOn">Usable whatever the pawn's state (the tutorial).</param>

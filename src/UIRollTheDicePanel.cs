@@ -53,9 +53,9 @@ namespace DiceClient
 			Hide();
 		}
 
-		public void Enable(bool b)
+		public void Enable(bool enable)
 		{
-			btnRoll.isEnabled = b;
+			btnRoll.isEnabled = enable;
 		}
 
 		public bool IsActive()

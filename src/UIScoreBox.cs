@@ -10,7 +10,6 @@ namespace DiceClient
 	/// </summary>
 	public class UIScoreBox : UIDialog
 	{
-		private const int GOAL_COUNT = 20;
 		private const int OPEN_HOURS = 12;
 
 		public UILabel lbGoal;
@@ -20,10 +19,10 @@ namespace DiceClient
 		public void SetShow()
 		{
 			UserInfo user = MonoSingleton<GameMgr>.Instance.MyInfo;
-			lbGoal.text = Helper.Bold(string.Format("{0}/{1}", user.MissionGoalCount, GOAL_COUNT));
+			lbGoal.text = Helper.Bold(string.Format("{0}/{1}", user.MissionGoalCount, Constants.MISSION_GOAL_COUNT));
 			TimeSpan wait = Helper.GetDateTime(user.MissionBoxDate).AddHours(OPEN_HOURS) - user.Now;
 			lbTime.text = wait > TimeSpan.Zero ? string.Format(NJGLocalization.Get("ui_scorebox_wait"), wait.ToString(@"hh\:mm\:ss")) : NJGLocalization.Get("ui_scorebox_ready");
-			btnOpen.isEnabled = wait <= TimeSpan.Zero && user.MissionGoalCount >= GOAL_COUNT;
+			btnOpen.isEnabled = wait <= TimeSpan.Zero && user.MissionGoalCount >= Constants.MISSION_GOAL_COUNT;
 		}
 
 		public void OnBtnOpen()

@@ -95,7 +95,6 @@ namespace Server
 		/// <summary>Gold for each own pawn home, and for the win.</summary>
 		const int GoalGold = 10;
 		const int WinGold = 50;
-		const int MissionGoals = 20;
 		const int BoxSlots = 4;
 		const int MaxBoxes = 2;
 		const int SpringSteps = 3;
@@ -1147,7 +1146,7 @@ namespace Server
 			Account.Money = Math.Max(0, Account.Money + change);
 			Account.MoneyMax = Math.Max(Account.MoneyMax, Account.Money);
 			Account.Gold += reward.gold;
-			Account.MissionGoalCount = Math.Min(MissionGoals, Account.MissionGoalCount + goals);
+			Account.MissionGoalCount = Math.Min(Constants.MISSION_GOAL_COUNT, Account.MissionGoalCount + goals);
 			reward.missionGoalCnt = (sbyte)Account.MissionGoalCount;
 			RewardBoxTable.Base.Param box = state.Tables.GetBoxInfo(channel);
 			int slot = 0;

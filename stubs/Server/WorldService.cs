@@ -15,7 +15,6 @@ namespace Server
 		const int BoxSlots = 4;
 		const int FreeBoxHours = 4;
 		const int MissionBoxHours = 12;
-		const int MissionBoxGoals = 20;
 		/// <summary>
 		/// The RewardBox rows of the free box and the mission box.
 		/// </summary>
@@ -614,19 +613,19 @@ namespace Server
 		}
 
 		/// <summary>
-		/// The mission box takes MissionBoxGoals goal points, once each MissionBoxHours.
+		/// The mission box takes Constants.MISSION_GOAL_COUNT goal points, once each MissionBoxHours.
 		/// </summary>
 		string MissionBoxOpen(Session session, Account account, byte[] body)
 		{
 			ushort error = 0;
 			if (ServerState.Now - account.MissionBoxDate < MissionBoxHours * 3600)
 				error = (ushort)eNetErrorCode.ERR_WS_MISSIONBOX_DATE;
-			else if (account.MissionGoalCount < MissionBoxGoals)
+			else if (account.MissionGoalCount < Constants.MISSION_GOAL_COUNT)
 				error = (ushort)eNetErrorCode.ERR_WS_MISSIONBOX_GOALCNT;
 			else
 			{
 				account.MissionBoxDate = ServerState.Now;
-				account.MissionGoalCount -= MissionBoxGoals;
+				account.MissionGoalCount -= Constants.MISSION_GOAL_COUNT;
 			}
 			return OpenBox(session, account, eNetMessageID.MSG_WS_MISSIONBOX_OPEN, error, Tables.GetBoxInfo(MissionBoxID), "");
 		}
