@@ -187,7 +187,7 @@ namespace UnityEngine
 			{
 				Transform named = owner.Find(name) ?? owner.SelfAndDescendants().FirstOrDefault(t => t.name == name);
 				if (named != null && (type == typeof(GameObject) || named.GetComponent(type) != null))
-					return type == typeof(GameObject) ? named.gameObject : (object)named.GetComponent(type);
+					return type == typeof(GameObject) ? named.gameObject : named.GetComponent(type);
 				var go = new GameObject(name);
 				go.transform.SetParent(owner, false);
 				if (type == typeof(GameObject))
