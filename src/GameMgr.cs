@@ -249,14 +249,14 @@ namespace DiceClient
 			}
 			listPlayerInfo = listSort;
 			//周りにいるのがbotだけか？そして、勝利数が三回未満か
-			bool isBeginMe = true;
+			bool onlyBotsAround = true;
 			// Index 0 is the local player after the rotation, so only the others are checked. A
 			// uID of 0 or below counts as a bot here.
 			for( int i = 1; i < listPlayerInfo.Count; i++ )
 			{
 				if( listPlayerInfo[ i ].uID > 0 )
 				{
-					isBeginMe = false;
+					onlyBotsAround = false;
 					break;
 				}
 			}
@@ -265,7 +265,7 @@ namespace DiceClient
 			IsBeginner	= false;
 			if( MyInfo.WinCnt < 3 )
 			{
-				if(isBeginMe){
+				if(onlyBotsAround){
 					IsBeginner	= true;
 				}
 			}

@@ -124,7 +124,7 @@ namespace DiceClient
 
         private void StartGame(object obj)
         {
-            bool bTemp = MonoSingleton<WaitRoomScene>.Instance.gameInfo.team;
+            bool team = MonoSingleton<WaitRoomScene>.Instance.gameInfo.team;
             MonoSingleton<UIMgr>.Instance.ChangeScene("Play", "Play", "Prefab/UI/Scene/Play/UIPlay.prefab");
         }
 
