@@ -484,7 +484,7 @@ namespace DiceClient
 			foreach (Player player in BasePlayScene.Instance.GetAllPlayers())
 			{
 				if ((player.TeamIndex == TeamIndex) == mine)
-					list.AddRange(player.ListPawn.FindAll(x => x != pawn && IsStanding(x) && line.Contains(x.GetCurNode())));
+					list.AddRange(player.ListPawn.FindAll(x => x != pawn && (x.MyCarriage == null || x.MyCarriage != pawn.MyCarriage) && IsStanding(x) && line.Contains(x.GetCurNode())));
 			}
 			return list;
 		}
