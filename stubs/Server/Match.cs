@@ -840,10 +840,17 @@ namespace Server
 			AddScore(me, CaptureScore * target.Pawns.Count);
 		}
 
-		/// <summary>A skill moves the stack to the node, where it lands.</summary>
+		/// <summary>
+		/// A skill moves the stack to the node, where it lands; on a centre diagonal it takes that
+		/// diagonal's fork (nodes 21 and 22 node 5, 23 and 24 node 10), as the client's pawn does.
+		/// </summary>
 		void Jump(Seat seat, Stack stack, int pawn, int skillIndex, int node)
 		{
 			Send(eNetMessageID.MSG_BS_ON_GA_CARRIAGE_MOVE_SKILL, new sOnGAMoveSkill { pawnSlot = (sbyte)pawn, carriageIndex = (sbyte)stack.Index, nodeId = (sbyte)node, skillIndex = skillIndex });
+			if (node == 21 || node == 22)
+				stack.Fork = 5;
+			else if (node == 23 || node == 24)
+				stack.Fork = 10;
 			Land(seat, stack, node);
 		}
 

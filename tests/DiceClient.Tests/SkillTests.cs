@@ -84,6 +84,26 @@ namespace DiceClient.Tests
 		}
 
 		/// <summary>
+		/// The user throws if she is to, picks the pawn's card and taps the node (the first marked
+		/// one by default); returns once the pawn has moved.
+		/// </summary>
+		internal static void Move(int pawn, int node = -1)
+		{
+			UIPlay ui = BasePlayScene.Instance.GetUIPlay();
+			UIPlayerInfo.UIPawnCard card = ui.uiPlayersInfo[0].lUIPawn[pawn];
+			Until(() =>
+			{
+				if (ui.uiRollTheDicePanel.btnRoll.gameObject.activeInHierarchy)
+					ui.uiRollTheDicePanel.OnBtnRoll();
+				return card.spArrow.gameObject.activeSelf;
+			});
+			card.OnBtnPawn();
+			Func<Node, bool> marked = x => x.transform.Find("NodeNumber(Clone)").gameObject.activeSelf;
+			Input.Tap((node == -1 ? Board.Instance.Nodes.First(marked) : Board.Instance.GetNodeById(node)).gameObject);
+			Until(() => !card.spArrow.gameObject.activeSelf);
+		}
+
+		/// <summary>
 		/// The user's Kangaroo leaps onto the bot's pawn, which goes home.
 		/// </summary>
 		[Fact]
@@ -115,20 +135,8 @@ namespace DiceClient.Tests
 			using (GameServer server = Play.Server(out config))
 			using (Play play = Start(server, config, pawn == 0 ? new[] { character } : new[] { 3, character }, mine, bot))
 			{
-				UIPlay ui = BasePlayScene.Instance.GetUIPlay();
 				foreach (int moved in moves ?? new int[0])
-				{
-					UIPlayerInfo.UIPawnCard card = ui.uiPlayersInfo[0].lUIPawn[moved];
-					Until(() =>
-					{
-						if (ui.uiRollTheDicePanel.btnRoll.gameObject.activeInHierarchy)
-							ui.uiRollTheDicePanel.OnBtnRoll();
-						return card.spArrow.gameObject.activeSelf;
-					});
-					card.OnBtnPawn();
-					Input.Tap(Board.Instance.Nodes.First(x => x.transform.Find("NodeNumber(Clone)").gameObject.activeSelf).gameObject);
-					Until(() => !card.spArrow.gameObject.activeSelf);
-				}
+					Move(moved);
 				play.PlayTurns(() => CanUse(pawn));
 				UseSkill(pawn, target?.Invoke());
 				Until(done, effect);
@@ -148,6 +156,63 @@ namespace DiceClient.Tests
 			{ "the bot's pawn ahead on the line goes home", 18, new[] { 1, 1, -1, 1 }, new[] { 4, -1 }, null, null,
 				() => !Seat(1).GetPawn(0).IsOnBoard() && BasePlayScene.Instance.UsingSkillPlayer == null },
 		};
+
+		/// <summary>
+		/// The Line Up pawn rides in the stack of her first pawn, and no other pawn of hers is on
+		/// the board: its own stack is no pawn to line up with, so its skill is not offered.
+		/// </summary>
+		[Fact]
+		public void LineUpIsNotOfferedForThePawnsOwnStack()
+		{
+			string config;
+			using (GameServer server = Play.Server(out config))
+			using (Play play = Start(server, config, new[] { 3, 15 }, new[] { 2, 2, 1, 3 }, new[] { -1, -1, -1, -1, -1, -1 }))
+			{
+				foreach (int moved in new[] { 0, 1, 0, 0 })
+					Move(moved);
+				Pawn lineUp = Seat(0).GetPawn(1);
+				UIPlay ui = BasePlayScene.Instance.GetUIPlay();
+				Until(() => ui.uiRollTheDicePanel.btnRoll.gameObject.activeInHierarchy && ui.uiRollTheDicePanel.btnRoll.isEnabled);
+				Assert.Equal(Pawn.eCombineState.Child, lineUp.CombineState);
+				Assert.True(Seat(0).Mana >= lineUp.SkillMana);
+				Assert.False(lineUp.IsActivateSkill());
+			}
+		}
+
+		/// <summary>
+		/// Her Kangaroo stands on node 10 (the fork to 25 across the centre) and leaps onto the
+		/// bot's pawn on node 22, which took her other pawn there: the Kangaroo now goes on by
+		/// node 5's fork, so two pips take it across the centre to 27, the node the game marks,
+		/// and the server takes that move.
+		/// </summary>
+		[Fact]
+		public void AfterALeapOntoTheOtherDiagonalTheMarkedMoveIsTaken()
+		{
+			string config;
+			using (GameServer server = Play.Server(out config))
+			using (Play play = Start(server, config, new[] { 17, 3 }, new[] { 5, 5, 5, 2 }, new[] { -1, -1, -1, -1, -1, -1 }))
+			{
+				Match match = BattleService.Of(1005);
+				Until(() => match.Wait == Match.eWait.Dice);
+				lock (server.State.Lock)
+				{
+					// Whichever seat began, the bot's next turn (its last throw of three) takes her pawn on 22.
+					match.Seats[1].Throws.Clear();
+					Array.ForEach(new[] { -1, -1, -1, -1, 5, 2 }, match.Seats[1].Throws.Enqueue);
+					Array.ForEach(new[] { 2, 1 }, match.Me.Throws.Enqueue);
+				}
+				Move(0, 5);
+				Move(0, 10);
+				Move(1, 5);
+				Move(1, 22);
+				Pawn bot = Seat(1).GetPawn(0);
+				Until(() => bot.GetCurNodeId() == 22 && CanUse(0));
+				UseSkill(0, bot);
+				Until(() => Seat(0).GetPawn(0).GetCurNodeId() == 22 && BasePlayScene.Instance.UsingSkillPlayer == null);
+				Move(0, 27);
+				Until(() => Seat(0).GetPawn(0).GetCurNodeId() == 27);
+			}
+		}
 
 		/// <summary>
 		/// No shortcut lies ahead of the Burrow: the server's error, whose OK leads to the login
