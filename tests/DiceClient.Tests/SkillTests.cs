@@ -65,11 +65,17 @@ namespace DiceClient.Tests
 			Assert.True(done(), what);
 		}
 
+		/// <summary>The user waits to roll.</summary>
+		internal static bool WaitsToRoll()
+		{
+			UIRollTheDicePanel panel = BasePlayScene.Instance.GetUIPlay().uiRollTheDicePanel;
+			return panel.btnRoll.gameObject.activeInHierarchy && panel.btnRoll.isEnabled;
+		}
+
 		/// <summary>The user waits to roll and the pawn's skill can be used.</summary>
 		internal static bool CanUse(int pawn)
 		{
-			UIPlay ui = BasePlayScene.Instance.GetUIPlay();
-			return ui.uiRollTheDicePanel.btnRoll.gameObject.activeInHierarchy && ui.uiRollTheDicePanel.btnRoll.isEnabled && ui.uiPlayersInfo[0].lUIPawn[pawn].uiSkill.btnSkillOn.isEnabled;
+			return WaitsToRoll() && BasePlayScene.Instance.GetUIPlay().uiPlayersInfo[0].lUIPawn[pawn].uiSkill.btnSkillOn.isEnabled;
 		}
 
 		/// <summary>The pawn's skill, as a person uses it: its card's skill, Use, then a tap on the target.</summary>
@@ -171,8 +177,7 @@ namespace DiceClient.Tests
 				foreach (int moved in new[] { 0, 1, 0, 0 })
 					Move(moved);
 				Pawn lineUp = Seat(0).GetPawn(1);
-				UIPlay ui = BasePlayScene.Instance.GetUIPlay();
-				Until(() => ui.uiRollTheDicePanel.btnRoll.gameObject.activeInHierarchy && ui.uiRollTheDicePanel.btnRoll.isEnabled);
+				Until(WaitsToRoll);
 				Assert.Equal(Pawn.eCombineState.Child, lineUp.CombineState);
 				Assert.True(Seat(0).Mana >= lineUp.SkillMana);
 				Assert.False(lineUp.IsActivateSkill());
